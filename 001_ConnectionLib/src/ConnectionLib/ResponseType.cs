@@ -1,0 +1,7 @@
+namespace Holoville.ConnectionLib
+{
+	public enum ResponseType
+	{
+		Success, ConnectionError, ScoreoidError
+	}
+}

@@ -1,0 +1,8 @@
+namespace Holoville.GameCore.Interfaces
+{
+    public interface IDestroyable
+    {
+        bool destroyed { get; }
+        void Destroy();
+    }
+}

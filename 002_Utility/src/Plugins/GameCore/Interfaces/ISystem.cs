@@ -1,0 +1,10 @@
+using Holoville.GameCore.Components;
+using UnityEngine;
+
+namespace Holoville.GameCore.Interfaces
+{
+    public interface ISystem
+    {
+        void Init();
+    }
+}

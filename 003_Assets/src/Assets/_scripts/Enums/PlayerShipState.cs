@@ -1,0 +1,10 @@
+namespace Holoville.GameLib.Enums
+{
+	/// <summary>
+	/// The current player ship's state
+	/// </summary>
+	public enum PlayerShipState
+	{
+		Normal, Falling, Exploding, Destroyed, Ensnaring
+	}
+}

@@ -1,0 +1,4 @@
+namespace Holoville.GameLib.Events
+{
+	public delegate void MenuCommandDelegate( MenuCommandArgs e );
+}

@@ -1,0 +1,7 @@
+namespace Holoville.GameLib.Events
+{
+	/// <summary>
+	/// Event delegator for events passed from Slider classes.
+	/// </summary>
+	public delegate void SliderEventDelegate( SliderEventArgs e );
+}

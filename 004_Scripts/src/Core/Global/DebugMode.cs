@@ -1,0 +1,10 @@
+namespace Holoville.HOPoolOperatorV2.Core
+{
+    enum DebugMode
+    {
+        Off,
+        WarningsOnly,
+        Normal,
+        Verbose
+    }
+}
