@@ -1,0 +1,56 @@
+// The host: plays Unity's part. Starts the game at scene 0 and reads commands from standard input, one a line.
+using System;
+using System.Linq;
+using Goscurry.Host;
+using Holoville.GameCore;
+using Holoville.HO2DToolkit;
+using UnityEngine;
+
+for (int i = 0; i < args.Length - 1; ++i) {
+	if (args[i] != "--url-map") continue;
+	string[] map = args[i + 1].Split('=', 2);
+	WWW.UrlMap[map[0]] = map[1];
+}
+
+GoscurryScenes.Register();
+Game.GameEvent += e => Console.WriteLine("GameEvent: " + e.type);
+EngineHost.Start(0);
+
+string line;
+while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
+	string[] cmd = line.Trim().Split(' ', 2);
+	string arg = cmd.Length > 1 ? cmd[1] : "";
+	switch (cmd[0]) {
+		case "frames":
+			EngineHost.Frames(int.Parse(arg));
+			break;
+		case "key":
+			Input.PressKey(Key(arg));
+			EngineHost.Frame();
+			break;
+		case "hold":
+			Input.HoldKey(Key(arg));
+			break;
+		case "release":
+			Input.ReleaseKey(Key(arg));
+			break;
+		case "type":
+			Input.Type(arg);
+			break;
+		case "screen":
+			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
+			foreach (HOtk2dTextMesh t in UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>()) Console.WriteLine("text " + Path(t.transform) + ": \"" + t.text + "\"");
+			break;
+		case "quit":
+			Application.Quit();
+			break;
+		case "":
+			break;
+		default:
+			Console.WriteLine("Unknown command: " + line);
+			break;
+	}
+}
+
+static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

@@ -1,0 +1,78 @@
+// Stand-in for Unity's physics: box and sphere colliders as world bounds, and rays cast against them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public abstract class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		public abstract Bounds bounds { get; }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+		public override Bounds bounds
+		{
+			get {
+				Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = -min;
+				for (int i = 0; i < 8; ++i) {
+					Vector3 corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+					Vector3 w = transform.TransformPoint(corner);
+					min = Vector3.Min(min, w);
+					max = Vector3.Max(max, w);
+				}
+				return new Bounds((min + max) * 0.5f, max - min);
+			}
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public override Bounds bounds
+		{
+			get {
+				Vector3 s = transform.lossyScale;
+				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.TransformPoint(center), Vector3.one * (r * 2));
+			}
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public float distance { get; internal set; }
+		public Vector3 point { get; internal set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (Component c in EngineHost.FindObjects(typeof(Collider))) {
+				var col = (Collider)c;
+				float d;
+				if (!col.enabled || (layerMask & (1 << col.gameObject.layer)) == 0) continue;
+				if (col.bounds.IntersectRay(ray, out d) && d <= distance) hits.Add(new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) });
+			}
+			return hits.ToArray();
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
+			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
+			return hits.Length > 0;
+		}
+	}
+}

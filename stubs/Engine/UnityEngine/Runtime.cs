@@ -1,0 +1,166 @@
+// Stand-in for Unity's Time, Screen, Application, Random, Debug and the attributes the game uses.
+// Time advances by a fixed step a frame, so runs repeat; Screen and Application hold values the host or a test may set.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float timeScale = 1;
+		public static int frameCount { get; private set; }
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
+		public static float timeSinceLevelLoad { get { return time - _levelLoadTime; } }
+		public static float fixedDeltaTime = 0.02f;
+		static float _levelLoadTime;
+
+		internal static void Advance()
+		{
+			frameCount++;
+			deltaTime = EngineHost.FrameTime * timeScale;
+			time += deltaTime;
+			unscaledTime += EngineHost.FrameTime;
+		}
+		internal static void LevelLoaded() { _levelLoadTime = time; }
+	}
+
+	public struct Resolution
+	{
+		public int width, height, refreshRate;
+		public override string ToString() { return width + " x " + height; }
+	}
+
+	public static class Screen
+	{
+		static Resolution? _pending;
+		static bool _pendingFullScreen;
+
+		public static int width { get; set; } = 1024;
+		public static int height { get; set; } = 768;
+		public static bool fullScreen { get; set; }
+		public static bool lockCursor { get; set; }
+		public static bool showCursor { get; set; } = true;
+		public static float dpi { get; set; } = 96;
+		/// <summary>The available resolutions, ascending.</summary>
+		public static Resolution[] resolutions { get; set; } = {
+			new Resolution { width = 800, height = 600, refreshRate = 60 },
+			new Resolution { width = 1024, height = 768, refreshRate = 60 },
+			new Resolution { width = 1280, height = 720, refreshRate = 60 },
+			new Resolution { width = 1280, height = 1024, refreshRate = 60 },
+			new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+		};
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+
+		/// <summary>Applied at the start of the next frame, as the player does.</summary>
+		public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate = 0)
+		{
+			_pending = new Resolution { width = w, height = h };
+			_pendingFullScreen = fullscreen;
+		}
+		internal static void ApplyPending()
+		{
+			if (_pending == null) return;
+			width = _pending.Value.width;
+			height = _pending.Value.height;
+			fullScreen = _pendingFullScreen;
+			_pending = null;
+		}
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
+		WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15
+	}
+
+	public static class Application
+	{
+		public static int loadedLevel { get; internal set; }
+		public static string loadedLevelName { get { return loadedLevel.ToString(); } }
+		public static int levelCount { get { return EngineHost.Scenes.Count; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get; set; }
+		public static bool isWebPlayer { get; set; }
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static string srcValue { get; set; } = "";
+		public static string absoluteURL { get; set; } = "";
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Goscurry");
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+		/// <summary>The URLs that OpenURL was asked to open.</summary>
+		public static readonly List<string> OpenedUrls = new List<string>();
+
+		public static void LoadLevel(int index) { EngineHost.RequestLoadLevel(index); }
+		public static void OpenURL(string url)
+		{
+			OpenedUrls.Add(url);
+			Debug.Log("Application.OpenURL: " + url);
+		}
+		public static void Quit()
+		{
+			EngineHost.Broadcast("OnApplicationQuit");
+			EngineHost.quitRequested = true;
+		}
+	}
+
+	public static class Random
+	{
+		static System.Random _Rnd = new System.Random(0);
+		public static int seed { set { _Rnd = new System.Random(value); } }
+		public static float value { get { return (float)_Rnd.NextDouble(); } }
+		/// <summary>Min inclusive, max exclusive.</summary>
+		public static int Range(int min, int max) { return max <= min ? min : _Rnd.Next(min, max); }
+		/// <summary>Min and max inclusive.</summary>
+		public static float Range(float min, float max) { return min + (float)_Rnd.NextDouble() * (max - min); }
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return true; } }
+		/// <summary>Every line logged, for the host and the tests to read.</summary>
+		public static event Action<string> Logged;
+		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Write("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Write("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception e) { Write("Exception: " + e); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
+		static void Write(string line)
+		{
+			Console.WriteLine(line);
+			if (Logged != null) Logged(line);
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+	}
+
+	public class TextAsset : Object
+	{
+		public string text { get; internal set; }
+		public byte[] bytes { get; internal set; }
+	}
+}

@@ -1,0 +1,130 @@
+// Stand-in for UnityEngine.Transform: hierarchy, local and world position, rotation and scale.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		Vector3 _localPosition, _localScale = Vector3.one;
+		Quaternion _localRotation = Quaternion.identity;
+		Transform _parent;
+		internal readonly List<Transform> _children = new List<Transform>();
+
+		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
+		public Transform root { get { return _parent is null ? this : _parent.root; } }
+		public int childCount { get { return _children.Count; } }
+		public Transform GetChild(int index) { return _children[index]; }
+		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (ReferenceEquals(p, _parent)) return;
+			Vector3 wPos = position, wScale = lossyScale;
+			Quaternion wRot = rotation;
+			bool wasActive = gameObject.activeInHierarchy;
+			if (_parent != null) _parent._children.Remove(this);
+			_parent = p;
+			if (p != null) p._children.Add(this);
+			if (worldPositionStays) {
+				position = wPos;
+				rotation = wRot;
+				localScale = p == null ? wScale : Divide(wScale, p.lossyScale);
+			}
+			if (wasActive != gameObject.activeInHierarchy) EngineHost.ActivationChanged(gameObject, !wasActive);
+		}
+		internal void _parentSet(Transform p)
+		{
+			_parent = p;
+			p._children.Add(this);
+		}
+		internal void DetachFromParent()
+		{
+			if (_parent != null) _parent._children.Remove(this);
+			_parent = null;
+		}
+		public void DetachChildren() { foreach (Transform t in _children.ToArray()) t.parent = null; }
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
+
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/')) {
+				t = t._children.Find(c => c.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string n) { return Find(n); }
+
+		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
+		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
+		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
+		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
+		public Vector3 position
+		{
+			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 InverseTransformPoint(Vector3 p) { return Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? rotation * v : v; }
+		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
+		{
+			Quaternion q = Quaternion.Euler(euler);
+			if (relativeTo == Space.Self) localRotation = localRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
+		public void LookAt(Transform target) { LookAt(target.position); }
+
+		internal Component GetComponentInChildren(Type type)
+		{
+			if (!gameObject.activeInHierarchy) return null;
+			Component c = gameObject.GetComponent(type, false);
+			if (c != null) return c;
+			foreach (Transform t in _children) {
+				c = t.GetComponentInChildren(type);
+				if (c != null) return c;
+			}
+			return gameObject.GetComponent(type, true);
+		}
+		internal Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			var result = new List<Component>();
+			CollectInChildren(type, includeInactive, result);
+			return result.ToArray();
+		}
+		void CollectInChildren(Type type, bool includeInactive, List<Component> result)
+		{
+			if (!includeInactive && !gameObject.activeSelf) return;
+			result.AddRange(gameObject.GetComponents(type));
+			foreach (Transform t in _children) t.CollectInChildren(type, includeInactive, result);
+		}
+
+		static Vector3 Divide(Vector3 a, Vector3 b)
+		{
+			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+		}
+	}
+}

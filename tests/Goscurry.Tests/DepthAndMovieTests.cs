@@ -1,0 +1,83 @@
+using Holoville.GameCore;
+using Holoville.GameCore.Components;
+using Holoville.GameCore.Extensions;
+using UnityEngine;
+using Xunit;
+
+namespace Goscurry.Tests
+{
+	[Collection("Game")]
+	public class DepthAndMovieTests
+	{
+		public DepthAndMovieTests(GameFixture game) { }
+
+		static BoxCollider Panel(string name, float x, float z)
+		{
+			var go = new GameObject(name, typeof(BoxCollider));
+			go.transform.position = new Vector3(x, 0, z);
+			go.GetComponent<BoxCollider>().size = new Vector3(200, 200, 1);
+			return go.GetComponent<BoxCollider>();
+		}
+
+		static void ClickAt(float x, float y)
+		{
+			Input.mousePosition = new Vector3(x, y, 0);
+			Input.PressKey(KeyCode.Mouse0);
+			EngineHost.Frames(2);
+		}
+
+		[Fact]
+		public void AClickFocusesTheNearestColliderOfItsController()
+		{
+			var camGo = new GameObject("GUI Camera", typeof(Camera));
+			camGo.transform.position = new Vector3(0, 0, -100);
+			camGo.GetComponent<Camera>().orthographic = true;
+			camGo.GetComponent<Camera>().orthographicSize = Screen.height * 0.5f;
+			DepthManager.guiCamera = camGo.GetComponent<Camera>();
+			var manager = new GameObject("Core").transform;
+			new GameObject().AddComponent<HostBrain>().InstantiateSystemComponent<DepthManager>(false, manager);
+			BoxCollider front = Panel("Front", -50, 0), back = Panel("Back", 50, 10);
+			var controller = new GameObject("Depth", typeof(DepthController)).GetComponent<DepthController>();
+			controller.managedColliders = new Collider[] { front, back };
+			Assert.Contains(controller, DepthManager.EnabledDepthControllers);
+
+			ClickAt(Screen.width * 0.5f + 120, Screen.height * 0.5f); // Only the back panel is there
+			Assert.Equal(back, controller.focused);
+			Assert.Equal(0, back.transform.position.z);
+			Assert.Equal(1, front.transform.position.z);
+
+			InteractivityManager.interactivityEnabled = false;
+			ClickAt(Screen.width * 0.5f - 120, Screen.height * 0.5f);
+			InteractivityManager.interactivityEnabled = true;
+			Assert.Equal(back, controller.focused);
+
+			ClickAt(Screen.width * 0.5f, Screen.height * 0.5f); // Both overlap: the nearest one wins
+			Assert.Equal(back, controller.focused);
+			ClickAt(Screen.width * 0.5f - 120, Screen.height * 0.5f);
+			Assert.Equal(front, controller.focused);
+
+			controller.gameObject.SetActive(false);
+			Assert.DoesNotContain(controller, DepthManager.EnabledDepthControllers);
+			foreach (Component c in new Component[] { camGo.transform, manager, front, back, controller }) Object.Destroy(c.gameObject);
+			EngineHost.Frame();
+		}
+
+		[Fact]
+		public void AutoplayMoviePlaysTheMovieOfItsRenderer()
+		{
+			var go = new GameObject("Movie", typeof(Renderer));
+			var movie = new MovieTexture();
+			go.renderer.material.mainTexture = movie;
+			AutoplayMovie autoplay = go.AddComponent<AutoplayMovie>();
+			autoplay.loop = true;
+			autoplay.wrapMode = TextureWrapMode.Clamp;
+			EngineHost.Frame();
+			Assert.True(movie.isPlaying);
+			Assert.True(movie.loop);
+			Assert.Equal(TextureWrapMode.Clamp, movie.wrapMode);
+			Object.Destroy(go);
+		}
+
+		class HostBrain : MonoBehaviour, Holoville.GameCore.Interfaces.IBrain { }
+	}
+}
