@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using Goscurry.Host;
+using Holoville.ConnectionLib;
 using Holoville.GameCore;
 using Holoville.HO2DToolkit;
 using UnityEngine;
@@ -14,6 +15,7 @@ for (int i = 0; i < args.Length - 1; ++i) {
 
 GoscurryScenes.Register();
 Game.GameEvent += e => Console.WriteLine("GameEvent: " + e.type);
+ConnectionManager.ConnectionEvent += e => Console.WriteLine("ConnectionEvent: " + e.type + " (connected: " + ConnectionManager.isConnected + ", online version " + ConnectionManager.onlineGameData.version + ")");
 EngineHost.Start(0);
 
 string line;

@@ -1,6 +1,5 @@
 using Holoville.GameCore;
 using Holoville.GameCore.Components;
-using Holoville.GameCore.Extensions;
 using UnityEngine;
 using Xunit;
 
@@ -34,8 +33,6 @@ namespace Goscurry.Tests
 			camGo.GetComponent<Camera>().orthographic = true;
 			camGo.GetComponent<Camera>().orthographicSize = Screen.height * 0.5f;
 			DepthManager.guiCamera = camGo.GetComponent<Camera>();
-			var manager = new GameObject("Core").transform;
-			new GameObject().AddComponent<HostBrain>().InstantiateSystemComponent<DepthManager>(false, manager);
 			BoxCollider front = Panel("Front", -50, 0), back = Panel("Back", 50, 10);
 			var controller = new GameObject("Depth", typeof(DepthController)).GetComponent<DepthController>();
 			controller.managedColliders = new Collider[] { front, back };
@@ -58,7 +55,7 @@ namespace Goscurry.Tests
 
 			controller.gameObject.SetActive(false);
 			Assert.DoesNotContain(controller, DepthManager.EnabledDepthControllers);
-			foreach (Component c in new Component[] { camGo.transform, manager, front, back, controller }) Object.Destroy(c.gameObject);
+			foreach (Component c in new Component[] { camGo.transform, front, back, controller }) Object.Destroy(c.gameObject);
 			EngineHost.Frame();
 		}
 
@@ -77,7 +74,5 @@ namespace Goscurry.Tests
 			Assert.Equal(TextureWrapMode.Clamp, movie.wrapMode);
 			Object.Destroy(go);
 		}
-
-		class HostBrain : MonoBehaviour, Holoville.GameCore.Interfaces.IBrain { }
 	}
 }

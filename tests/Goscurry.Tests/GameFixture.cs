@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Goscurry.Host;
+using Holoville.ConnectionLib;
 using Holoville.GameCore;
+using Scoreoid.StandIn;
 using Holoville.GameCore.Events;
 using UnityEngine;
 using Xunit;
@@ -10,18 +17,50 @@ using Xunit;
 namespace Goscurry.Tests
 {
 	/// <summary>The game started once, as the host starts it: the engine keeps one game per process, as Unity does.</summary>
-	public class GameFixture
+	public class GameFixture : IDisposable
 	{
+		public const string GameId = "goscurry_game_1a2b", ApiKey = "5e1c0d9a2b7f4c68e3a1", SecureKey = "h0l0v1ll";
+		public const string ApiUrl = "https://www.scoreoid.com/api/";
 		public readonly List<GameEventArgs.EType> gameEvents = new List<GameEventArgs.EType>();
+		/// <summary>The Scoreoid stand-in, started with the values the game's key textures hold, and a newer online version.</summary>
+		public readonly ScoreoidServer scoreoid;
 
 		public GameFixture()
 		{
+			scoreoid = new ScoreoidServer(FreePort(), GameId, ApiKey, SecureKey, NewDataFile());
+			scoreoid.data.gameData["version"] = "1.0.051";
+			WWW.UrlMap[ApiUrl] = scoreoid.apiUrl;
 			GoscurryScenes.Register();
 			Game.GameEvent += e => gameEvents.Add(e.type);
 			EngineHost.Start(0);
 			EngineHost.Frames(60);
 			Input.PressKey(KeyCode.Space); // Past the hint of the first load
 			EngineHost.Frames(40);
+			RunUntil(() => ConnectionManager.isReady);
+		}
+
+		public void Dispose() { scoreoid.Dispose(); }
+
+		public static string NewDataFile() { return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"); }
+
+		public static int FreePort()
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		/// <summary>Runs frames until the condition holds (web requests take real time), for at most 10 s.</summary>
+		public static void RunUntil(Func<bool> done)
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < 10000) {
+				EngineHost.Frame();
+				Thread.Sleep(1);
+			}
+			Assert.True(done());
 		}
 	}
 

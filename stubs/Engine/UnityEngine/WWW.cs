@@ -45,7 +45,7 @@ namespace UnityEngine
 				break;
 			}
 			_task = Send(url, content);
-			_task.Wait(TimeSpan.FromMilliseconds(50)); // A local server answers within the frame, so runs repeat
+			_task.Wait(TimeSpan.FromSeconds(2)); // A local server answers within the frame, so runs repeat
 		}
 
 		async Task Send(string target, HttpContent content)

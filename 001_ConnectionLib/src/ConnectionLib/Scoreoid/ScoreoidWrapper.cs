@@ -196,7 +196,7 @@ namespace Holoville.ConnectionLib.Scoreoid
 			if ( usernames != null ) wwwParms.Add( "usernames", usernames );
 			AddPeriodTo( wwwParms, period );
 			StartCoroutine( WWWCoroutine( new ScoreoidResult(period, difficulty), "getBestScores", ConnectionManager.RetriesOnConnectionError, wwwParms, 
-				scoreoidResult => { if ( onComplete == null ) return; StartCoroutine( OnCompleteCoroutine( onComplete, scoreoidResult, ParseResult(scoreoidResult.json) ) ); } ) );
+				scoreoidResult => { if ( onComplete == null ) return; StartCoroutine( OnCompleteCoroutine( onComplete, scoreoidResult, scoreoidResult.responseType == ResponseType.Success ? ParseResult(scoreoidResult.json) : null ) ); } ) );
 		}
 
 		/// <summary>

@@ -5,7 +5,6 @@ using Holoville.HOPoolOperatorV2.Core;
 using Holoville.HOPoolOperatorV2.Core.Extensions;
 using Holoville.HOPoolOperatorV2.CoreEditor;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Holoville.HOPoolOperatorV2
 {
