@@ -28,7 +28,10 @@ namespace Holoville.HOTween
 		public static void Init(bool permanentInstance) { }
 		public static void Init(bool permanentInstance, bool renameInstanceToCountTweens, bool allowOverwriteManager) { }
 
+
 		public static Tweener To(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, false)); }
+		public static void EnableOverwriteManager(bool logWarnings = true) { }
+
 		public static Tweener To(object target, float duration, string propName, object endVal) { return To(target, duration, new TweenParms().Prop(propName, endVal)); }
 		public static Tweener From(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, true)); }
 		public static Tweener From(object target, float duration, string propName, object fromVal) { return From(target, duration, new TweenParms().Prop(propName, fromVal)); }
@@ -74,9 +77,10 @@ namespace Holoville.HOTween
 		}
 
 		/// <summary>The eased position (0 to 1, or past it for elastic and back eases) at the given time.</summary>
-		internal static float Ease(EaseType ease, float t, float d, float amplitude, float period)
+		internal static float Ease(EaseType ease, AnimationCurve curve, float t, float d, float amplitude, float period)
 		{
 			if (d <= 0) return 1;
+			if (curve != null) return curve.Evaluate(Mathf.Clamp01(t / d));
 			float x = Mathf.Clamp01(t / d);
 			const float back = 1.70158f;
 			switch (ease) {
@@ -140,7 +144,7 @@ namespace Holoville.HOTween
 		internal bool autoKill = true, paused;
 		internal LoopType loopType;
 		internal UpdateType updateType;
-		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded;
+		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded, onPlay;
 
 		public T IntId(int p_intId) { intId = p_intId; return (T)this; }
 		public T Id(string p_id) { id = p_id; return (T)this; }
@@ -156,6 +160,7 @@ namespace Holoville.HOTween
 		public T OnComplete(TweenDelegate.TweenCallback f) { onComplete = f; return (T)this; }
 		public T OnStepComplete(TweenDelegate.TweenCallback f) { onStepComplete = f; return (T)this; }
 		public T OnRewinded(TweenDelegate.TweenCallback f) { onRewinded = f; return (T)this; }
+		public T OnPlay(TweenDelegate.TweenCallback f) { onPlay = f; return (T)this; }
 	}
 
 	public class TweenParms : ABSTweenComponentParms<TweenParms>
@@ -163,6 +168,7 @@ namespace Holoville.HOTween
 		internal readonly List<KeyValuePair<string, object>> props = new List<KeyValuePair<string, object>>();
 		internal readonly List<bool> relatives = new List<bool>();
 		internal EaseType ease = EaseType.EaseOutQuad;
+		internal AnimationCurve easeCurve;
 		internal float amplitude, period;
 
 		public TweenParms Prop(string p_propName, object p_endVal) { return Prop(p_propName, p_endVal, false); }
@@ -174,6 +180,7 @@ namespace Holoville.HOTween
 		}
 		public TweenParms NewProp(string p_propName, object p_endVal) { props.Clear(); relatives.Clear(); return Prop(p_propName, p_endVal); }
 		public TweenParms Ease(EaseType p_easeType) { ease = p_easeType; return this; }
-		public TweenParms Ease(EaseType p_easeType, float p_amplitude, float p_period) { ease = p_easeType; amplitude = p_amplitude; period = p_period; return this; }
+		public TweenParms Ease(EaseType p_easeType, float p_amplitude, float p_period = 0) { ease = p_easeType; amplitude = p_amplitude; period = p_period; return this; }
+		public TweenParms Ease(AnimationCurve p_animationCurve) { easeCurve = p_animationCurve; return this; }
 	}
 }

@@ -12,25 +12,34 @@ namespace Holoville.HOTween.Core
 	public class TweenDelegate
 	{
 		public delegate void TweenCallback();
+		public delegate void TweenCallbackWParms(TweenEvent p_callbackData);
+	}
+
+	public class TweenEvent
+	{
+		public readonly object[] parms;
+		public TweenEvent(object[] parms) { this.parms = parms; }
 	}
 }
 
 namespace Holoville.HOTween
 {
+	public enum CallbackType { OnStart, OnUpdate, OnStepComplete, OnComplete, OnRewinded }
+
 	public abstract class ABSTweenComponent
 	{
 		internal float delay, _elapsed, _delayElapsed;
 		internal int loops = 1;
 		internal LoopType loopType;
 		internal bool autoKill, destroyed, _started;
-		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded;
+		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded, onPlay;
 
 		public int intId = -1;
 		public string id = "";
 		public UpdateType updateType { get; internal set; }
-		public bool isPaused { get; protected set; }
-		public bool isComplete { get; protected set; }
-		public bool isReversed { get; protected set; }
+		public bool isPaused { get; internal set; }
+		public bool isComplete { get; internal set; }
+		public bool isReversed { get; internal set; }
 		public abstract float duration { get; }
 		public float fullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
 		public float elapsed { get { return _elapsed; } }
@@ -50,6 +59,7 @@ namespace Holoville.HOTween
 			onComplete = p.onComplete;
 			onStepComplete = p.onStepComplete;
 			onRewinded = p.onRewinded;
+			onPlay = p.onPlay;
 		}
 
 		internal abstract bool HasTarget(object target);
@@ -97,20 +107,39 @@ namespace Holoville.HOTween
 			Apply();
 			if (onUpdate != null) onUpdate();
 			if (duration > 0 && (int)(_elapsed / duration) != prevLoop && onStepComplete != null) onStepComplete();
+			bool wasComplete = isComplete;
 			if (!isReversed && _elapsed >= fullDuration) {
 				isComplete = true;
+				if (wasComplete) return true;
 				if (onComplete != null) onComplete();
 				if (autoKill) Kill();
 			} else if (isReversed && _elapsed <= 0) {
-				isPaused = true;
 				isComplete = false;
+				if (isPaused) return false;
+				isPaused = true;
 				if (onRewinded != null) onRewinded();
 			} else isComplete = false;
 			return isComplete;
 		}
 
+		public void ApplyCallback(CallbackType type, TweenDelegate.TweenCallback callback)
+		{
+			switch (type) {
+				case CallbackType.OnStart: onStart = callback; break;
+				case CallbackType.OnUpdate: onUpdate = callback; break;
+				case CallbackType.OnStepComplete: onStepComplete = callback; break;
+				case CallbackType.OnComplete: onComplete = callback; break;
+				case CallbackType.OnRewinded: onRewinded = callback; break;
+			}
+		}
+		public void ApplyCallback(CallbackType type, TweenDelegate.TweenCallbackWParms callback, params object[] parms)
+		{
+			ApplyCallback(type, callback == null ? null : (TweenDelegate.TweenCallback)(() => callback(new TweenEvent(parms))));
+		}
+
 		public void Play()
 		{
+			if (isPaused && onPlay != null) onPlay();
 			isPaused = false;
 			HOTween.Register(this);
 		}
@@ -166,6 +195,7 @@ namespace Holoville.HOTween
 
 		readonly float _duration;
 		readonly EaseType _ease;
+		readonly AnimationCurve _easeCurve;
 		readonly float _amplitude, _period;
 		readonly bool _isFrom;
 		readonly List<PropTween> _props = new List<PropTween>();
@@ -179,6 +209,7 @@ namespace Holoville.HOTween
 			_duration = duration;
 			_isFrom = isFrom;
 			_ease = p.ease;
+			_easeCurve = p.easeCurve;
 			_amplitude = p.amplitude;
 			_period = p.period;
 			Setup(p);
@@ -222,8 +253,11 @@ namespace Holoville.HOTween
 				Kill();
 				return;
 			}
-			float f = HOTween.Ease(_ease, time, _duration, _amplitude, _period);
-			foreach (PropTween p in _props) Set(p.member, Lerp(p.start, p.end, f));
+			float f = HOTween.Ease(_ease, _easeCurve, time, _duration, _amplitude, _period);
+			foreach (PropTween p in _props) {
+				float pf = p.plugin != null && p.plugin.hasEase ? HOTween.Ease(p.plugin.ease, p.plugin.easeCurve, time, _duration, 0, 0) : f;
+				Set(p.member, Lerp(p.start, p.end, pf));
+			}
 		}
 
 		object Get(MemberInfo m) { return m is PropertyInfo ? ((PropertyInfo)m).GetValue(target, null) : ((FieldInfo)m).GetValue(target); }
@@ -274,7 +308,9 @@ namespace Holoville.HOTween.Plugins.Core
 	public abstract class ABSTweenPlugin
 	{
 		internal object endVal;
-		internal bool isRelative;
+		internal bool isRelative, hasEase;
+		internal EaseType ease;
+		internal AnimationCurve easeCurve;
 		/// <summary>The whole value with only this plugin's part set to the end value.</summary>
 		internal abstract object WithAxis(object current, object end, bool relative);
 	}
@@ -291,6 +327,11 @@ namespace Holoville.HOTween.Plugins
 			endVal = p_endVal;
 			isRelative = p_isRelative;
 		}
+		protected PlugVector3Axis(int axis, float p_endVal, EaseType p_easeType, bool p_isRelative) : this(axis, p_endVal, p_isRelative)
+		{
+			hasEase = true;
+			ease = p_easeType;
+		}
 		internal override object WithAxis(object current, object end, bool relative)
 		{
 			Vector3 v = (Vector3)current;
@@ -298,7 +339,19 @@ namespace Holoville.HOTween.Plugins
 			return v;
 		}
 	}
-	public class PlugVector3X : PlugVector3Axis { public PlugVector3X(float p_endVal, bool p_isRelative = false) : base(0, p_endVal, p_isRelative) { } }
-	public class PlugVector3Y : PlugVector3Axis { public PlugVector3Y(float p_endVal, bool p_isRelative = false) : base(1, p_endVal, p_isRelative) { } }
-	public class PlugVector3Z : PlugVector3Axis { public PlugVector3Z(float p_endVal, bool p_isRelative = false) : base(2, p_endVal, p_isRelative) { } }
+	public class PlugVector3X : PlugVector3Axis
+	{
+		public PlugVector3X(float p_endVal, bool p_isRelative = false) : base(0, p_endVal, p_isRelative) { }
+		public PlugVector3X(float p_endVal, EaseType p_easeType, bool p_isRelative = false) : base(0, p_endVal, p_easeType, p_isRelative) { }
+	}
+	public class PlugVector3Y : PlugVector3Axis
+	{
+		public PlugVector3Y(float p_endVal, bool p_isRelative = false) : base(1, p_endVal, p_isRelative) { }
+		public PlugVector3Y(float p_endVal, EaseType p_easeType, bool p_isRelative = false) : base(1, p_endVal, p_easeType, p_isRelative) { }
+	}
+	public class PlugVector3Z : PlugVector3Axis
+	{
+		public PlugVector3Z(float p_endVal, bool p_isRelative = false) : base(2, p_endVal, p_isRelative) { }
+		public PlugVector3Z(float p_endVal, EaseType p_easeType, bool p_isRelative = false) : base(2, p_endVal, p_easeType, p_isRelative) { }
+	}
 }

@@ -46,6 +46,10 @@ namespace UnityEngine
 		public Renderer renderer { get { return _gameObject.GetComponent<Renderer>(); } }
 		public Collider collider { get { return _gameObject.GetComponent<Collider>(); } }
 		public Camera camera { get { return _gameObject.GetComponent<Camera>(); } }
+		public Light light { get { return _gameObject.GetComponent<Light>(); } }
+		public AudioSource audio { get { return _gameObject.GetComponent<AudioSource>(); } }
+		public Animation animation { get { return _gameObject.GetComponent<Animation>(); } }
+		public ParticleEmitter particleEmitter { get { return _gameObject.GetComponent<ParticleEmitter>(); } }
 	}
 
 	public class Behaviour : Component

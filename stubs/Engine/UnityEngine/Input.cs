@@ -25,6 +25,9 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static float GetAxis(string axisName) { float v; return _Axes.TryGetValue(axisName, out v) ? v : 0; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+		/// <summary>The names of the connected gamepads (set by the host or a test).</summary>
+		public static string[] joystickNames = new string[0];
+		public static string[] GetJoystickNames() { return joystickNames; }
 
 		/// <summary>Presses the key for one frame (down on the next frame, up on the one after).</summary>
 		public static void PressKey(KeyCode key)

@@ -49,6 +49,15 @@ namespace UnityEngine
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity)
+		{
+			for (int i = 0; i < 3; ++i) {
+				float v = currentVelocity[i];
+				current[i] = Mathf.SmoothDamp(current[i], target[i], ref v, smoothTime, maxSpeed);
+				currentVelocity[i] = v;
+			}
+			return current;
+		}
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -222,6 +231,9 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Named by the game (as an alias) and not used.</summary>
+	public struct Matrix4x4 { }
+
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
@@ -253,6 +265,22 @@ namespace UnityEngine
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
+		/// <summary>Moves towards the target like a critically damped spring.</summary>
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = float.PositiveInfinity, float deltaTime = -1)
+		{
+			if (deltaTime < 0) deltaTime = Time.deltaTime;
+			smoothTime = Max(0.0001f, smoothTime);
+			float omega = 2 / smoothTime, x = omega * deltaTime, exp = 1 / (1 + x + 0.48f * x * x + 0.235f * x * x * x);
+			float maxChange = maxSpeed * smoothTime, change = Clamp(current - target, -maxChange, maxChange);
+			float temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * exp;
+			float result = current - change + (change + temp) * exp;
+			if (target - current > 0 == result > target) {
+				result = target;
+				currentVelocity = 0;
+			}
+			return result;
+		}
 		public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-6f * Math.Max(1, Math.Max(Math.Abs(a), Math.Abs(b))); }
 	}
 }

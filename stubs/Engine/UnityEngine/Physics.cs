@@ -57,12 +57,20 @@ namespace UnityEngine
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
+			return SphereCastAll(ray, 0, distance, layerMask);
+		}
+
+		/// <summary>The colliders that a sphere moved along the ray touches (the ray against the bounds grown by the radius).</summary>
+		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
 			var hits = new List<RaycastHit>();
 			foreach (Component c in EngineHost.FindObjects(typeof(Collider))) {
 				var col = (Collider)c;
 				float d;
 				if (!col.enabled || (layerMask & (1 << col.gameObject.layer)) == 0) continue;
-				if (col.bounds.IntersectRay(ray, out d) && d <= distance) hits.Add(new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) });
+				Bounds b = col.bounds;
+				b.size += Vector3.one * (radius * 2);
+				if (b.IntersectRay(ray, out d) && d <= distance) hits.Add(new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) });
 			}
 			return hits.ToArray();
 		}

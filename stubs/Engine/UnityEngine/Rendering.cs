@@ -115,8 +115,31 @@ namespace UnityEngine
 				Vector3 o = t.position + t.right * (nx * orthographicSize * aspect) + t.up * (ny * orthographicSize);
 				return new Ray(o, t.forward);
 			}
-			float tan = Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Ray(t.position, t.forward + t.right * (nx * tan * aspect) + t.up * (ny * tan));
+			return new Ray(t.position, t.forward + t.right * (nx * tanHalfFov * aspect) + t.up * (ny * tanHalfFov));
 		}
+
+		/// <summary>The world point at the given screen point, z units in front of the camera.</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Ray ray = ScreenPointToRay(p);
+			if (orthographic) return ray.origin + ray.direction * p.z;
+			return ray.origin + ray.direction * (p.z / Vector3.Dot(ray.direction, transform.forward));
+		}
+
+		/// <summary>The screen point (pixels, z the distance in front of the camera) of a world point.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 w)
+		{
+			Vector3 d = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+			float halfW = orthographic ? orthographicSize * aspect : d.z * tanHalfFov * aspect, halfH = orthographic ? orthographicSize : d.z * tanHalfFov;
+			return new Vector3((d.x / halfW + 1) * 0.5f * Screen.width, (d.y / halfH + 1) * 0.5f * Screen.height, d.z);
+		}
+
+		float tanHalfFov { get { return Mathf.Sin(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Cos(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+	}
+
+	/// <summary>Combining static meshes only speeds up drawing: nothing to do here.</summary>
+	public static class StaticBatchingUtility
+	{
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
 	}
 }

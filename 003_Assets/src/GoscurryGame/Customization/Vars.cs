@@ -73,7 +73,7 @@ namespace Holoville.GameLib
 		private static void ScreenEventHandler(ScreenEventArgs e)
 		{
 			switch (e.type) {
-			case ScreenEventArgs.EType.FullscreenChanged:
+			case ScreenEventArgs.EType.Changed:
 				if (options.isFullscreen == ScreenManager.isFullscreen) break;
 				options.isFullscreen = ScreenManager.isFullscreen;
 				SaveManager.SaveUserOptions();

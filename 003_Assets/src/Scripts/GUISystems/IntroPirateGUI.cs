@@ -40,9 +40,9 @@ namespace Holoville.GameLib.GUISystems
         {
             switch (e.type)
             {
-                case HOtk2dButtonEventType.onRelease:
+                case HOtk2dButtonEventType.Release:
                     if (e.target == _btContinue) {
-                        if (GameInfo.platformType == PlatformType.Standalone)
+                        if (GameInfo.genericPlatformType == GenericPlatformType.Executable)
                             System.Diagnostics.Process.Start(Vars.options.allowedAbsoluteUrls[0]);
                         else
                             Application.OpenURL(Vars.options.allowedAbsoluteUrls[0]);

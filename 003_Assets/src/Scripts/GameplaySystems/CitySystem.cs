@@ -44,7 +44,7 @@ namespace Holoville.GameLib.GameplaySystems
 
         public static bool canChangeCity {
             get {
-                return Vars.options.gameDifficulty != GameDifficulty.Beginner
+                return Vars.options.gameDifficulty != GameDifficulty.Training
                     && Vars.options.gameDifficulty != GameDifficulty.Freak;
             }
         }

@@ -4,7 +4,6 @@ using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.GameplaySystems.Components;
-using Holoville.GameLib.Managers;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
 using UnityEngine;
@@ -182,7 +181,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
     void AnimateOutBlock(Block block)
     {
       HOTween.HOTween.Kill(block.transform);
-      if (GameplaySystem.playerShip.state != PlayerShipState.Playing) return;
+      if (GameplaySystem.playerShip.state != PlayerShipState.Normal) return;
 
       HOTween.HOTween.To(block.transform, 0.5f,
                          new TweenParms()

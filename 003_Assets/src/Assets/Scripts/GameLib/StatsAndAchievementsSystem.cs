@@ -230,10 +230,10 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 		private void GameEventHandler( GameEventArgs e )
 		{
 			switch ( e.type ) {
-				case GameEventArgs.EType.GameplayStart:
+				case GameEventArgs.EType.LoadLevel:
 					StopAllCoroutines();
 					break;
-				case GameEventArgs.EType.RestartGame:
+				case GameEventArgs.EType.LevelWasLoaded:
 					stats.ResetCurrentStats();
 					break;
 				default:
@@ -306,7 +306,7 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 				case PlayerShipEventArgs.EType.BlockChange:
 					BlockData prevPlayerBlock = GameplaySystem.playerShip.prevBlockData;
 					if ( prevPlayerBlock == null ) break;
-					if ( GameplaySystem.playerShip.state == PlayerShipState.Flying ) IncreaseCurrentFlownDistance( ( int ) _DistanceXBlock );
+					if ( GameplaySystem.playerShip.state == PlayerShipState.Normal ) IncreaseCurrentFlownDistance( ( int ) _DistanceXBlock );
 					if ( prevPlayerBlock.blockType == BlockType.Gap ) GapJumped();
 					else switch ( prevPlayerBlock.prop ) {
 						case PropType.Wall:

@@ -369,7 +369,7 @@ namespace Holoville.GameLib.GameplaySystems
 		private void GameEventHandler(GameEventArgs e)
 		{
 			switch (e.type) {
-			case GameEventArgs.EType.SceneChanged:
+			case GameEventArgs.EType.LevelWasLoaded:
 				if (Vars.gameState != GameState.GameplayLevel) {
 					Reset();
 				}

@@ -16,6 +16,8 @@ using UnityEngine;
 
 namespace Holoville.GameLib.GUISystems.InterfaceSystems
 {
+	using HOTween = Holoville.HOTween.HOTween;
+
 	/// <summary>
 	/// Class that handles the gameplay interface.
 	/// </summary>

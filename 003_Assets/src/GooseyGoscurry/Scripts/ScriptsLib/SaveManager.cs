@@ -219,7 +219,7 @@ namespace Holoville.GameLib
 			ES2.Save(Vars.options.soundOn, _SoundOn, _SaveSettings);
 			ES2.Save(Vars.options.generalVolume, _GeneralVolume, _SaveSettings);
 			ES2.Save(Vars.options.isFullscreen, _Fullscreen, _SaveSettings);
-			if (GameInfo.genericPlatformType != GenericPlatformType.WebGL) { // Don't save resolution on web platform
+			if (GameInfo.genericPlatformType != GenericPlatformType.Webplayer) { // Don't save resolution on web platform
 				ES2.Save(Vars.options.resolution, _Resolution, _SaveSettings);
 			}
 			ES2.Save((int)Vars.options.graphicsQuality, _Quality, _SaveSettings);

@@ -118,7 +118,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
 		{
 			if( InteractivityManager.interactivityEnabled == false ) return;
 			
-			if( e.type == HOtk2dButtonEventType.Up ) {
+			if( e.type == HOtk2dButtonEventType.Release ) {
 				if( e.target == _createFullPlayerButton || e.target == _createLocalPlayerButton ) {
 					// START button: try to log-in
 					// check form

@@ -87,7 +87,7 @@ namespace Holoville.GameLib.GameplaySystems
 			SaveManager.SaveAdditionalOptions();
 
 			prevGameplayState = gameplayState = GameplayState.Startup;
-			prevRunningState = runningState = RunningState.Startup;
+			prevRunningState = runningState = RunningState.None;
 			speedFreakType = SpeedFreakType.None;
 			isPaused = false;
 
@@ -113,7 +113,7 @@ namespace Holoville.GameLib.GameplaySystems
 
 		private void Start()
 		{
-			if (Game.applicationState == ApplicationState.Running) Startup();
+			if (Game.applicationState == ApplicationState.Ready) Startup();
 			else Game.GameEvent += GameEventHandler;
 		}
 
@@ -221,14 +221,14 @@ namespace Holoville.GameLib.GameplaySystems
 				_isPausedForTutorial = doPause;
 				SetGameplayState( doPause ? GameplayState.TutorialMessage : GameplayState.Running );
 				Time.timeScale = doPause ? 0 : Vars.options.defaultTimeScale;
-				DispatchGameplayEvent( new GameplayEventArgs( doPause ? GameplayEventArgs.EType.PauseStart : GameplayEventArgs.EType.PauseEnd ) );
+				DispatchGameplayEvent( new GameplayEventArgs( doPause ? GameplayEventArgs.EType.Pause : GameplayEventArgs.EType.Resume ) );
 			} else {
 				if( doPause && gameplayState != GameplayState.PauseMenu ) _gameplayStateBeforePause = gameplayState;
 				SetGameplayState( doPause ? GameplayState.PauseMenu : _gameplayStateBeforePause );
 				_gameplayPausePanel.Show( doPause );
 				if( !_isPausedForTutorial ) {
 					Time.timeScale = doPause ? 0 : Vars.options.defaultTimeScale;
-					DispatchGameplayEvent( new GameplayEventArgs( doPause ? GameplayEventArgs.EType.PauseStart : GameplayEventArgs.EType.PauseEnd ) );
+					DispatchGameplayEvent( new GameplayEventArgs( doPause ? GameplayEventArgs.EType.Pause : GameplayEventArgs.EType.Resume ) );
 				}
 			}
 		}
@@ -240,7 +240,7 @@ namespace Holoville.GameLib.GameplaySystems
 		private void GameEventHandler( GameEventArgs e )
 		{
 			switch( e.type ) {
-			case GameEventArgs.EType.PlayerGathered:
+			case GameEventArgs.EType.LevelIsReady:
 				Startup();
 				break;
 			}

@@ -67,7 +67,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 	
 		private void ButtonsEventHandler( HOtk2dButtonEvent e )
 		{
-			if( e.type != HOtk2dButtonEventType.Up ) return;
+			if( e.type != HOtk2dButtonEventType.Release ) return;
 			if( e.target == _btClose ) {
 				DispatchMenuCommand(new MenuCommandArgs(MenuCommandArgs.EType.CloseShipSelectionPanel));
 				return;

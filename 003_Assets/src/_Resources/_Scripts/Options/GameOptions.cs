@@ -15,7 +15,7 @@ namespace Holoville.GameLib
     {
         #region DEFAULT VALUES - (NOTE: when updating anything here update also <code>GameOptionsInspector.AddGlobalDefaultsButton()</code>)
         public const string ResourceFilePath = "-GoscurryOptionsData";
-        public LeaderboardType leaderboardType = LeaderboardType.LIVE;
+        public LeaderboardType leaderboardType = LeaderboardType.Final;
         public bool allowCheats = false;
         public bool unlockAllModes = false;
         public bool logTweenOverwriteWarnings = true;

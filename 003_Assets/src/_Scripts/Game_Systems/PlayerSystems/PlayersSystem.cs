@@ -112,9 +112,9 @@ namespace Holoville.GameLib.PlayersSystems
                     );
                     if (onComplete != null) onComplete(false);
                     break;
-                case ResponseType.Failure:
+                case ResponseType.ScoreoidError:
                     switch (scoreoidResult.scoreoidErrorType) {
-                    case ScoreoidErrorType.PlayerNotExists:
+                    case ScoreoidErrorType.PlayerNotFound:
                         CreateOrClaimPlayer_CreateOnline(playerName, password, avatarId, onComplete);
                         break;
                     default:
@@ -157,7 +157,7 @@ namespace Holoville.GameLib.PlayersSystems
                     );
                     if (onComplete != null) onComplete(false);
                     break;
-                case ResponseType.Failure:
+                case ResponseType.ScoreoidError:
                     GUISystems.GUISystem.ShowPopupDialog(
                         "Ooops!\nThat ^2name is already taken^0, " +
                         "and the ^2password to claim it is incorrect!^0\n" +

@@ -98,7 +98,7 @@ namespace Holoville.GameLib.GUISystems
             case PlayersEventArgs.EType.PlayerCreated:
                 PlayersSystem.currPlayer = e.player;
                 // Check if fullscreen is needed
-                if (GameInfo.genericPlatformType == GameCore.Enums.GenericPlatformType.Browser && !ScreenManager.isFullscreen) {
+                if (GameInfo.genericPlatformType == GameCore.Enums.GenericPlatformType.Webplayer && !ScreenManager.isFullscreen) {
                     ShowSecondaryContent(_fullScreenPanel);
                     break;
                 }
@@ -119,7 +119,7 @@ namespace Holoville.GameLib.GUISystems
                         return;
                     }
                     // Check if fullscreen is needed
-                    if (GameInfo.genericPlatformType == GameCore.Enums.GenericPlatformType.Browser && !ScreenManager.isFullscreen) {
+                    if (GameInfo.genericPlatformType == GameCore.Enums.GenericPlatformType.Webplayer && !ScreenManager.isFullscreen) {
                         ShowSecondaryContent(_fullScreenPanel);
                         return;
                     }

@@ -108,7 +108,7 @@ namespace Holoville.GameLib.GUISystems.Components
 		{
 			switch (e.type) {
 			case MusicEventArgs.EType.TrackStart:
-				if (GameplaySystem.gameplayState != GameplayState.SlowedDownToStop &&
+				if (GameplaySystem.gameplayState != GameplayState.GameOver &&
                     GameplaySystem.gameplayState != GameplayState.Startup
 				) {
 					Show(MusicPlayer.currMusicData.clip.name);

@@ -156,7 +156,7 @@ namespace Holoville.GameLib.SoundSystems
         {
             switch (e.type) 
             {
-                case GameEventArgs.EType.Start:
+                case GameEventArgs.EType.LevelIsReady:
                     if ((Vars.gameState != GameState.GameplayLevel) || (Vars.gameState == GameState.GameplayLevel && Vars.prevGameState != GameState.GameplayLevel)) PlayMusic();
                     break;
             }

@@ -124,7 +124,7 @@ namespace Holoville.GameLib.GUISystems.Components
 		private void ButtonEventHandler(HOtk2dButtonEvent e)
 		{
 			switch(e.type) {
-			case HOtk2dButtonEventType.TouchUp:
+			case HOtk2dButtonEventType.Press:
 				_isDragging = true;
 				break;
 			}

@@ -6,6 +6,8 @@ using Holoville.HOTween;
 
 namespace Holoville.GameLib.GameplaySystems.Components
 {
+    using HOTween = Holoville.HOTween.HOTween;
+
     public class BackgroundCamera : ABSDestroyableMonoBehaviour
     {
 

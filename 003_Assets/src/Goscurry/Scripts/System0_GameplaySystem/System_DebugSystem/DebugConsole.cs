@@ -5,7 +5,6 @@ using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.GameplaySystems.Components;
 using Holoville.GameLib.GameplaySystems.WorldSystems;
 using Holoville.GameLib.GUISystems.MenuSystems;
-using Holoville.GameLib.GUISystems.OverlaySystems;
 
 using UnityEngine;
 

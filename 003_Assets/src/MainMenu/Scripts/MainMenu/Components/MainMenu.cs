@@ -9,12 +9,12 @@ using Holoville.GameLib.Events;
 using Holoville.GameLib.PlayersSystems;
 using Holoville.GameLib.GUISystems.MenuSystems.Enums;
 using Holoville.ConnectionLib.Scoreoid;
-using Holoville.ConnectionLib.Enums;
 using Holoville.GameCore.Events;
-using Holoville.GameLib.Sprites.Extensions;
 using Holoville.GameLib.Core.Bases;
 namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 {
+	using HOTween = Holoville.HOTween.HOTween;
+
 	public class MainMenu : ABSDestroyableMonoBehaviour
 	{
 		private const float _HomePanelX = 254;
@@ -240,8 +240,8 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		{
 			InteractivityManager.interactivityEnabled = true;
 
-			if ((_currPanelTrans == _highscoresPanel.transform) && (_highscoresPanel.state != default(HighScorePanelState)))
-				_highscoresPanel.LoadHighscores(TimePeriod.Always, Vars.options.gameDifficulty);
+			if ((_currPanelTrans == _highscoresPanel.transform) && (_highscoresPanel.state != default(HighscoresPanel.State)))
+				_highscoresPanel.LoadHighscores(TimePeriod.Overall, Vars.options.gameDifficulty);
 		}
 		#endregion
 		
@@ -257,7 +257,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		void ScreenEventHandler(ScreenEventArgs e)
 		{
 			switch (e.type) {
-				case ScreenEventArgs.EType.Resolution:
+				case ScreenEventArgs.EType.Changed:
 					ScreenSetup();
 					break;
 			}

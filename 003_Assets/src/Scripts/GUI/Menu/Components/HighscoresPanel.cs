@@ -127,7 +127,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		{
 			if (scoreoidResult.responseType == ResponseType.Success)
 			{
-				LoadHighscores(TimePeriod.Daily, Vars.options.gameDifficulty);
+				LoadHighscores(TimePeriod.Today, Vars.options.gameDifficulty);
 				return;
 			}
 			state = State.Idle;
@@ -166,13 +166,13 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 				case TimePeriod.Overall:
 					_overallButton.ToggleOn(false);
 					break;
-				case TimePeriod.Daily:
+				case TimePeriod.Today:
 					_dailyButton.ToggleOn(false);
 					break;
-				case TimePeriod.Weekly:
+				case TimePeriod.ThisWeek:
 					_weeklyButton.ToggleOn(false);
 					break;
-				case TimePeriod.Monthly:
+				case TimePeriod.ThisMonth:
 					_monthlyButton.ToggleOn(false);
 					break;
 			}
@@ -349,7 +349,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		private void ButtonsEventHandler(HOtk2dButtonEvent e)
 		{
 			GameDifficulty gameDifficulty = (GameDifficulty)((!_difficultyButton0.selected) ? (_difficultyButton1.selected ? 1 : (_difficultyButton2.selected ? 2 : ((!_difficultyButton5.selected) ? 4 : 5))) : 0);
-			TimePeriod period = (_overallButton.selected ? TimePeriod.Overall : ((!_dailyButton.selected) ? ((!_weeklyButton.selected) ? TimePeriod.Monthly : TimePeriod.Weekly) : TimePeriod.Daily));
+			TimePeriod period = (_overallButton.selected ? TimePeriod.Overall : ((!_dailyButton.selected) ? ((!_weeklyButton.selected) ? TimePeriod.ThisMonth : TimePeriod.ThisWeek) : TimePeriod.Today));
 			switch (e.type)
 			{
 				case HOtk2dButtonEventType.Select:
@@ -359,15 +359,15 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 					}
 					else if (e.target == _dailyButton)
 					{
-						LoadHighscores(TimePeriod.Daily, gameDifficulty);
+						LoadHighscores(TimePeriod.Today, gameDifficulty);
 					}
 					else if (e.target == _weeklyButton)
 					{
-						LoadHighscores(TimePeriod.Weekly, gameDifficulty);
+						LoadHighscores(TimePeriod.ThisWeek, gameDifficulty);
 					}
 					else if (e.target == _monthlyButton)
 					{
-						LoadHighscores(TimePeriod.Monthly, gameDifficulty);
+						LoadHighscores(TimePeriod.ThisMonth, gameDifficulty);
 					}
 					else if (e.target == _difficultyButton0)
 					{

@@ -228,7 +228,7 @@ namespace Holoville.GameLib.GUISystems.Components
 		private void ScreenEventHandler(Holoville.GameCore.Events.ScreenEventArgs e)
 		{
 			Holoville.GameCore.Events.ScreenEventArgs.EType type = e.type;
-			if (type == Holoville.GameCore.Events.ScreenEventArgs.EType.SettingsApplied)
+			if (type == Holoville.GameCore.Events.ScreenEventArgs.EType.Changed)
 			{
 				Reset();
 			}

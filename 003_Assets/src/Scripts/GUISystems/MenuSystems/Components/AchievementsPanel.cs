@@ -84,7 +84,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
         {
             switch (e.type)
             {
-                case HOtk2dButtonEventType.onRelease:
+                case HOtk2dButtonEventType.Release:
                     if (e.target == _btNext || e.target == _btPrev)
                     {
                         if (_currFocus == FocusPanel.Score) FocusOn(FocusPanel.Misc);

@@ -14,6 +14,8 @@ using UnityEngine;
 
 namespace Holoville.GameLib.GameplaySystems.Components
 {
+    using HOTween = Holoville.HOTween.HOTween;
+
     /// <summary>
     /// The actual player.
     /// Every display change to the ship is handled within this class or its components.
@@ -154,7 +156,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
         #region Unity/Foundation
         void Awake()
         {
-            state = prevState = PlayerShipState.Active;
+            state = prevState = PlayerShipState.Normal;
             deathReason = PlayerShipDeathReason.None;
             speed = _normalSpeed = Vars.options.overridePlayerShipSpeed ? Vars.options.debugPlayerShipSpeed : MinSpeed;
             _nextSpeedIncreaseDistance = _nextSpeedIncreaseDistanceStep = Vars.options.increaseSpeedEvery;
@@ -210,7 +212,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
 
         void Update()
         {
-            if (GameplaySystem.gameplayState != GameplayState.Running || state != PlayerShipState.Active) return;
+            if (GameplaySystem.gameplayState != GameplayState.Running || state != PlayerShipState.Normal) return;
 
             // Update speed
             if (GameplaySystem.runningState == RunningState.Normal)
@@ -295,7 +297,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             }
 
             // If spice mode && not jumping && player is not on a road block, spice explodes
-            if (currentBlock && currentBlock.data.blockType == BlockType.Spice && !isJumping && !Vars.options.ignoreHazards) {
+            if (currentBlock != null && currentBlock.data.blockType == BlockType.Gap && !isJumping && !Vars.options.ignoreHazards) {
                 deathReason = PlayerShipDeathReason.FellThroughGap;
                 StartFalling();
             }
@@ -456,14 +458,14 @@ namespace Holoville.GameLib.GameplaySystems.Components
 
             if (GameplaySystem.runningState == RunningState.SpeedFreak)
                 StartCoroutine(IncreaseSpeed_Coroutine());
-            else if (state == PlayerShipState.Active)
+            else if (state == PlayerShipState.Normal)
                 IncreaseSpeed_Apply();
         }
         // Waits until the player is out of Speed Freak mode to increase its speed
         IEnumerator IncreaseSpeed_Coroutine()
         {
             while (GameplaySystem.runningState == RunningState.SpeedFreak) yield return 0;
-            if (state == PlayerShipState.Active)
+            if (state == PlayerShipState.Normal)
                 IncreaseSpeed_Apply();
             yield return null;
         }
@@ -545,7 +547,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             do {
                 yield return 0;
                 float elapsed = Time.realtimeSinceStartup - startTime;
-                if (isJumping || isEvading || elapsed > 1.5f || state != PlayerShipState.Active)
+                if (isJumping || isEvading || elapsed > 1.5f || state != PlayerShipState.Normal)
                 {
                     _isCheckingRuleBreakingAvoidance = false;
                     yield break;
@@ -695,7 +697,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                     return x.data.id <= y.data.id ? (x.data.id >= y.data.id ? 0 : -1) : 1;
                 });
                 if (foundBlock != null && foundBlockNext != null)
-                    return foundBlock.data.blockType == BlockType.Spice ? foundBlockNext : foundBlock;
+                    return foundBlock.data.blockType == BlockType.Gap ? foundBlockNext : foundBlock;
                 return blocks[0];
             }
         }

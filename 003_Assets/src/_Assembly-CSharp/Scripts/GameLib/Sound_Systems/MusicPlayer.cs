@@ -1,5 +1,6 @@
 using Holoville.GameCore;
 using Holoville.GameCore.Events;
+using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.GameplaySystems.Components;
@@ -9,6 +10,8 @@ using Debug=Holoville.HOTools.Debug;
 
 namespace Holoville.GameLib.SoundSystems.Components
 {
+	using HOTween = Holoville.HOTween.HOTween;
+
 	/// <summary>
 	/// Manages the <see cref="AudioSource"/> that plays music
 	/// and dispatches <see cref="MusicEvent">MusicEvents</see>
@@ -146,7 +149,7 @@ namespace Holoville.GameLib.SoundSystems.Components
 		
 		private void GameEvent(GameEventArgs e) {
 			switch (e.type) {
-				case GameEventArgs.EType.RestartWithoutMenuAfterCompetitionSession:
+				case GameEventArgs.EType.LevelWasLoaded:
 					src.pitch = 1;
 					_gameplayPauseTween.Rewind();
 					_boostFilter.enabled = false;

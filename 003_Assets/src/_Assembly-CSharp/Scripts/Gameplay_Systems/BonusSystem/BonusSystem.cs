@@ -6,7 +6,6 @@ using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GameplaySystems.Components;
 using Holoville.GameLib.GameplaySystems.WorldSystems;
-using Holoville.GameLib.Settings;
 using Holoville.HOPoolOperatorV2;
 using UnityEngine;
 using Debug=Holoville.HOTools.Debug;
@@ -109,7 +108,7 @@ namespace Holoville.GameLib.GameplaySystems
 			// Screen position
 			Vector3 wPos = CamerasSystem.backgroundCam.cam.ScreenToWorldPoint(new Vector3(ScreenManager.screenCenterX, ScreenManager.screenCenterY, CamerasSystem.backgroundCam.trans.position.y - GameplaySystem.playerShip.trans.position.y + 1));
 			Vector3 rot = new Vector3(90f, 0, 0);
-			if (Vars.options.gameDifficulty == GameDifficulty.Hard || Vars.options.gameDifficulty == GameDifficulty.Sissy || GameplaySystem.runningState == RunningState.SpeedFreak && GameplaySystem.playerShip.currentBlock.data.speedFreakType == SpeedFreakType.StraightWithProps) {
+			if (Vars.options.gameDifficulty == GameDifficulty.Hard || Vars.options.gameDifficulty == GameDifficulty.Training || GameplaySystem.runningState == RunningState.SpeedFreak && GameplaySystem.playerShip.currentBlock.data.speedFreakType == SpeedFreakType.StraightWithProps) {
 				switch (GameplaySystem.playerShip.direction) {
 					case Direction.Left: rot.y = -90; break;
 	                case Direction.Right: rot.y = 90; break;

@@ -1,5 +1,5 @@
 using System;
-using Holoville.GameCore.Extensions.HO2DToolkit;
+using Holoville.GameCore.Extensions;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Enums;
 using Holoville.HO2DToolkit;
@@ -8,6 +8,8 @@ using UnityEngine;
 
 namespace Holoville.GameLib.GUISystems.Components
 {
+    using HOTween = Holoville.HOTween.HOTween;
+
     /// <summary>
     /// Input text (to allow for a system that works with iOS and which doesn't need the keyboard to pop out in vain).
     /// </summary>
@@ -138,7 +140,7 @@ namespace Holoville.GameLib.GUISystems.Components
                 if (doFocus) _cursorTween.Play();
                 else _cursorTween.Pause();
             }
-            DispatchTextInputEvent(new TextInputEventArgs(doFocus ? TextInputEventArgs.EType.FocusStart : TextInputEventArgs.EType.FocusStop, this));
+            DispatchTextInputEvent(new TextInputEventArgs(doFocus ? TextInputEventArgs.EType.Focus : TextInputEventArgs.EType.Unfocus, this));
         }
 
         /// <summary>
@@ -201,7 +203,7 @@ namespace Holoville.GameLib.GUISystems.Components
         private void ButtonEventHandler(HOtk2dButtonEvent e)
         {
             switch (e.type) {
-            case HOtk2dButtonEventType.PressUp:
+            case HOtk2dButtonEventType.Release:
                 Focus(true);
                 break;
             }

@@ -42,7 +42,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems
         private void GameEventHandler(GameEventArgs e)
         {
             switch (e.type) {
-            case GameEventArgs.EType.GameStarted:
+            case GameEventArgs.EType.LevelWasLoaded:
                 HOMenuControlSystem.DeactivateAll();
                 break;
             }

@@ -7,7 +7,6 @@ namespace Holoville.GameLib.GUISystems.Components {
 	using Holoville.HOTween;
 	using Holoville.HOTween.Core;
 	using Holoville.HO2DToolkit;
-	using Holoville.HO2DToolkit.MenuItems;
 	using UnityEngine;
 	
 	
@@ -198,7 +197,7 @@ namespace Holoville.GameLib.GUISystems.Components {
 				return;
 
 			switch( e.type ) {
-			case ScreenEventArgs.EType.ResolutionChange:
+			case ScreenEventArgs.EType.Changed:
 				SetSizeAndPosition();
 				break;
 			}

@@ -2,7 +2,6 @@ using Holoville.GameCore.Interfaces;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
-using Holoville.GameLib.Extensions;
 using Holoville.GameLib.GameplaySystems.Components;
 using Holoville.GameLib.GameplaySystems.TutorialSystems;
 using Holoville.GameLib.GameplaySystems.WorldSystems;

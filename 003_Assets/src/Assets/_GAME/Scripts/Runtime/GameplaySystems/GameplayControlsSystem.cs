@@ -1,6 +1,5 @@
 using Holoville.GameCore;
 using Holoville.GameCore.Interfaces;
-using Holoville.GameLib.Components;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
@@ -24,7 +23,7 @@ namespace Holoville.GameLib.GameplaySystems
             if (!InteractivityManager.interactivityEnabled
                 || GameplaySystem.isTutorialMode
                 || GameplaySystem.gameplayState != GameplayState.Running
-                || GameplaySystem.playerShip.state != PlayerShip.State.Active) return;
+                || GameplaySystem.playerShip.state != PlayerShipState.Normal) return;
 
             if (InputManager.IsTurnCCW()) GameplaySystem.playerShip.Turn(false);
             else if (InputManager.IsTurnCW()) GameplaySystem.playerShip.Turn(true);

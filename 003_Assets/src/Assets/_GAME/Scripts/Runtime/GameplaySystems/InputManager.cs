@@ -297,7 +297,7 @@ namespace Holoville.GameLib
         private void GameEventHandler(GameEventArgs e)
         {
             switch (e.type) {
-            case GameEventArgs.EType.GamePreInited:
+            case GameEventArgs.EType.LoadLevel:
                 Reset();
                 break;
             }

@@ -33,7 +33,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
 
                 switch (type) {
                 case PropType.Divider: case PropType.Wall:
-                    GameplaySystem.playerShip.PropHit(this);
+                    GameplaySystem.playerShip.PropHit(this, false);
                     break;
                 case PropType.AltDivider: case PropType.AltWall:
                     blockData.propSmashed = true;

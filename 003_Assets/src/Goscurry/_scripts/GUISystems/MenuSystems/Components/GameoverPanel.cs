@@ -245,7 +245,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
         {
             switch (e.type) 
             {
-                case ScreenEventArgs.EType.OrientationChanged:
+                case ScreenEventArgs.EType.Changed:
                     ScreenSetup();
                     break;
             }

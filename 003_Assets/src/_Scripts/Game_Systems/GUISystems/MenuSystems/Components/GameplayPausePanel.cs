@@ -5,10 +5,13 @@ using Holoville.GameLib.Events;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.HO2DToolkit;
 using Holoville.HOTween;
+using Holoville.HOTween.Plugins;
 using UnityEngine;
 
 namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 {
+    using HOTween = Holoville.HOTween.HOTween;
+
     /// <summary>
     /// Gameplay pause menu.
     /// </summary>
@@ -109,7 +112,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
                 _showTween.PlayBackwards();
             }
             GameplaySystem.DispatchGameplayEvent(new GameplayEventArgs(
-                doShow ? GameplayEventArgs.EType.InGameMenuShowing : GameplayEventArgs.EType.InGameMenuClosing
+                doShow ? GameplayEventArgs.EType.OpenPauseMenu : GameplayEventArgs.EType.ClosePauseMenu
             ));
         }
 
@@ -194,7 +197,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
         private void ScreenEventHandler(ScreenEventArgs e)
         {
             switch (e.type) {
-            case ScreenEventArgs.EType.ScreenResized:
+            case ScreenEventArgs.EType.Changed:
                 ScreenSetup();
                 HOMenuControlSystem.Activate(transform, "BT Apply", true);
                 break;

@@ -10,7 +10,6 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components {
 	using Holoville.HOTween;
 	using Holoville.HOTween.Core;
 	using Holoville.HO2DToolkit;
-	using Holoville.HO2DToolkit.MenuItems;
 	using UnityEngine;
 	
 	

@@ -46,7 +46,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                 .Prop("localPosition", new PlugVector3Y(-120, true))
                 .Ease(EaseType.EaseOutCubic)
             ));
-            _tween.Goto(0f);
+            _tween.GoTo(0f);
             gameObject.SetActive(false);
 
             switch (_textType) {

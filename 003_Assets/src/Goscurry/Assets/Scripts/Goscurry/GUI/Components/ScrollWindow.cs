@@ -107,7 +107,7 @@ namespace Holoville.GameLib.GUISystems.Components
 		void ButtonsEventHandler(HOtk2dButtonEvent e)
 		{
 			switch (e.type) {
-				case HOtk2dButtonEventType.PressUp:
+				case HOtk2dButtonEventType.Release:
 					if (e.target == _btScrollUp) ScrollUp();
 					else if (e.target == _btScrollDown) ScrollDown();
 					break;

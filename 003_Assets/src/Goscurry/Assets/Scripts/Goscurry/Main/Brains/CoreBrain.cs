@@ -65,7 +65,7 @@ namespace Holoville.GameLib.Brains
 			this.InstantiateSystemComponent<InputManager>(true, t);
 			this.InstantiateSystemComponent<UpdateSystem>(false, t);
 			// Fullscreen mode if browser
-			if (GameInfo.genericPlatformType == GenericPlatformType.Browser) {
+			if (GameInfo.genericPlatformType == GenericPlatformType.Webplayer) {
 				if (Vars.options.isFullscreen) {
 					if (ScreenManager.IsValidResolution(Vars.options.resolution[0], Vars.options.resolution[1])) ScreenManager.GoFullscreen(Vars.options.resolution[0], Vars.options.resolution[1]);
 					else ScreenManager.GoFullscreen(800, 600);
@@ -113,7 +113,7 @@ namespace Holoville.GameLib.Brains
 		void GameEventHandler(GameEventArgs e)
 		{
 			switch (e.type) {
-				case GameEventArgs.EType.ReloadWholeGame:
+				case GameEventArgs.EType.LevelWasLoaded:
 					Vars.gameState = LevelId.LevelIdToGameState(-1);
 					Time.timeScale = Vars.gameState == GameState.GameplayLevel ? Vars.options.defaultTimeScale : 1;
 					break;

@@ -1,8 +1,6 @@
 using Holoville.GameCore.Events;
 using Holoville.GameCore.Interfaces;
 using Holoville.GameLib.Core.Bases;
-using Holoville.GameLib.Entities;
-using Holoville.GameLib.Utils;
 using Holoville.HO2DToolkit;
 using System;
 

@@ -11,6 +11,8 @@ using UnityEngine;
 
 namespace Holoville.GameLib.GameplaySystems.Components
 {
+    using HOTween = Holoville.HOTween.HOTween;
+
     [RequireComponent(typeof(Camera))]
     public class GameplayCamera : ABSDestroyableMonoBehaviour
     {

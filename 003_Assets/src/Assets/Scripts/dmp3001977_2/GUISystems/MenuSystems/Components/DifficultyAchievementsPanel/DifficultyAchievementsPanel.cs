@@ -1,5 +1,4 @@
 using Holoville.GameCore.Extensions;
-using Holoville.GameCore.Managers;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GUISystems.Components;

@@ -4,7 +4,6 @@ using Holoville.ConnectionLib;
 using Holoville.ConnectionLib.Scoreoid;
 using Holoville.GameCore;
 using Holoville.GameCore.Extensions;
-using Holoville.GameCore.Managers;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
@@ -186,7 +185,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 			if ( !InteractivityManager.interactivityEnabled ) return;
 
 			switch ( e.type ) {
-			case HOtk2dButtonEventType.Activated:
+			case HOtk2dButtonEventType.Release:
 				if ( e.target == _btOpenAddFriendsPanel ) {
 					ChangeState(State.AddFriend);
 				} else if ( e.target == _btCloseAddFriendsPanel ) {

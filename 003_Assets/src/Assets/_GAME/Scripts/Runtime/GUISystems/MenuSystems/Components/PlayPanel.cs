@@ -1,7 +1,6 @@
 using Holoville.GameCore;
 using Holoville.GameCore.Events;
 using Holoville.GameCore.Extensions;
-using Holoville.GameLib.Components;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
@@ -146,7 +145,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
         private void ScreenEventHandler(ScreenEventArgs e)
         {
             switch (e.type) {
-            case ScreenEventArgs.EType.ScreenWillChange:
+            case ScreenEventArgs.EType.Changed:
                 Reset(true);
                 break;
             }
@@ -174,7 +173,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
         private void ButtonHandler(HOtk2dButtonEvent e)
         {
             switch (e.type) {
-            case HOtk2dButtonEventType.Pressed:
+            case HOtk2dButtonEventType.Press:
                 // Difficulty
                 int buttonIndex = System.Array.IndexOf(_difficultyButtons, e.target);
                 if (buttonIndex != -1) {

@@ -83,7 +83,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
         {
             if (InteractivityManager.interactivityEnabled == false) return;
             switch (e.type) {
-                case HOtk2dButtonEventType.Released:
+                case HOtk2dButtonEventType.Release:
                     if (e.target == _btDelete) {
                         DispatchFriendsCommand(new FriendsCommandArgs(FriendsCommandArgs.EType.DeleteFriend, _friendName));
                     }

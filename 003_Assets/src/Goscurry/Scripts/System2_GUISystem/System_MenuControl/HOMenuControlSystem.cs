@@ -1,9 +1,7 @@
 using Holoville.GameCore;
 using Holoville.GameCore.Events;
 using Holoville.HO2DToolkit;
-using Holoville.HO2DToolkit.Components;
 using Holoville.GameCore.Extensions;
-using Holoville.GameCore.Interfaces;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using System;
@@ -11,13 +9,17 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Holoville.GameLib.GUISystems.MenuSystems {
+namespace Holoville.GameLib.GUISystems {
+	using HOTween = Holoville.HOTween.HOTween;
+
 	
 /// <summary>
-/// Handles menu navigation by pad or keyboard.
+/// Handles menu navigation by pad or keyboard: focus moves over a panel's buttons (in rows by Y and columns by X)
+/// and Enter presses the focused one. Commands come from <see cref="MenuSystems.MenuControlSystem"/>.
 /// </summary>
-public class MenuControlSystemBKP:MonoBehaviour,ISystem {
+public class HOMenuControlSystem:MonoBehaviour {
 	public const string IgnoreKeyNavButton = "ignKeyNav";
+	const float _SliderStep = 0.1f;
 
 	static int CompareButtonsByY(HOtk2dButton a, HOtk2dButton b)
 	{
@@ -31,11 +33,13 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 		else if ( a.trans.position.x < b.trans.position.x ) return -1;
 		else return 0;
 	}
-	[SerializeField] private GameObject _focusEvidenceGO = null;
+	static GameObject _focusEvidenceGO;
+	static bool _pulseFocusEvidence, _wrapNavigation, _controlSliders;
+	static float _focusEvidencePadding;
 
 	Material _focusEvidenceMaterial;
 	static bool _active;
-	static MenuControlSystemBKP _instance;
+	static HOMenuControlSystem _instance;
 	static Component _currFocusedPanel;
 	static HOtk2dButton _currFocusedButton;
 	static List<List<HOtk2dButton>> _buttonRows = new List<List<HOtk2dButton>>();
@@ -44,22 +48,37 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 	static Transform _trans;
 	public static int rowFocusId{get;private set;}
 	public static int columnFocusId{get;private set;}
+	public static bool active { get { return _active; } }
 	
 		
 	
 	
 		
 	/*	----------------------------------------------------------------------------------------------------------
-		 *		ISYSTEM IMPLEMENTATION
+		 *		SETUP
 		 *		----------------------------------------------------------------------------------------------------------
 		 */
-	#region isystem_implementation
+	#region setup
 		
 	/// <summary>
-	/// Initializes the system.
+	/// Sets up the system (once).
 	/// </summary>
-	public void Init()
+	/// <param name='focusEvidence'>Sliced sprite that frames the focused button.</param>
+	/// <param name='pulseFocusEvidence'>If TRUE the frame pulses while a button is focused.</param>
+	/// <param name='focusEvidencePadding'>Space between the frame and the focused button, on each side.</param>
+	/// <param name='wrapNavigation'>If TRUE moving past the last row or column goes to the first one, and vice versa.</param>
+	/// <param name='controlSliders'>If TRUE left/right change a focused slider instead of moving the focus.</param>
+	public static void Setup(IHOtk2dSlicedSprite focusEvidence, bool pulseFocusEvidence, float focusEvidencePadding, bool wrapNavigation, bool controlSliders)
 	{
+		if ( _instance != null ) return;
+		_focusEvidenceGO = focusEvidence.gameObject;
+		_pulseFocusEvidence = pulseFocusEvidence;
+		_focusEvidencePadding = focusEvidencePadding;
+		_wrapNavigation = wrapNavigation;
+		_controlSliders = controlSliders;
+		GameObject go = new GameObject("- HOMenuControlSystem");
+		DontDestroyOnLoad(go);
+		go.AddComponent<HOMenuControlSystem>();
 	}
 	
 	#endregion
@@ -102,39 +121,69 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 		Game.GameEvent += GameEventHandler;
 	}
 
-	void Update()
+	/// <summary>
+	/// Presses the focused button.
+	/// </summary>
+	public static void Enter()
+	{
+		if ( _active && _currFocusedButton != null ) Press(_currFocusedButton);
+	}
+	/// <summary>
+	/// Moves the focus to the row below.
+	/// </summary>
+	public static void Down()
 	{
 		if ( !_active ) return;
-		
-		// Commands
-		if ( InputManager.IsEnter() ) {
-			if ( _currFocusedButton != null ) {
-				Press(_currFocusedButton);
-				return;
-			}
-		} else if ( InputManager.IsMenuNavDown() ) {
-			rowFocusId += 1;
-			if ( rowFocusId > _buttonRows.Count - 1 ) rowFocusId = _buttonRows.Count - 1;
-			columnFocusId = _buttonRows[rowFocusId].Count - 1;
-			Focus(_buttonRows[rowFocusId][columnFocusId]);
-			return;
-		} else if ( InputManager.IsMenuNavUp() ) {
-			rowFocusId -= 1;
-			if ( rowFocusId < 0 ) rowFocusId = 0;
-			columnFocusId = _buttonRows[rowFocusId].Count - 1;
-			Focus(_buttonRows[rowFocusId][columnFocusId]);
-			return;
-		} else if ( InputManager.IsMenuNavLeft() ) {
-			columnFocusId -= 1;
-			if ( columnFocusId < 0 ) columnFocusId = 0;
-			Focus(_buttonRows[rowFocusId][columnFocusId]);
-			return;
-		} else if ( InputManager.IsMenuNavRight() ) {
-			columnFocusId += 1;
-			if ( columnFocusId > _buttonRows[rowFocusId].Count - 1 ) columnFocusId = _buttonRows[rowFocusId].Count - 1;
-			Focus(_buttonRows[rowFocusId][columnFocusId]);
+		rowFocusId += 1;
+		if ( rowFocusId > _buttonRows.Count - 1 ) rowFocusId = _wrapNavigation ? 0 : _buttonRows.Count - 1;
+		columnFocusId = _buttonRows[rowFocusId].Count - 1;
+		Focus(_buttonRows[rowFocusId][columnFocusId]);
+	}
+	/// <summary>
+	/// Moves the focus to the row above.
+	/// </summary>
+	public static void Up()
+	{
+		if ( !_active ) return;
+		rowFocusId -= 1;
+		if ( rowFocusId < 0 ) rowFocusId = _wrapNavigation ? _buttonRows.Count - 1 : 0;
+		columnFocusId = _buttonRows[rowFocusId].Count - 1;
+		Focus(_buttonRows[rowFocusId][columnFocusId]);
+	}
+	/// <summary>
+	/// Moves the focus to the previous column (or decreases a focused slider).
+	/// </summary>
+	public static void Left()
+	{
+		if ( !_active ) return;
+		IHOtk2dHorizontalSlider slider = FocusedSlider();
+		if ( slider != null ) {
+			slider.DecreaseBy(_SliderStep);
 			return;
 		}
+		columnFocusId -= 1;
+		if ( columnFocusId < 0 ) columnFocusId = _wrapNavigation ? _buttonRows[rowFocusId].Count - 1 : 0;
+		Focus(_buttonRows[rowFocusId][columnFocusId]);
+	}
+	/// <summary>
+	/// Moves the focus to the next column (or increases a focused slider).
+	/// </summary>
+	public static void Right()
+	{
+		if ( !_active ) return;
+		IHOtk2dHorizontalSlider slider = FocusedSlider();
+		if ( slider != null ) {
+			slider.IncreaseBy(_SliderStep);
+			return;
+		}
+		columnFocusId += 1;
+		if ( columnFocusId > _buttonRows[rowFocusId].Count - 1 ) columnFocusId = _wrapNavigation ? 0 : _buttonRows[rowFocusId].Count - 1;
+		Focus(_buttonRows[rowFocusId][columnFocusId]);
+	}
+	static IHOtk2dHorizontalSlider FocusedSlider()
+	{
+		if ( !_controlSliders || _currFocusedButton == null ) return null;
+		return _currFocusedButton.GetComponent(typeof(IHOtk2dHorizontalSlider)) as IHOtk2dHorizontalSlider;
 	}
 	
 	/// <summary>
@@ -144,28 +193,24 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 	/// <param name='panelToFocus'>
 	/// Panel whose buttons to search and on which to start focusing operations.
 	/// </param>
-	/// <param name='startRowId'>
-	/// Starting row for keyboard navigation.
-	/// </param>
-	/// <param name='startColumnId'>
-	/// Starting column for keyboard navigation.
+	/// <param name='startButtonName'>
+	/// Name of the button's GameObject to focus first (if NULL or not found the last one of the first row).
 	/// </param>
 	/// <param name='forceRefresh'>
 	/// Force a new search of all buttons in the panel,
 	/// even if  the panel was already focused.
 	/// </param>
-	public static void Activate(Component panelToFocus, int startRowId=0, int startColumnId=-1, bool forceRefresh=false)
+	public static void Activate(Transform panelToFocus, string startButtonName=null, bool forceRefresh=false)
 	{
 		_instance.StopAllCoroutines();
-		_instance.StartCoroutine(_instance.ActivateCoroutine(panelToFocus, startRowId, startColumnId, forceRefresh));
+		_instance.StartCoroutine(_instance.ActivateCoroutine(panelToFocus, startButtonName, forceRefresh));
 	}
 	/// <summary>
 	/// Deactivates key/pad navigation.
 	/// </summary>
-	public static void Deactivate(List<List<HOtk2dButton>> buttonRows=null)
+	public static void DeactivateAll()
 	{
 		_instance.StopAllCoroutines();
-		if ( buttonRows != null && buttonRows != _buttonRows ) return;
 		
 		// Deactivate
 		if ( _currFocusedButton != null ) Unfocus(_currFocusedButton);
@@ -192,14 +237,14 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 			IHOtk2dSprite s = button.GetComponent(typeof(IHOtk2dSprite)) as IHOtk2dSprite;
 			isVFlipped = s.scale.x == -1;
 			Bounds bounds = s.GetBounds();
-			if ( isVFlipped ) _focusEvidenceSprite.dimensions = new Vector2(-bounds.size.x + 10, bounds.size.y + 10);
-			else _focusEvidenceSprite.dimensions = new Vector2(bounds.size.x + 10, bounds.size.y + 10);
-		} else _focusEvidenceSprite.dimensions = new Vector2(bgSs.dimensions.x + 10, bgSs.dimensions.y + 10);
+			if ( isVFlipped ) _focusEvidenceSprite.dimensions = new Vector2(-bounds.size.x + _focusEvidencePadding * 2, bounds.size.y + _focusEvidencePadding * 2);
+			else _focusEvidenceSprite.dimensions = new Vector2(bounds.size.x + _focusEvidencePadding * 2, bounds.size.y + _focusEvidencePadding * 2);
+		} else _focusEvidenceSprite.dimensions = new Vector2(bgSs.dimensions.x + _focusEvidencePadding * 2, bgSs.dimensions.y + _focusEvidencePadding * 2);
 
 		Transform t = _focusEvidenceSprite.transform;
 		t.position = button.trans.position;
 		_focusEvidenceSprite.gameObject.SetActive(true);
-		_focusEvidenceTween.Restart();
+		if ( _pulseFocusEvidence ) _focusEvidenceTween.Restart();
 	}
 	/// <summary>
 	/// UnFocus the given button.
@@ -218,7 +263,7 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 		button.SimulatePress();
 	}
 
-	IEnumerator ActivateCoroutine(Component panelToFocus, int startRowId=0, int startColumnId=-1, bool forceRefresh=false)
+	IEnumerator ActivateCoroutine(Transform panelToFocus, string startButtonName=null, bool forceRefresh=false)
 	{
 		// First unfocus currently selected button
 		if ( _currFocusedButton != null ) {
@@ -246,14 +291,20 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 				prevButton = b;
 			}
 			foreach ( List<HOtk2dButton> l in _buttonRows ) l.Sort(CompareButtonsByX);
-			
-			rowFocusId = startRowId;
-			if ( rowFocusId > _buttonRows.Count - 1 ) rowFocusId = _buttonRows.Count - 1;
-			columnFocusId = startColumnId < 0 ? _buttonRows[rowFocusId].Count - 1 : startColumnId;
-			if ( columnFocusId > _buttonRows[rowFocusId].Count - 1 ) columnFocusId = _buttonRows[rowFocusId].Count - 1;
+		}
+		if ( _buttonRows.Count > 0 ) {
+			rowFocusId = 0;
+			columnFocusId = _buttonRows[0].Count - 1;
+			for ( int r = 0; r < _buttonRows.Count; ++r ) {
+				int c = _buttonRows[r].FindIndex(b => b.name == startButtonName);
+				if ( c == -1 ) continue;
+				rowFocusId = r;
+				columnFocusId = c;
+				break;
+			}
 		}
 
-		_active = _buttonRows != null;
+		_active = _buttonRows.Count > 0;
 		
 		// Focus first button
 		if ( _active ) Focus(_buttonRows[rowFocusId][columnFocusId]);
@@ -263,7 +314,7 @@ public class MenuControlSystemBKP:MonoBehaviour,ISystem {
 	{
 		switch ( e.type ) {
 		case GameEventArgs.EType.LevelWasLoaded:
-			Deactivate();
+			DeactivateAll();
 			break;
 		}
 	}

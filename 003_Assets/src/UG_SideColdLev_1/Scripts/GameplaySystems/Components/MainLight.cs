@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Holoville.GameLib.GameplaySystems.Components
+{
+    public class MainLight : MonoBehaviour
+    {
+    }
+}
