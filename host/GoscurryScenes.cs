@@ -1,11 +1,12 @@
 // The host's scene and prefab lists: what Unity's scenes and prefabs hold, as far as the code needs it.
 // Serialized fields left null here get blank placeholders from the engine stand-in.
-using Holoville.ConnectionLib;
+using System.Reflection;
 using Holoville.GameCore;
 using Holoville.GameCore.Components;
-using Holoville.GameCore.Events;
-using Holoville.GameCore.Extensions;
-using Holoville.GameCore.Interfaces;
+using Holoville.GameLib.Brains;
+using Holoville.GameLib.GUISystems;
+using Holoville.GameLib.GUISystems.MenuSystems;
+using Holoville.GameLib.SoundSystems;
 using Holoville.HO2DToolkit;
 using Holoville.HOPoolOperatorV2;
 using Holoville.HOPoolOperatorV2.CoreEditor;
@@ -19,10 +20,13 @@ namespace Goscurry.Host
 		public static void Register()
 		{
 			EngineHost.Scenes.Clear();
-			EngineHost.Scenes.Add(() => new GameObject("IntroBrain", typeof(Boot)));
+			EngineHost.Scenes.Add(Intro);
 			EngineHost.Scenes.Add(() => { });
 			EngineHost.Scenes.Add(Gameplay);
 			EngineHost.Prefabs["LevelLoadScreen"] = () => new GameObject("LevelLoadScreen", typeof(LevelLoadScreen), typeof(HOtk2dSprite));
+			EngineHost.Prefabs["_Systems/GUISystem"] = () => new GameObject("GUISystem", typeof(GUISystem));
+			EngineHost.Prefabs["_Systems/MenuControlSystem"] = () => new GameObject("MenuControlSystem", typeof(MenuControlSystem));
+			EngineHost.Prefabs["_Systems/SoundSystem"] = () => new GameObject("SoundSystem", typeof(SoundSystem));
 			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => new GameObject(pool);
 		}
 
@@ -30,6 +34,28 @@ namespace Goscurry.Host
 			"Road", "RoadCorner", "RoadDualBranch", "RoadGap", "RoadSpeedFreak", "Wall", "AltWall", "Divider", "AltDivider",
 			"SmashWallParticles", "BonusText", "BonusTextMessage", "BonusSpecial"
 		};
+
+		static void Intro()
+		{
+			var brain = new GameObject("IntroBrain", typeof(IntroBrain)).GetComponent<IntroBrain>();
+			// The brain switches on one of its two contents, both off in the scene: the intro and the pirate intro (a button to the official site)
+			Set(brain, "_defaultContent", Inactive(new GameObject("IntroGUI", typeof(IntroGUI))));
+			GameObject pirate = Inactive(new GameObject("IntroPirateGUI", typeof(IntroPirateGUI)));
+			new GameObject("BT Continue", typeof(HOtk2dButton)).transform.parent = pirate.transform;
+			Set(brain, "_pirateVersionContent", pirate);
+		}
+
+		static GameObject Inactive(GameObject go)
+		{
+			go.SetActive(false);
+			return go;
+		}
+
+		/// <summary>Sets a serialized private field, as the scene file does.</summary>
+		static void Set(Component c, string field, object value)
+		{
+			c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(c, value);
+		}
 
 		static void Gameplay()
 		{
@@ -41,27 +67,6 @@ namespace Goscurry.Host
 				data.pool.id = pool;
 				data.pool._prefab = (GameObject)Resources.Load("WorldElements/" + pool);
 				poolOperator.insp_poolDatas.Add(data);
-			}
-		}
-
-		/// <summary>Scene 0 until the brains join the build: starts the game and the core systems as CoreBrain does
-		/// and, once the intro is ready, loads the Home scene with a hint.</summary>
-		class Boot : MonoBehaviour, IBrain
-		{
-			void Awake()
-			{
-				Game.Init();
-				Game.GameEvent += OnGameEvent;
-				GameObject coreSystems = new GameObject("- - Core Systems");
-				DontDestroyOnLoad(coreSystems);
-				this.InstantiateSystemComponent<ConnectionManager>(true, coreSystems.transform);
-				this.InstantiateSystemComponent<DepthManager>(true, coreSystems.transform);
-				ConnectionManager.Startup(LeaderboardType.Final);
-			}
-			void OnDestroy() { Game.GameEvent -= OnGameEvent; }
-			void OnGameEvent(GameEventArgs e)
-			{
-				if (e.type == GameEventArgs.EType.LevelIsReady && Game.currentLevel == 0) Game.LoadLevel(1, true);
 			}
 		}
 	}

@@ -42,6 +42,21 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 		case "screen":
 			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
 			foreach (HOtk2dTextMesh t in UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>()) Console.WriteLine("text " + Path(t.transform) + ": \"" + t.text + "\"");
+			foreach (HOtk2dButton b in UnityEngine.Object.FindObjectsOfType<HOtk2dButton>()) {
+				if (b.enabled) Console.WriteLine("button " + Path(b.transform) + (b.text != "" ? " \"" + b.text + "\"" : "") + (b.selected ? " (selected)" : ""));
+			}
+			break;
+		case "click":
+			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => b.name == arg && b.enabled);
+			if (button == null) Console.WriteLine("No active button " + arg);
+			else {
+				try {
+					button.SimulatePress();
+				} catch (Exception e) {
+					Debug.LogException(e); // As Unity logs what a handler throws
+				}
+				EngineHost.Frame();
+			}
 			break;
 		case "quit":
 			Application.Quit();

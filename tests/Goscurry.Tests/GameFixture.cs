@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Goscurry.Tests
 {
-	/// <summary>The game started once, as the host starts it: the engine keeps one game per process, as Unity does.</summary>
+	/// <summary>The game started once, as the host starts it (saved data in a folder of its own): the engine keeps one game per process, as Unity does.</summary>
 	public class GameFixture : IDisposable
 	{
 		public const string GameId = "goscurry_game_1a2b", ApiKey = "5e1c0d9a2b7f4c68e3a1", SecureKey = "h0l0v1ll";
@@ -30,12 +30,11 @@ namespace Goscurry.Tests
 			scoreoid = new ScoreoidServer(FreePort(), GameId, ApiKey, SecureKey, NewDataFile());
 			scoreoid.data.gameData["version"] = "1.0.051";
 			WWW.UrlMap[ApiUrl] = scoreoid.apiUrl;
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "goscurry-tests-" + Guid.NewGuid());
 			GoscurryScenes.Register();
 			Game.GameEvent += e => gameEvents.Add(e.type);
 			EngineHost.Start(0);
 			EngineHost.Frames(60);
-			Input.PressKey(KeyCode.Space); // Past the hint of the first load
-			EngineHost.Frames(40);
 			RunUntil(() => ConnectionManager.isReady);
 		}
 

@@ -28,7 +28,7 @@ namespace Goscurry.Tests
 
 			LevelLoadScreen screen = LoadScreen();
 			string hint = screen.transform.Find("_txtHintTrans").GetComponent<IHOtk2dTextMesh>().text;
-			string[] hints = File.ReadAllText(Path.Combine(Resources.folder, "_Texts/Hints.txt")).Replace("\\n", "\n").Split('\n');
+			string[] hints = File.ReadAllText(Path.Combine(Resources.folder, "_Texts/Hints.txt")).Split('\n').Select(h => h.Replace("\\n", "\n")).ToArray();
 			Assert.Contains(hint, hints);
 			Assert.True(screen.transform.Find("_txtContinueTrans").gameObject.activeSelf);
 			Assert.Equal(2, Game.currentLevel);

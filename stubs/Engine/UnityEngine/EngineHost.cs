@@ -258,6 +258,20 @@ namespace UnityEngine
 			return list;
 		}
 
+		/// <summary>A placeholder asked for a component it lacks gets it, with placeholders of its own.</summary>
+		internal static Component AddPlaceholderComponent(GameObject go, Type type)
+		{
+			Component c = null;
+			Build(() => {
+				c = go.AddComponent(type);
+				FillPlaceholders(go, 1);
+				return go;
+			}, false);
+			var b = c as Behaviour;
+			if (b != null && _building == null && go.activeInHierarchy) Wake(b);
+			return c;
+		}
+
 		/// <summary>The component type to add when a placeholder is asked for an interface or an abstract type.</summary>
 		internal static Type ConcreteType(Type type)
 		{

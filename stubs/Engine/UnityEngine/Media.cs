@@ -244,13 +244,17 @@ namespace UnityEngine
 
 	public static class PlayerPrefs
 	{
-		static readonly string _File = System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+		static string _loadedFile;
 		static Dictionary<string, string> _Prefs;
 
+		static string _File { get { return System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 		static Dictionary<string, string> Prefs
 		{
 			get {
-				if (_Prefs == null) _Prefs = System.IO.File.Exists(_File) ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(_File)) : new Dictionary<string, string>();
+				if (_loadedFile != _File) {
+					_loadedFile = _File;
+					_Prefs = System.IO.File.Exists(_File) ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(_File)) : new Dictionary<string, string>();
+				}
 				return _Prefs;
 			}
 		}

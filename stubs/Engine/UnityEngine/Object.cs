@@ -109,7 +109,7 @@ namespace UnityEngine
 		internal Component GetComponent(Type type, bool addBlank)
 		{
 			foreach (Component c in _components) if (!c._destroyed && type.IsInstanceOfType(c)) return c;
-			return addBlank && _isPlaceholder ? AddComponent(type) : null;
+			return addBlank && _isPlaceholder ? EngineHost.AddPlaceholderComponent(this, type) : null;
 		}
 		public Component GetComponent(Type type) { return GetComponent(type, true); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

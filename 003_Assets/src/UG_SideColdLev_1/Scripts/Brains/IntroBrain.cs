@@ -20,6 +20,7 @@ namespace Holoville.GameLib.Brains
         {
             base.Awake();
             HOtk2dGUIManager.defaultGuiCamera = DepthManager.guiCamera = _guiCamera;
+            Startup();
         }
 
         #endregion
