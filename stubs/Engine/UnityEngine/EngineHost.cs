@@ -65,6 +65,8 @@ namespace UnityEngine
 			RunCoroutines();
 			foreach (Behaviour b in LiveBehaviours()) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "LateUpdate");
 			foreach (Action a in LateUpdaters.ToArray()) a();
+			CheckTriggers();
+			RunOnGUI();
 			for (int i = 0; i < _ToDestroy.Count; ++i) {
 				if (_ToDestroy[i].Value > Time.time) continue;
 				Object o = _ToDestroy[i].Key;
@@ -76,6 +78,48 @@ namespace UnityEngine
 				_pendingLevel = -1;
 				LoadScene(level, true);
 			}
+		}
+
+		// OnGUI runs once for the repaint and once for each key or mouse button that went down or up in the frame
+		static void RunOnGUI()
+		{
+			GUI.drawnLabels.Clear();
+			var events = new List<Event> { new Event { type = EventType.Repaint } };
+			foreach (KeyCode k in Input.downThisFrame) events.Add(new Event { type = k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 ? EventType.MouseDown : EventType.KeyDown, keyCode = k });
+			foreach (KeyCode k in Input.upThisFrame) events.Add(new Event { type = k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 ? EventType.MouseUp : EventType.KeyUp, keyCode = k });
+			List<Behaviour> behaviours = LiveBehaviours().FindAll(b => b is MonoBehaviour && FindMethod(b.GetType(), "OnGUI") != null);
+			foreach (Event e in events) {
+				Event.current = e;
+				foreach (Behaviour b in behaviours) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "OnGUI");
+			}
+			Event.current = new Event();
+		}
+
+		static readonly HashSet<KeyValuePair<Collider, Collider>> _Overlapping = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// OnTriggerEnter/Exit, to both objects, when a trigger starts or stops overlapping another collider
+		static void CheckTriggers()
+		{
+			var colliders = FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToList();
+			Bounds[] bounds = colliders.Select(c => c.bounds).ToArray();
+			var now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < colliders.Count; ++i) {
+				for (int j = i + 1; j < colliders.Count; ++j) {
+					if ((colliders[i].isTrigger || colliders[j].isTrigger) && bounds[i].Intersects(bounds[j])) now.Add(new KeyValuePair<Collider, Collider>(colliders[i], colliders[j]));
+				}
+			}
+			foreach (var pair in now) {
+				if (_Overlapping.Contains(pair)) continue;
+				SendMessage(pair.Key.gameObject, "OnTriggerEnter", pair.Value);
+				SendMessage(pair.Value.gameObject, "OnTriggerEnter", pair.Key);
+			}
+			foreach (var pair in _Overlapping) {
+				if (now.Contains(pair) || pair.Key._destroyed || pair.Value._destroyed) continue;
+				SendMessage(pair.Key.gameObject, "OnTriggerExit", pair.Value);
+				SendMessage(pair.Value.gameObject, "OnTriggerExit", pair.Key);
+			}
+			_Overlapping.Clear();
+			_Overlapping.UnionWith(now);
 		}
 
 		internal static void RequestLoadLevel(int level)

@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static bool anyKey { get { return _Held.Count > 0; } }
 		public static bool anyKeyDown { get { return _Down.Count > 0; } }
 
+		internal static IEnumerable<KeyCode> downThisFrame { get { return _Down; } }
+		internal static IEnumerable<KeyCode> upThisFrame { get { return _Up; } }
 		public static bool GetKey(KeyCode key) { return _Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _Up.Contains(key); }
