@@ -5,7 +5,9 @@ using Holoville.GameCore;
 using Holoville.GameCore.Components;
 using Holoville.GameLib.Brains;
 using Holoville.GameLib.GUISystems;
+using Holoville.GameLib.GUISystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems;
+using Holoville.GameLib.GUISystems.MenuSystems.Components;
 using Holoville.GameLib.SoundSystems;
 using Holoville.HO2DToolkit;
 using Holoville.HOPoolOperatorV2;
@@ -21,10 +23,10 @@ namespace Goscurry.Host
 		{
 			EngineHost.Scenes.Clear();
 			EngineHost.Scenes.Add(Intro);
-			EngineHost.Scenes.Add(() => { });
+			EngineHost.Scenes.Add(Home);
 			EngineHost.Scenes.Add(Gameplay);
 			EngineHost.Prefabs["LevelLoadScreen"] = () => new GameObject("LevelLoadScreen", typeof(LevelLoadScreen), typeof(HOtk2dSprite));
-			EngineHost.Prefabs["_Systems/GUISystem"] = () => new GameObject("GUISystem", typeof(GUISystem));
+			EngineHost.Prefabs["_Systems/GUISystem"] = GUISystemPrefab;
 			EngineHost.Prefabs["_Systems/MenuControlSystem"] = () => new GameObject("MenuControlSystem", typeof(MenuControlSystem));
 			EngineHost.Prefabs["_Systems/SoundSystem"] = () => new GameObject("SoundSystem", typeof(SoundSystem));
 			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => new GameObject(pool);
@@ -35,6 +37,20 @@ namespace Goscurry.Host
 			"SmashWallParticles", "BonusText", "BonusTextMessage", "BonusSpecial"
 		};
 
+		static GameObject GUISystemPrefab()
+		{
+			var guiSystem = new GameObject("GUISystem", typeof(GUISystem));
+			var popup = new GameObject("PopupDialog", typeof(PopupDialog));
+			popup.transform.parent = guiSystem.transform;
+			// The dialog writes its buttons' labels, and places its OK button opposite to its CANCEL button, on one row
+			GameObject ok = LabelledButton("BT Ok", popup), cancel = LabelledButton("BT Cancel", popup);
+			cancel.transform.localPosition = new Vector3(70, -40, 0);
+			Set(popup.GetComponent<PopupDialog>(), "_okButton", ok.GetComponent<HOtk2dButton>());
+			Set(popup.GetComponent<PopupDialog>(), "_cancelButton", cancel.GetComponent<HOtk2dButton>());
+			Set(guiSystem.GetComponent<GUISystem>(), "_popupDialog", popup.GetComponent<PopupDialog>());
+			return guiSystem;
+		}
+
 		static void Intro()
 		{
 			var brain = new GameObject("IntroBrain", typeof(IntroBrain)).GetComponent<IntroBrain>();
@@ -43,6 +59,24 @@ namespace Goscurry.Host
 			GameObject pirate = Inactive(new GameObject("IntroPirateGUI", typeof(IntroPirateGUI)));
 			new GameObject("BT Continue", typeof(HOtk2dButton)).transform.parent = pirate.transform;
 			Set(brain, "_pirateVersionContent", pirate);
+		}
+
+		static void Home()
+		{
+			new GameObject("HomeBrain", typeof(HomeBrain));
+			new GameObject("MainMenu", typeof(MainMenu));
+			new GameObject("HomeBackground", typeof(HomeBackground));
+			// These two show a sprite and a text of their own object
+			new GameObject("UpdateButton", typeof(HOtk2dSprite), typeof(UpdateButton));
+			new GameObject("VersionText", typeof(HOtk2dTextMesh), typeof(VersionText));
+		}
+
+		static GameObject LabelledButton(string name, GameObject parent)
+		{
+			var button = new GameObject(name, typeof(HOtk2dButton));
+			button.transform.parent = parent.transform;
+			new GameObject("Label", typeof(HOtk2dTextMesh)).transform.parent = button.transform;
+			return button;
 		}
 
 		static GameObject Inactive(GameObject go)

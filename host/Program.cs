@@ -41,9 +41,12 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			break;
 		case "screen":
 			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
-			foreach (HOtk2dTextMesh t in UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>()) Console.WriteLine("text " + Path(t.transform) + ": \"" + t.text + "\"");
+			// What is on screen: panels slid out are past its right edge
+			foreach (HOtk2dTextMesh t in UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>()) {
+				if (t.transform.position.x < Screen.width) Console.WriteLine("text " + Path(t.transform) + ": \"" + t.text + "\"");
+			}
 			foreach (HOtk2dButton b in UnityEngine.Object.FindObjectsOfType<HOtk2dButton>()) {
-				if (b.enabled) Console.WriteLine("button " + Path(b.transform) + (b.text != "" ? " \"" + b.text + "\"" : "") + (b.selected ? " (selected)" : ""));
+				if (b.enabled && b.transform.position.x < Screen.width) Console.WriteLine("button " + Path(b.transform) + Label(b) + (b.selected ? " (selected)" : ""));
 			}
 			break;
 		case "click":
@@ -70,4 +73,9 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 }
 
 static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
+static string Label(HOtk2dButton b)
+{
+	HOtk2dTextMesh t = b.GetComponentsInChildren<HOtk2dTextMesh>().FirstOrDefault();
+	return t == null || t.text == "" ? "" : " \"" + t.text + "\"";
+}
 static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

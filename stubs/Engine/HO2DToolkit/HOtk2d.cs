@@ -95,7 +95,8 @@ namespace Holoville.HO2DToolkit
 
 	public delegate void HOtk2dButtonEventDelegate(HOtk2dButtonEvent e);
 
-	/// <summary>A button. Press reports both its Press and its Release; toggle buttons of the same group act as radio buttons.</summary>
+	/// <summary>A button on a sprite. Press reports both its Press and its Release; toggle buttons of the same group act as radio buttons.</summary>
+	[RequireComponent(typeof(HOtk2dSprite))]
 	public class HOtk2dButton : MonoBehaviour
 	{
 		public string id = "";

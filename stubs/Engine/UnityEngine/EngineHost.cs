@@ -13,7 +13,7 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		public const float FrameTime = 1f / 60f;
-		const int _PlaceholderDepth = 3;
+		const int _PlaceholderDepth = 6;
 		const BindingFlags _Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		/// <summary>Per build index, the builder of the scene's root objects.</summary>

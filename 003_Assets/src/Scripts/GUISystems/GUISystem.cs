@@ -60,7 +60,7 @@ namespace Holoville.GameLib.GUISystems
 		/// <param name="allowKeyboardNavigation">If TRUE the buttons can be focused by keyboard/pad</param>
 		public static void ShowPopupDialog(string message, string okTxt = "OK", string cancelTxt = null, GameAction onOk = null, GameAction onCancel = null, bool allowKeyboardNavigation = true)
 		{
-			_instance._popupDialog.Open(message, okTxt, cancelTxt, onOk, onCancel, allowKeyboardNavigation);
+			Popup().Open(message, okTxt, cancelTxt, onOk, onCancel, allowKeyboardNavigation);
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Holoville.GameLib.GUISystems
 		/// </summary>
 		public static void ShowPopup(string message)
 		{
-			_instance._popupDialog.Open(message);
+			Popup().Open(message);
 		}
 
 		public static void ChangePopupMessage(string message)
@@ -87,6 +87,17 @@ namespace Holoville.GameLib.GUISystems
 		public static void ClosePopup()
 		{
 			_instance._popupDialog.Close();
+		}
+
+		#endregion
+
+		#region Methods
+
+		// The dialog, active (it hides itself when closed)
+		static PopupDialog Popup()
+		{
+			_instance._popupDialog.gameObject.SetActive(true);
+			return _instance._popupDialog;
 		}
 
 		#endregion

@@ -93,9 +93,21 @@ namespace Holoville.GameLib
 
         #region BUILD Methods
 
+        /// <summary>
+        /// Restores the persisted user options to their defaults.
+        /// </summary>
         public void Reset()
         {
-
+            GameOptions defaults = CreateInstance<GameOptions>();
+            soundOn = defaults.soundOn;
+            generalVolume = defaults.generalVolume;
+            isFullscreen = defaults.isFullscreen;
+            resolution = defaults.resolution;
+            graphicsQuality = defaults.graphicsQuality;
+            vsync = defaults.vsync;
+            fpsLimiter = defaults.fpsLimiter;
+            gameDifficulty = defaults.gameDifficulty;
+            DestroyImmediate(defaults);
         }
         #endregion
 
