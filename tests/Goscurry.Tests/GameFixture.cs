@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,7 +10,11 @@ using Holoville.ConnectionLib;
 using Holoville.GameCore;
 using Scoreoid.StandIn;
 using Holoville.GameCore.Events;
+using Holoville.GameLib.GUISystems;
+using Holoville.GameLib.PlayersSystems;
+using Holoville.HO2DToolkit;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -49,6 +54,41 @@ namespace Goscurry.Tests
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
 			l.Stop();
 			return port;
+		}
+
+		/// <summary>Clicks the enabled button of that GameObject name, as the host's click command does.</summary>
+		public static void Click(string name)
+		{
+			Object.FindObjectsOfType<HOtk2dButton>().First(b => b.name == name && b.enabled).SimulatePress();
+			EngineHost.Frame();
+		}
+
+		public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+		/// <summary>Creates a local player from the intro's create-player panel, as a player does.</summary>
+		public static void CreatePlayerFromIntro(string name)
+		{
+			Game.LoadLevel(0);
+			EngineHost.Frames(30);
+			Click("_btContinueMain");
+			EngineHost.Frames(40);
+			Click("_nameInput");
+			Input.Type(name);
+			EngineHost.Frame();
+			Click("_createLocalPlayerButton");
+			EngineHost.Frames(30);
+		}
+
+		/// <summary>The Home scene, with a current player.</summary>
+		public static void AtHome()
+		{
+			if (PlayersSystem.currPlayer == null) CreatePlayerFromIntro("ANN");
+			if (Application.loadedLevel != 1) {
+				Game.LoadLevel(1);
+				EngineHost.Frames(30);
+			}
+			if (GUISystem.isPopupOpen) GUISystem.ClosePopup();
+			EngineHost.Frames(30);
 		}
 
 		/// <summary>Runs frames until the condition holds (web requests take real time), for at most 10 s.</summary>
