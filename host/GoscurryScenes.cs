@@ -8,6 +8,7 @@ using Holoville.GameLib.GUISystems;
 using Holoville.GameLib.GUISystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems;
 using Holoville.GameLib.GUISystems.MenuSystems.Components;
+using Holoville.GameLib.GUISystems.MenuSystems.Components.Players;
 using Holoville.GameLib.SoundSystems;
 using Holoville.HO2DToolkit;
 using Holoville.HOPoolOperatorV2;
@@ -64,11 +65,32 @@ namespace Goscurry.Host
 		static void Home()
 		{
 			new GameObject("HomeBrain", typeof(HomeBrain));
-			new GameObject("MainMenu", typeof(MainMenu));
+			var menu = new GameObject("MainMenu", typeof(MainMenu));
+			// The players panel's avatar selectors offer avatars (buttons whose sprite is the avatar) in three windows
+			var players = Child(menu, "_playersPanel", typeof(PlayersPanel));
+			Set(menu.GetComponent<MainMenu>(), "_playersPanel", players.GetComponent<PlayersPanel>());
+			foreach (var panel in new[] { new { field = "_createPlayerPanel", type = typeof(CreatePlayerPanel) }, new { field = "_editPlayerPanel", type = typeof(EditPlayerPanel) } }) {
+				GameObject go = Child(players, panel.field, panel.type);
+				Set(players.GetComponent<PlayersPanel>(), panel.field, go.GetComponent(panel.type));
+				GameObject selector = Child(go, "_avatarSelector", typeof(AvatarSelector));
+				Set(go.GetComponent(panel.type), "_avatarSelector", selector.GetComponent<AvatarSelector>());
+				foreach (string window in new[] { "Males", "Females", "Aliens" }) {
+					GameObject win = Child(selector, "_win" + window);
+					Set(selector.GetComponent<AvatarSelector>(), "_win" + window, win);
+					for (int i = 1; i <= 2; ++i) Child(win, window.Substring(0, window.Length - 1) + "0" + i, typeof(HOtk2dButton)).GetComponent<HOtk2dSprite>().SetSprite(window.Substring(0, window.Length - 1) + "0" + i);
+				}
+			}
 			new GameObject("HomeBackground", typeof(HomeBackground));
 			// These two show a sprite and a text of their own object
 			new GameObject("UpdateButton", typeof(HOtk2dSprite), typeof(UpdateButton));
 			new GameObject("VersionText", typeof(HOtk2dTextMesh), typeof(VersionText));
+		}
+
+		static GameObject Child(GameObject parent, string name, params System.Type[] components)
+		{
+			var go = new GameObject(name, components);
+			go.transform.parent = parent.transform;
+			return go;
 		}
 
 		static GameObject LabelledButton(string name, GameObject parent)

@@ -38,6 +38,7 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			break;
 		case "type":
 			Input.Type(arg);
+			EngineHost.Frame();
 			break;
 		case "screen":
 			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
@@ -50,7 +51,7 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			}
 			break;
 		case "click":
-			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => b.name == arg && b.enabled);
+			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => (b.name == arg || Path(b.transform).EndsWith("/" + arg)) && b.enabled);
 			if (button == null) Console.WriteLine("No active button " + arg);
 			else {
 				try {

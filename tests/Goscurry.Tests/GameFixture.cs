@@ -59,11 +59,25 @@ namespace Goscurry.Tests
 		/// <summary>Clicks the enabled button of that GameObject name, as the host's click command does.</summary>
 		public static void Click(string name)
 		{
-			Object.FindObjectsOfType<HOtk2dButton>().First(b => b.name == name && b.enabled).SimulatePress();
+			Object.FindObjectsOfType<HOtk2dButton>().First(b => (b.name == name || b.transform.parent != null && b.transform.parent.name + "/" + b.name == name) && b.enabled).SimulatePress();
 			EngineHost.Frame();
 		}
 
 		public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+		/// <summary>Types the text during one frame.</summary>
+		public static void Type(string text)
+		{
+			Input.Type(text);
+			EngineHost.Frame();
+		}
+
+		/// <summary>The open popup's message, or null.</summary>
+		public static string PopupMessage()
+		{
+			if (!GUISystem.isPopupOpen) return null;
+			return Object.FindObjectsOfType<HOtk2dTextMesh>().First(t => t.name == "_txtMessageGO" && t.transform.parent.name == "PopupDialog").text;
+		}
 
 		/// <summary>Creates a local player from the intro's create-player panel, as a player does.</summary>
 		public static void CreatePlayerFromIntro(string name)
@@ -73,8 +87,7 @@ namespace Goscurry.Tests
 			Click("_btContinueMain");
 			EngineHost.Frames(40);
 			Click("_nameInput");
-			Input.Type(name);
-			EngineHost.Frame();
+			Type(name);
 			Click("_createLocalPlayerButton");
 			EngineHost.Frames(30);
 		}

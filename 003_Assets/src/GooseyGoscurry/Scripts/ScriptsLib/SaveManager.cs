@@ -396,8 +396,6 @@ namespace Holoville.GameLib
 		/// </summary>
 		public static void SavePlayers()
 		{
-			if (PlayersSystem.Players.Count == 0) return;
-
 			List<string> ps = new List<string>(PlayersSystem.Players.Count);
 			foreach (PlayerData p in PlayersSystem.Players) {
 				ps.Add(p.name);

@@ -8,19 +8,31 @@ using UnityEngine;
 namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 {
 	/// <summary>
-	/// Lists the players, each in one of its <see cref="PlayerBox"/> children, with a button to create a new one
+	/// Lists the players, each in a <see cref="PlayerBox"/> (the first one in the scene, the others copies of it below), with a button to create a new one
 	/// </summary>
 	public class PlayersSummaryPanel : ABSDestroyableMonoBehaviour, IPanel
 	{
+		const int _BoxesDistance = 60;
+
+		[SerializeField] PlayerBox _playerBox;
 		[SerializeField] HOtk2dButton _btNewPlayer;
 
-		PlayerBox[] _playerBoxes;
+		readonly PlayerBox[] _playerBoxes = new PlayerBox[PlayersSystem.MaxPlayers];
 
 		#region Unity and Init/Destroy Methods
 
 		void Awake()
 		{
-			_playerBoxes = GetComponentsInChildren<PlayerBox>(true);
+			Vector3 boxPos = _playerBox.transform.position;
+			for (int i = 0; i < _playerBoxes.Length; i++) {
+				if (i == 0) _playerBoxes[i] = _playerBox;
+				else {
+					boxPos.y -= _BoxesDistance;
+					_playerBoxes[i] = Instantiate(_playerBox, boxPos, _playerBox.transform.rotation) as PlayerBox;
+					_playerBoxes[i].transform.parent = transform;
+				}
+				_playerBoxes[i].name = "PlayerBox" + (i + 1);
+			}
 		}
 
 		void Start()
