@@ -4,6 +4,11 @@ using System.Reflection;
 using Holoville.GameCore;
 using Holoville.GameCore.Components;
 using Holoville.GameLib.Brains;
+using Holoville.GameLib.Enums;
+using Holoville.GameLib.GameplaySystems;
+using Holoville.GameLib.GameplaySystems.Components;
+using Holoville.GameLib.GameplaySystems.TutorialSystems;
+using Holoville.GameLib.GUISystems.InterfaceSystems;
 using Holoville.GameLib.GUISystems;
 using Holoville.GameLib.GUISystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems;
@@ -30,7 +35,85 @@ namespace Goscurry.Host
 			EngineHost.Prefabs["_Systems/GUISystem"] = GUISystemPrefab;
 			EngineHost.Prefabs["_Systems/MenuControlSystem"] = () => new GameObject("MenuControlSystem", typeof(MenuControlSystem));
 			EngineHost.Prefabs["_Systems/SoundSystem"] = () => new GameObject("SoundSystem", typeof(SoundSystem));
-			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => new GameObject(pool);
+			EngineHost.Prefabs["_Systems/CitySystem"] = () => new GameObject("CitySystem", typeof(CitySystem));
+			EngineHost.Prefabs["_World/BackgroundPlane"] = () => new GameObject("BackgroundPlane", typeof(Renderer));
+			EngineHost.Prefabs["_World/CityBlock"] = () => CityBlock("CityBlock");
+			EngineHost.Prefabs["_World/CityBlockTower"] = () => CityBlock("CityBlockTower");
+			foreach (PlayerShipType ship in System.Enum.GetValues(typeof(PlayerShipType))) EngineHost.Prefabs["_Ships/" + ship] = () => Ship(ship.ToString());
+			EngineHost.Prefabs["_Ships/PlayerShipEffects"] = ShipEffects;
+			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => WorldElement(pool);
+		}
+
+		/// <summary>The ship's effects: each a particle effect with its emitter.</summary>
+		static GameObject ShipEffects()
+		{
+			var effects = new GameObject("PlayerShipEffects", typeof(PlayerShipEffects));
+			foreach (string effect in new[] { "_fallingEffectGO", "_explosionEffectGO", "_smashEffectGO", "_ensnareEffectGO", "_ensnareExplosionEffectGO", "_speedFreakEffectGO", "_speedIncreaseEffectGO", "_cityChangeEffectGO" }) {
+				Set(effects.GetComponent<PlayerShipEffects>(), effect, Child(effects, effect, typeof(ParticleEmitter), typeof(ParticleEffect)));
+			}
+			return effects;
+		}
+
+		static GameObject CityBlock(string name)
+		{
+			var block = new GameObject(name, typeof(Renderer), typeof(CityBlock));
+			new GameObject("Text", typeof(HOtk2dTextMesh)).transform.parent = block.transform;
+			return block;
+		}
+
+		/// <summary>A ship: its collider (a child, so that the clips can move it) and the clips PlayerShip plays, by index.</summary>
+		static GameObject Ship(string name)
+		{
+			var ship = new GameObject(name, typeof(Animation), typeof(PlayerShip));
+			var collider = new GameObject("ShipCollider", typeof(BoxCollider));
+			collider.transform.parent = ship.transform;
+			collider.transform.localPosition = new Vector3(0, 0.2f, 0);
+			collider.GetComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.6f);
+			ship.GetComponent<PlayerShip>().shipCollider = collider.GetComponent<BoxCollider>();
+			Animation animation = ship.GetComponent<Animation>();
+			AddClip(animation, "TurnLeft", 0.3f, null, 0, 0);
+			AddClip(animation, "TurnRight", 0.3f, null, 0, 0);
+			AddClip(animation, "Evade_L", 0.4f, "localPosition.x", -0.5f, 0); // Around a divider
+			AddClip(animation, "Evade_R", 0.4f, "localPosition.x", 0.5f, 0);
+			AddClip(animation, "Jump", 0.45f, "localPosition.y", 1.5f, 0.2f); // Over a wall or a gap
+			AddClip(animation, "Falling", 1, "localPosition.y", -5, -5);
+			return ship;
+		}
+
+		// A clip that moves the ship's collider to the given value halfway through and then to the end value
+		static void AddClip(Animation animation, string name, float length, string property, float middle, float end)
+		{
+			var clip = new AnimationClip { name = name, length = length };
+			float start = property == "localPosition.y" ? 0.2f : 0;
+			if (property != null) clip.SetCurve("ShipCollider", typeof(Transform), property, new AnimationCurve(new Keyframe(0, start), new Keyframe(length * 0.5f, middle), new Keyframe(length, end)));
+			animation.AddClip(clip, name);
+		}
+
+		/// <summary>Roads: a collider on the roads layer, which the ship finds below itself. Props: a trigger the ship hits. The rest: what they show.</summary>
+		static GameObject WorldElement(string pool)
+		{
+			var element = new GameObject(pool);
+			PropType prop;
+			if (pool.StartsWith("Road")) {
+				element.layer = 16;
+				element.AddComponent<BoxCollider>().size = new Vector3(1, 0.1f, 1);
+			} else if (System.Enum.TryParse(pool, out prop)) {
+				element.AddComponent<Renderer>();
+				element.AddComponent<Prop>().type = prop;
+				var trigger = element.AddComponent<BoxCollider>();
+				trigger.isTrigger = true;
+				// A wall spans the road, low enough to jump over; a divider stands in its middle
+				trigger.size = pool.EndsWith("Wall") ? new Vector3(1, 0.6f, 0.2f) : new Vector3(0.3f, 0.6f, 0.3f);
+				trigger.center = new Vector3(0, 0.3f, 0);
+			} else if (pool == "SmashWallParticles") {
+				element.AddComponent<ParticleEmitter>();
+				element.AddComponent<SmashWallParticleEffect>();
+			}
+			else {
+				element.AddComponent<HOtk2dTextMesh>();
+				element.AddComponent<BonusText>();
+			}
+			return element;
 		}
 
 		static readonly string[] WorldElementPools = {
@@ -115,6 +198,15 @@ namespace Goscurry.Host
 
 		static void Gameplay()
 		{
+			new GameObject("GameplayBrain", typeof(GameplayBrain));
+			new GameObject("GameplayInterface", typeof(GameplayInterface));
+			new GameObject("GameplayCamera", typeof(Camera), typeof(GameplayCamera), typeof(BloomFilter), typeof(VignettingFilter), typeof(FisheyeFilter), typeof(GlowFilter));
+			new GameObject("BackgroundCamera", typeof(Camera), typeof(BackgroundCamera)).transform.position = new Vector3(0, 60, 0);
+			new GameObject("MainLight", typeof(Light), typeof(MainLight));
+			new GameObject("BackgroundLight", typeof(Light), typeof(BackgroundLight));
+			new GameObject("TutorialContent", typeof(TutorialContent));
+			new GameObject("SpecialText", typeof(HOtk2dTextMesh), typeof(SpecialText));
+			new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel)); // On its frame
 			// The pool operator needs its id and its pools (id and prefab each) or it spawns nothing
 			var poolOperator = new GameObject("WorldElementsPOP", typeof(PoolOperator)).GetComponent<PoolOperator>();
 			poolOperator.id = "WorldElementsPOP";

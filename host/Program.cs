@@ -43,9 +43,8 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 		case "screen":
 			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
 			// What is on screen: panels slid out are past its right edge
-			foreach (HOtk2dTextMesh t in UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>()) {
-				if (t.transform.position.x < Screen.width) Console.WriteLine("text " + Path(t.transform) + ": \"" + t.text + "\"");
-			}
+			var texts = UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>().Where(t => t.transform.position.x < Screen.width).Select(t => "text " + Path(t.transform) + ": \"" + t.text + "\"");
+			foreach (var same in texts.GroupBy(t => t)) Console.WriteLine(same.Key + (same.Count() > 1 ? " (x" + same.Count() + ")" : ""));
 			foreach (HOtk2dButton b in UnityEngine.Object.FindObjectsOfType<HOtk2dButton>()) {
 				if (b.enabled && b.transform.position.x < Screen.width) Console.WriteLine("button " + Path(b.transform) + Label(b) + (b.selected ? " (selected)" : ""));
 			}

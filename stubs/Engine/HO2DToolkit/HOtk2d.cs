@@ -39,6 +39,7 @@ namespace Holoville.HO2DToolkit
 		void DecreaseBy(float percentage);
 	}
 
+	[RequireComponent(typeof(Renderer))]
 	public class HOtk2dSprite : MonoBehaviour, IHOtk2dSprite
 	{
 		[SerializeField] protected Color _color = Color.white;
@@ -58,6 +59,7 @@ namespace Holoville.HO2DToolkit
 		public Vector2 dimensions { get { return _size; } set { _size = value; } }
 	}
 
+	[RequireComponent(typeof(Renderer))]
 	public class HOtk2dTextMesh : MonoBehaviour, IHOtk2dTextMesh
 	{
 		const float _CharWidth = 10, _LineHeight = 20;

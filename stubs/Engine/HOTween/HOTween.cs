@@ -71,7 +71,12 @@ namespace Holoville.HOTween
 		{
 			foreach (ABSTweenComponent t in Tweens.ToArray()) {
 				if (t.destroyed) continue;
-				t.Update(t.updateType == UpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+				try {
+					t.Update(t.updateType == UpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+				} catch (Exception e) {
+					Debug.LogException(e); // As a failing tween does: logged, and killed
+					t.Kill();
+				}
 			}
 			Tweens.RemoveAll(t => t.destroyed);
 		}

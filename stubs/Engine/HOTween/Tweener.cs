@@ -272,6 +272,7 @@ namespace Holoville.HOTween
 			if (like is float) return System.Convert.ToSingle(v);
 			if (like is int) return System.Convert.ToInt32(v);
 			if (like is Vector3 && v is Vector2) return (Vector3)(Vector2)v;
+			if (like is Quaternion && v is Vector3) return Quaternion.Euler((Vector3)v);
 			return v;
 		}
 
@@ -282,6 +283,7 @@ namespace Holoville.HOTween
 			if (a is Vector3) return (Vector3)a + (b is Vector2 ? (Vector3)(Vector2)b : (Vector3)b);
 			if (a is Vector2) return (Vector2)a + (Vector2)b;
 			if (a is Color) return (Color)a + (Color)b;
+			if (a is Quaternion) return (Quaternion)a * Quaternion.Euler((Vector3)b);
 			throw new ArgumentException("HOTween: can't add to " + a.GetType().Name);
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's audio, animation, particles, trail and line renderers, lights and render and quality settings:
-// they keep their values and state (a clip plays for its length, an animation state has a name, length, time and speed)
-// and play or draw nothing.
+// they keep their values and state (a clip plays for its length, an animation state has a name, length, time and speed,
+// a clip's curves move local positions) and play or draw nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,10 +49,30 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
+	/// <summary>A clip of a given length; its curves move the local position of the animated object's children.</summary>
 	public class AnimationClip : Object
 	{
 		public float length = 1;
 		public WrapMode wrapMode;
+		internal readonly List<KeyValuePair<string, AnimationCurve>> curves = new List<KeyValuePair<string, AnimationCurve>>();
+
+		/// <summary>Animates a "localPosition.x/y/z" of the object at the relative path (Transform only).</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string, AnimationCurve>(relativePath + ":" + propertyName, curve));
+		}
+
+		internal void Sample(Transform root, float time)
+		{
+			foreach (var c in curves) {
+				string[] pathAndProperty = c.Key.Split(':');
+				Transform t = pathAndProperty[0] == "" ? root : root.Find(pathAndProperty[0]);
+				if (t == null) continue;
+				Vector3 p = t.localPosition;
+				p["xyz".IndexOf(pathAndProperty[1][pathAndProperty[1].Length - 1])] = c.Value.Evaluate(time);
+				t.localPosition = p;
+			}
+		}
 	}
 
 	public class AnimationState
@@ -110,6 +130,7 @@ namespace UnityEngine
 					s.time = Mathf.Clamp(s.time, 0, s.length);
 					if (mode != WrapMode.ClampForever) s.enabled = false;
 				}
+				if (s.clip != null) s.clip.Sample(transform, s.time);
 			}
 		}
 	}
@@ -125,6 +146,7 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys = new Keyframe[0];
+		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public float Evaluate(float time)
 		{

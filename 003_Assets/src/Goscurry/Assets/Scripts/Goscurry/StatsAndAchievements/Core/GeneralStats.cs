@@ -2,7 +2,7 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 {
 	public class GeneralStats
 	{
-		public int[] unlockedCities = new int[16];
+		public int[] unlockedCities = new int[17];
 
 		public void Reset()
 		{
