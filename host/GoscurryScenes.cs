@@ -1,5 +1,6 @@
 // The host's scene and prefab lists: what Unity's scenes and prefabs hold, as far as the code needs it.
 // Serialized fields left null here get blank placeholders from the engine stand-in.
+using System.Collections.Generic;
 using System.Reflection;
 using Holoville.GameCore;
 using Holoville.GameCore.Components;
@@ -44,6 +45,28 @@ namespace Goscurry.Host
 			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => WorldElement(pool);
 		}
 
+		/// <summary>The tutorial's boxes, each closed by the command it teaches (the box's text says which).</summary>
+		static void Tutorial()
+		{
+			var content = new GameObject("TutorialContent", typeof(TutorialContent)).GetComponent<TutorialContent>();
+			var boxes = new[] {
+				new { field = "startupBox", close = TutorialBox.CloseCommandType.Enter, text = "Welcome to Goscurry! Press ENTER" },
+				new { field = "wallBox", close = TutorialBox.CloseCommandType.Jump, text = "A wall: press UP to jump over it" },
+				new { field = "gapBox", close = TutorialBox.CloseCommandType.Jump, text = "A gap: press UP to jump over it" },
+				new { field = "dividerBox", close = TutorialBox.CloseCommandType.Evade, text = "A divider: press DOWN to evade it" },
+				new { field = "cornerBox", close = TutorialBox.CloseCommandType.TurnRight, text = "A corner: press RIGHT to turn" },
+				new { field = "boostStartBox", close = TutorialBox.CloseCommandType.Boost, text = "Press SPACE to boost" },
+				new { field = "boostEndBox", close = TutorialBox.CloseCommandType.Boost, text = "Press SPACE again to stop boosting" },
+				new { field = "endTutorialBox", close = TutorialBox.CloseCommandType.Enter, text = "You're ready. Press ENTER" }
+			};
+			foreach (var b in boxes) {
+				TutorialBox box = Child(content.gameObject, b.field, typeof(TutorialBox)).GetComponent<TutorialBox>();
+				box.closeCommandType = b.close;
+				Child(box.gameObject, "Text", typeof(HOtk2dTextMesh)).GetComponent<HOtk2dTextMesh>().text = b.text;
+				Set(content, b.field, box);
+			}
+		}
+
 		/// <summary>The ship's effects: each a particle effect with its emitter.</summary>
 		static GameObject ShipEffects()
 		{
@@ -80,12 +103,12 @@ namespace Goscurry.Host
 			return ship;
 		}
 
-		// A clip that moves the ship's collider to the given value halfway through and then to the end value
+		// A clip that moves the ship's collider to the given value during most of it, and then to the end value
 		static void AddClip(Animation animation, string name, float length, string property, float middle, float end)
 		{
 			var clip = new AnimationClip { name = name, length = length };
 			float start = property == "localPosition.y" ? 0.2f : 0;
-			if (property != null) clip.SetCurve("ShipCollider", typeof(Transform), property, new AnimationCurve(new Keyframe(0, start), new Keyframe(length * 0.5f, middle), new Keyframe(length, end)));
+			if (property != null) clip.SetCurve("ShipCollider", typeof(Transform), property, new AnimationCurve(new Keyframe(0, start), new Keyframe(length * 0.2f, middle), new Keyframe(length * 0.8f, middle), new Keyframe(length, end)));
 			animation.AddClip(clip, name);
 		}
 
@@ -149,6 +172,19 @@ namespace Goscurry.Host
 		{
 			new GameObject("HomeBrain", typeof(HomeBrain));
 			var menu = new GameObject("MainMenu", typeof(MainMenu));
+			// Check boxes are toggle buttons
+			GameObject play = Child(menu, "_playPanel", typeof(PlayPanel));
+			Set(menu.GetComponent<MainMenu>(), "_playPanel", play.GetComponent<PlayPanel>());
+			Toggle(play.GetComponent<PlayPanel>(), "_tutorialToggle");
+			// One box (a button) for each ship
+			GameObject ships = Child(play, "_shipSelectionPanel", typeof(ShipSelectionPanel));
+			Set(play.GetComponent<PlayPanel>(), "_shipSelectionPanel", ships.GetComponent<ShipSelectionPanel>());
+			var boxes = new List<ShipSelectionBox>();
+			foreach (PlayerShipType ship in System.Enum.GetValues(typeof(PlayerShipType))) {
+				boxes.Add(Child(ships, "Ship " + ship, typeof(HOtk2dButton), typeof(ShipSelectionBox)).GetComponent<ShipSelectionBox>());
+				boxes[boxes.Count - 1].shipType = ship;
+			}
+			Set(ships.GetComponent<ShipSelectionPanel>(), "_shipBoxes", boxes.ToArray());
 			// The players panel's avatar selectors offer avatars (buttons whose sprite is the avatar) in three windows
 			var players = Child(menu, "_playersPanel", typeof(PlayersPanel));
 			Set(menu.GetComponent<MainMenu>(), "_playersPanel", players.GetComponent<PlayersPanel>());
@@ -174,6 +210,16 @@ namespace Goscurry.Host
 			var go = new GameObject(name, components);
 			go.transform.parent = parent.transform;
 			return go;
+		}
+
+		/// <summary>A toggle button (radio button, with a group) in the given field of the component.</summary>
+		static HOtk2dButton Toggle(Component owner, string field, string group = "")
+		{
+			var button = Child(owner.gameObject, field, typeof(HOtk2dButton)).GetComponent<HOtk2dButton>();
+			button.isToggle = true;
+			button.toggleGroupId = group;
+			Set(owner, field, button);
+			return button;
 		}
 
 		static GameObject LabelledButton(string name, GameObject parent)
@@ -204,7 +250,7 @@ namespace Goscurry.Host
 			new GameObject("BackgroundCamera", typeof(Camera), typeof(BackgroundCamera)).transform.position = new Vector3(0, 60, 0);
 			new GameObject("MainLight", typeof(Light), typeof(MainLight));
 			new GameObject("BackgroundLight", typeof(Light), typeof(BackgroundLight));
-			new GameObject("TutorialContent", typeof(TutorialContent));
+			Tutorial();
 			new GameObject("SpecialText", typeof(HOtk2dTextMesh), typeof(SpecialText));
 			new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel)); // On its frame
 			// The pool operator needs its id and its pools (id and prefab each) or it spawns nothing

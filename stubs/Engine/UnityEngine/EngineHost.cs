@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop. Not part of Unity's API: the host program and the tests drive the game through it.
 // It holds the scene list (per build index, a builder of the scene's root objects) and the prefab list (per Resources path),
-// runs frames (Start, Update, Invoke, coroutines, LateUpdate, tweens, Destroy, level loading) at a fixed time step,
+// runs frames (Start, Update, Invoke, coroutines, LateUpdate, tweens, triggers, render and GUI messages, Destroy,
+// level loading) at a fixed time step,
 // and fills each serialized field still null with a blank placeholder when it builds a scene or a prefab.
 using System;
 using System.Collections;
@@ -66,6 +67,7 @@ namespace UnityEngine
 			foreach (Behaviour b in LiveBehaviours()) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "LateUpdate");
 			foreach (Action a in LateUpdaters.ToArray()) a();
 			CheckTriggers();
+			foreach (Behaviour b in LiveBehaviours()) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "OnRenderObject");
 			RunOnGUI();
 			for (int i = 0; i < _ToDestroy.Count; ++i) {
 				if (_ToDestroy[i].Value > Time.time) continue;
@@ -258,8 +260,8 @@ namespace UnityEngine
 			if (o._destroyed) return;
 			var go = o as GameObject;
 			if (go != null) {
-				foreach (Transform child in go.transform._children.ToArray()) DestroyNow(child.gameObject);
 				foreach (Component c in go._components.ToArray()) DestroyComponent(c);
+				foreach (Transform child in go.transform._children.ToArray()) DestroyNow(child.gameObject);
 				go._destroyed = true;
 				go.transform.DetachFromParent();
 				_Objects.Remove(go);

@@ -80,6 +80,7 @@ namespace Holoville.HOPoolOperatorV2
             } else instance = CreateInstance();
             _spawned.Add(instance);
             instance.parent = parent == null ? _container.trans : parent;
+            instance.localScale = _prefab.transform.localScale; // A reused instance starts as a new one
             instance.position = position;
             instance.rotation = rotation;
             instance.gameObject.SetActive(true);
