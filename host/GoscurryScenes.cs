@@ -252,7 +252,10 @@ namespace Goscurry.Host
 			new GameObject("BackgroundLight", typeof(Light), typeof(BackgroundLight));
 			Tutorial();
 			new GameObject("SpecialText", typeof(HOtk2dTextMesh), typeof(SpecialText));
-			new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel)); // On its frame
+			// The panel sits on its frame; the map's size is its scale
+			GameObject map = new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel));
+			Set(map.GetComponent<MapPanel>(), "_map", Child(map, "_map", typeof(Renderer)).transform);
+			map.transform.Find("_map").localScale = new Vector3(200, 200, 1);
 			// The pool operator needs its id and its pools (id and prefab each) or it spawns nothing
 			var poolOperator = new GameObject("WorldElementsPOP", typeof(PoolOperator)).GetComponent<PoolOperator>();
 			poolOperator.id = "WorldElementsPOP";

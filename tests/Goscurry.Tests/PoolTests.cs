@@ -38,11 +38,11 @@ namespace Goscurry.Tests
 			Assert.False(loose.transform.Despawn());
 			Assert.Null(HOPoolManager.Spawn("WorldElementsPOP.Nothing", Vector3.zero));
 
-			var walls = new Transform[30];
-			for (int i = 0; i < walls.Length; ++i) walls[i] = HOPoolManager.Spawn("WorldElementsPOP.Wall", Vector3.zero);
-			Transform container = walls[0].parent;
+			var specials = new Transform[30];
+			for (int i = 0; i < specials.Length; ++i) specials[i] = HOPoolManager.Spawn("WorldElementsPOP.BonusSpecial", Vector3.zero);
+			Transform container = specials[0].parent;
 			Assert.Equal(30, container.childCount);
-			foreach (Transform wall in walls) wall.Despawn();
+			foreach (Transform special in specials) special.Despawn();
 			EngineHost.Frames(5 * 60);
 			Assert.True(loose == null);
 			Assert.Equal(20, container.childCount); // Culled down to the pool's limit

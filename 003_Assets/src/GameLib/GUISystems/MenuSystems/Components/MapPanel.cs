@@ -124,6 +124,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
 		void ButtonEventHandler(HOtk2dButtonEvent e)
 		{
+			if (e.type != HOtk2dButtonEventType.Release) return;
 			_trans.SetLocalPositionZ(-10f);
 			if (e.target == _btSave) {
 				SaveMap();

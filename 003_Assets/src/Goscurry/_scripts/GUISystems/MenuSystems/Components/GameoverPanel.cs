@@ -253,6 +253,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
         void ButtonPressHandler(HOtk2dButtonEvent e)
         {
+            if (e.type != HOtk2dButtonEventType.Release) return;
             if (e.target == _restartButton) 
             {
                 _highscoresPanel.StopWWWOperations();

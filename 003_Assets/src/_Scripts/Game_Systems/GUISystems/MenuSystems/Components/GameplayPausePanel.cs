@@ -225,6 +225,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
         private void ButtonPressHandler(HOtk2dButtonEvent e)
         {
+            if (e.type != HOtk2dButtonEventType.Release) return;
             if (e.target == _resumeButton) {
                 _onCloseCommand = MenuCommandArgs.EType.Resume;
                 Show(false);
