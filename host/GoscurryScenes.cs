@@ -15,6 +15,7 @@ using Holoville.GameLib.GUISystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems;
 using Holoville.GameLib.GUISystems.MenuSystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems.Components.Players;
+using Holoville.GameLib.GUISystems.MenuSystems.Components.Trophies;
 using Holoville.GameLib.SoundSystems;
 using Holoville.HO2DToolkit;
 using Holoville.HOPoolOperatorV2;
@@ -172,6 +173,32 @@ namespace Goscurry.Host
 		{
 			new GameObject("HomeBrain", typeof(HomeBrain));
 			var menu = new GameObject("MainMenu", typeof(MainMenu));
+			Set(menu.GetComponent<MainMenu>(), "_highscoresPanel", Highscores(menu));
+			// The score achievements: a box for each difficulty, with its four steps; the mixed achievements: a box copied for each
+			GameObject achievements = Child(menu, "_achievementsPanel", typeof(AchievementsPanel));
+			Set(menu.GetComponent<MainMenu>(), "_achievementsPanel", achievements.GetComponent<AchievementsPanel>());
+			GameObject scores = Child(achievements, "_scoreStats", typeof(DifficultyAchievementsPanel));
+			Set(achievements.GetComponent<AchievementsPanel>(), "_scoreStats", scores);
+			foreach (GameDifficulty difficulty in System.Enum.GetValues(typeof(GameDifficulty))) {
+				var box = Child(scores, difficulty + "Box", typeof(DifficultyAchievementBox)).GetComponent<DifficultyAchievementBox>();
+				Set(box, "_difficulty", difficulty);
+				var steps = new Transform[4];
+				for (int i = 0; i < steps.Length; ++i) {
+					steps[i] = Child(box.gameObject, "Step" + i, typeof(HOtk2dSprite)).transform;
+					steps[i].localPosition = new Vector3(20 * i, 0, 0);
+				}
+				Set(box, "_icoStepsTrans", steps);
+			}
+			Set(achievements.GetComponent<AchievementsPanel>(), "_miscStats", Child(achievements, "_miscStats", typeof(MixedAchievementsPanel)));
+			// The stats panel shows a trophy for each city
+			GameObject statsPanel = Child(menu, "_statsPanel", typeof(StatsPanel));
+			Set(menu.GetComponent<MainMenu>(), "_statsPanel", statsPanel.GetComponent<StatsPanel>());
+			GameObject trophies = Child(statsPanel, "CityTrophies", typeof(CityTrophiesPanel));
+			foreach (CityType city in System.Enum.GetValues(typeof(CityType))) {
+				if (city == CityType.Undefined) continue;
+				Child(trophies, city + "Trophy", typeof(CityTrophy)).GetComponent<CityTrophy>().cityType = city;
+				Child(trophies.transform.Find(city + "Trophy").gameObject, "Count", typeof(HOtk2dTextMesh));
+			}
 			// Check boxes are toggle buttons
 			GameObject play = Child(menu, "_playPanel", typeof(PlayPanel));
 			Set(menu.GetComponent<MainMenu>(), "_playPanel", play.GetComponent<PlayPanel>());
@@ -212,6 +239,16 @@ namespace Goscurry.Host
 			return go;
 		}
 
+		/// <summary>A highscores panel: radio buttons for the difficulty and the period, a check box for friends only.</summary>
+		static HighscoresPanel Highscores(GameObject parent)
+		{
+			var panel = Child(parent, "_highscoresPanel", typeof(HighscoresPanel)).GetComponent<HighscoresPanel>();
+			for (int i = 0; i < 6; ++i) Toggle(panel, "_difficultyButton" + i, "difficulty");
+			foreach (string period in new[] { "_dailyButton", "_weeklyButton", "_monthlyButton", "_overallButton" }) Toggle(panel, period, "period");
+			Toggle(panel, "_friendsOnlyToggle");
+			return panel;
+		}
+
 		/// <summary>A toggle button (radio button, with a group) in the given field of the component.</summary>
 		static HOtk2dButton Toggle(Component owner, string field, string group = "")
 		{
@@ -244,7 +281,9 @@ namespace Goscurry.Host
 
 		static void Gameplay()
 		{
-			new GameObject("GameplayBrain", typeof(GameplayBrain));
+			var brain = new GameObject("GameplayBrain", typeof(GameplayBrain)).GetComponent<GameplayBrain>();
+			brain.gameoverPanel = Child(brain.gameObject, "gameoverPanel", typeof(GameoverPanel)).GetComponent<GameoverPanel>();
+			Set(brain.gameoverPanel, "_highscoresPanel", Highscores(brain.gameoverPanel.gameObject));
 			new GameObject("GameplayInterface", typeof(GameplayInterface));
 			new GameObject("GameplayCamera", typeof(Camera), typeof(GameplayCamera), typeof(BloomFilter), typeof(VignettingFilter), typeof(FisheyeFilter), typeof(GlowFilter));
 			new GameObject("BackgroundCamera", typeof(Camera), typeof(BackgroundCamera)).transform.position = new Vector3(0, 60, 0);

@@ -123,15 +123,16 @@ namespace Holoville.HO2DToolkit
 		}
 		IHOtk2dTextMesh textMesh { get { return GetComponentInChildren(typeof(IHOtk2dTextMesh)) as IHOtk2dTextMesh; } }
 
-		/// <summary>A full click: press, release and, for a toggle, the toggle.</summary>
+		/// <summary>A full click: a toggle toggles as it is pressed, then press and release.</summary>
 		public void SimulatePress()
 		{
 			if (!enabled || !gameObject.activeInHierarchy) return;
+			if (isToggle) {
+				if (_selected && toggleGroupId == "") ToggleOff(true);
+				else ToggleOn(true);
+			}
 			Dispatch(HOtk2dButtonEventType.Press);
 			Dispatch(HOtk2dButtonEventType.Release);
-			if (!isToggle) return;
-			if (_selected && toggleGroupId == "") ToggleOff(true);
-			else ToggleOn(true);
 		}
 
 		public void SimulateRollOver() { if (enabled) Dispatch(HOtk2dButtonEventType.RollOver); }

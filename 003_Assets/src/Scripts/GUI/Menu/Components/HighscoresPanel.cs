@@ -348,7 +348,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
 		private void ButtonsEventHandler(HOtk2dButtonEvent e)
 		{
-			GameDifficulty gameDifficulty = (GameDifficulty)((!_difficultyButton0.selected) ? (_difficultyButton1.selected ? 1 : (_difficultyButton2.selected ? 2 : ((!_difficultyButton5.selected) ? 4 : 5))) : 0);
+			GameDifficulty gameDifficulty = (GameDifficulty)((!_difficultyButton0.selected) ? (_difficultyButton1.selected ? 1 : (_difficultyButton2.selected ? 2 : (_difficultyButton3.selected ? 3 : ((!_difficultyButton5.selected) ? 4 : 5)))) : 0);
 			TimePeriod period = (_overallButton.selected ? TimePeriod.Overall : ((!_dailyButton.selected) ? ((!_weeklyButton.selected) ? TimePeriod.ThisMonth : TimePeriod.ThisWeek) : TimePeriod.Today));
 			switch (e.type)
 			{
@@ -380,6 +380,10 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 					else if (e.target == _difficultyButton2)
 					{
 						LoadHighscores(period, GameDifficulty.Pro);
+					}
+					else if (e.target == _difficultyButton3)
+					{
+						LoadHighscores(period, GameDifficulty.Insane);
 					}
 					else if (e.target == _difficultyButton4)
 					{
