@@ -5,6 +5,7 @@ using System.Reflection;
 using Holoville.GameCore;
 using Holoville.GameCore.Components;
 using Holoville.GameLib.Brains;
+using Holoville.GameLib.DebugSystems;
 using Holoville.GameLib.Enums;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.GameplaySystems.Components;
@@ -226,10 +227,49 @@ namespace Goscurry.Host
 					for (int i = 1; i <= 2; ++i) Child(win, window.Substring(0, window.Length - 1) + "0" + i, typeof(HOtk2dButton)).GetComponent<HOtk2dSprite>().SetSprite(window.Substring(0, window.Length - 1) + "0" + i);
 				}
 			}
+			Options(menu.GetComponent<MainMenu>());
 			new GameObject("HomeBackground", typeof(HomeBackground));
 			// These two show a sprite and a text of their own object
 			new GameObject("UpdateButton", typeof(HOtk2dSprite), typeof(UpdateButton));
 			new GameObject("VersionText", typeof(HOtk2dTextMesh), typeof(VersionText));
+		}
+
+		/// <summary>The options panel: radio buttons for sound and quality, check boxes, the volume slider, and its two states' containers with the panels inside.</summary>
+		static void Options(Component owner)
+		{
+			var options = Child(owner.gameObject, "_optionsPanel", typeof(OptionsPanel)).GetComponent<OptionsPanel>();
+			Set(owner, "_optionsPanel", options);
+			GameObject main = Child(options.gameObject, "_mainStateContainer"), controls = Child(options.gameObject, "_customizeControlsStateContainer");
+			Set(options, "_mainStateContainer", main.transform);
+			Set(options, "_customizeControlsStateContainer", controls.transform);
+			GameObject delete = Child(main, "_deleteSaveDataContainer");
+			Set(options, "_deleteSaveDataContainer", delete.transform);
+			Set(options, "_btDeleteSavedData", LabelledButton("_btDeleteSavedData", delete).GetComponent<HOtk2dButton>());
+			Toggle(options, "_soundOnButton", "sound", main);
+			Toggle(options, "_soundOffButton", "sound", main);
+			foreach (string quality in new[] { "Lowest", "Low", "Medium", "High" }) Toggle(options, "_quality" + quality + "Button", "quality", main);
+			Checkbox(options, "_vsyncButton", main);
+			Checkbox(options, "_fpsLimiterButton", main);
+			// The slider is a button on its bar; the inner bar's width shows the volume
+			GameObject slider = Child(main, "_volumeSlider", typeof(HOtk2dSlicedSprite), typeof(HOtk2dButton), typeof(Slider));
+			slider.GetComponent<HOtk2dSlicedSprite>().dimensions = new Vector2(200, 20);
+			Set(slider.GetComponent<Slider>(), "_innerBarGO", Child(slider, "_innerBarGO", typeof(HOtk2dSlicedSprite)));
+			Set(options, "_volumeSlider", slider.GetComponent<Slider>());
+			GameObject screen = Child(main, "_screenSettingsPanel", typeof(ScreenSettingsPanel));
+			Set(options, "_screenSettingsPanel", screen.GetComponent<ScreenSettingsPanel>());
+			Checkbox(screen.GetComponent<ScreenSettingsPanel>(), "_btFullscreen", screen);
+			var customize = Child(controls, "_customizeControlsPanel", typeof(CustomizeControlsPanel)).GetComponent<CustomizeControlsPanel>();
+			Set(options, "_customizeControlsPanel", customize);
+			foreach (string key in new[] { "_btTurnCW", "_btTurnCCW", "_btJump", "_btEvade", "_btBoost", "_btNextSong", "_btPrevSong", "_btPause" }) Set(customize, key, LabelledButton(key, customize.gameObject).GetComponent<HOtk2dButton>());
+			Checkbox(customize, "_btToggleBoost", customize.gameObject);
+		}
+
+		/// <summary>A check box: a toggle button showing X or - in its label.</summary>
+		static void Checkbox(Component owner, string field, GameObject parent)
+		{
+			HOtk2dButton button = Toggle(owner, field, "", parent);
+			button.gameObject.AddComponent<CheckboxButton>();
+			Child(button.gameObject, "Label", typeof(HOtk2dTextMesh));
 		}
 
 		static GameObject Child(GameObject parent, string name, params System.Type[] components)
@@ -250,9 +290,9 @@ namespace Goscurry.Host
 		}
 
 		/// <summary>A toggle button (radio button, with a group) in the given field of the component.</summary>
-		static HOtk2dButton Toggle(Component owner, string field, string group = "")
+		static HOtk2dButton Toggle(Component owner, string field, string group = "", GameObject parent = null)
 		{
-			var button = Child(owner.gameObject, field, typeof(HOtk2dButton)).GetComponent<HOtk2dButton>();
+			var button = Child(parent ?? owner.gameObject, field, typeof(HOtk2dButton)).GetComponent<HOtk2dButton>();
 			button.isToggle = true;
 			button.toggleGroupId = group;
 			Set(owner, field, button);
@@ -284,6 +324,8 @@ namespace Goscurry.Host
 			var brain = new GameObject("GameplayBrain", typeof(GameplayBrain)).GetComponent<GameplayBrain>();
 			brain.gameoverPanel = Child(brain.gameObject, "gameoverPanel", typeof(GameoverPanel)).GetComponent<GameoverPanel>();
 			Set(brain.gameoverPanel, "_highscoresPanel", Highscores(brain.gameoverPanel.gameObject));
+			brain.gameplayPausePanel = Child(brain.gameObject, "gameplayPausePanel", typeof(GameplayPausePanel)).GetComponent<GameplayPausePanel>();
+			Options(brain.gameplayPausePanel);
 			new GameObject("GameplayInterface", typeof(GameplayInterface));
 			new GameObject("GameplayCamera", typeof(Camera), typeof(GameplayCamera), typeof(BloomFilter), typeof(VignettingFilter), typeof(FisheyeFilter), typeof(GlowFilter));
 			new GameObject("BackgroundCamera", typeof(Camera), typeof(BackgroundCamera)).transform.position = new Vector3(0, 60, 0);
@@ -291,6 +333,9 @@ namespace Goscurry.Host
 			new GameObject("BackgroundLight", typeof(Light), typeof(BackgroundLight));
 			Tutorial();
 			new GameObject("SpecialText", typeof(HOtk2dTextMesh), typeof(SpecialText));
+			// The track name slides in from the right edge
+			new GameObject("MusicPopup", typeof(MusicPopup)).transform.position = new Vector3(300, 700, 0);
+			new GameObject("DebugBeatReactor", typeof(HOtk2dSprite), typeof(DebugBeatReactor));
 			// The panel sits on its frame; the map's size is its scale
 			GameObject map = new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel));
 			Set(map.GetComponent<MapPanel>(), "_map", Child(map, "_map", typeof(Renderer)).transform);

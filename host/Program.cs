@@ -36,15 +36,23 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 		case "release":
 			Input.ReleaseKey(Key(arg));
 			break;
+		case "mouse":
+			string[] xy = arg.Split(' ');
+			Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0);
+			break;
 		case "type":
 			Input.Type(arg);
 			EngineHost.Frame();
 			break;
 		case "screen":
-			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ")");
+			Console.WriteLine("-- screen (level " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : "") + ", quality " + QualitySettings.GetQualityLevel() + ", vsync " + QualitySettings.vSyncCount + ", frame rate " + Application.targetFrameRate + ")");
+			foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>()) {
+				if (a.isPlaying) Console.WriteLine("audio " + Path(a.transform) + ": \"" + (a.clip == null ? "" : a.clip.name) + "\" volume " + a.volume + " pitch " + a.pitch + string.Concat(a.GetComponents<Behaviour>().Where(f => f.enabled && f.GetType().Name.EndsWith("Filter")).Select(f => ", " + f.GetType().Name)));
+			}
 			// What is on screen: panels slid out are past its right edge
 			var texts = UnityEngine.Object.FindObjectsOfType<HOtk2dTextMesh>().Where(t => t.transform.position.x < Screen.width).Select(t => "text " + Path(t.transform) + ": \"" + t.text + "\"");
 			foreach (var same in texts.GroupBy(t => t)) Console.WriteLine(same.Key + (same.Count() > 1 ? " (x" + same.Count() + ")" : ""));
+			foreach (string label in GUI.drawnLabels.Distinct()) Console.WriteLine("label \"" + label + "\"");
 			foreach (HOtk2dButton b in UnityEngine.Object.FindObjectsOfType<HOtk2dButton>()) {
 				if (b.enabled && b.transform.position.x < Screen.width) Console.WriteLine("button " + Path(b.transform) + Label(b) + (b.selected ? " (selected)" : ""));
 			}

@@ -7,9 +7,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	/// <summary>A silent clip: a missing track lasts two minutes.</summary>
 	public class AudioClip : Object
 	{
-		public float length = 1;
+		public float length = 120;
 	}
 
 	public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
@@ -17,7 +18,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, time;
+		public float pitch = 1, time;
+		float _volume = 1;
+		public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
 		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
 		float _playStart = -1;
 
@@ -237,11 +240,10 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		public static readonly string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int vSyncCount = 1, antiAliasing;
 		static int _level = 3;
 		public static int GetQualityLevel() { return _level; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { _level = Mathf.Clamp(index, 0, names.Length - 1); }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { _level = index; }
 	}
 
 	public enum TextAlignment { Left, Center, Right }

@@ -1,4 +1,5 @@
 using Holoville.GameCore.Interfaces;
+using Holoville.GameLib.Events;
 using UnityEngine;
 
 namespace Holoville.GameLib
@@ -9,6 +10,15 @@ namespace Holoville.GameLib
 
 		public void Init()
 		{
+		}
+
+		void Update()
+		{
+			if (!cheatsAllowed) return;
+			// Global commands: next/previous atmosphere, show/hide the gameplay UI
+			if (Input.GetKeyDown(KeyCode.PageUp)) Commander.DispatchGlobalCommand(new GlobalCommandArgs(GlobalCommandArgs.EType.NextAtmosphere));
+			else if (Input.GetKeyDown(KeyCode.PageDown)) Commander.DispatchGlobalCommand(new GlobalCommandArgs(GlobalCommandArgs.EType.PrevAtmosphere));
+			else if (Input.GetKeyDown(KeyCode.U)) Commander.DispatchGlobalCommand(new GlobalCommandArgs(GlobalCommandArgs.EType.ToggleGameplayUI));
 		}
 	}
 }

@@ -274,36 +274,36 @@ namespace Holoville.GameLib
 			if (ES2.Exists(_KeyboardInputs)) { // Keyboard
 				try {
 					int[] ks = ES2.LoadArray<int>(_KeyboardInputs, _SaveSettings);
-					InputManager.SetInput(0, (KeyCode)ks[0]);
-					InputManager.SetInput(1, (KeyCode)ks[1]);
-					InputManager.SetInput(2, (KeyCode)ks[2]);
-					InputManager.SetInput(3, (KeyCode)ks[3]);
-					InputManager.SetInput(4, (KeyCode)ks[4]);
-					InputManager.SetInput(5, (KeyCode)ks[5]);
-					InputManager.SetInput(6, (KeyCode)ks[6]);
-					InputManager.SetInput(7, (KeyCode)ks[7]);
-					InputManager.SetInput(8, (KeyCode)ks[8]);
+					InputManager.SetInput(0, (KeyCode)ks[0], 0);
+					InputManager.SetInput(1, (KeyCode)ks[1], 0);
+					InputManager.SetInput(2, (KeyCode)ks[2], 0);
+					InputManager.SetInput(3, (KeyCode)ks[3], 0);
+					InputManager.SetInput(4, (KeyCode)ks[4], 0);
+					InputManager.SetInput(5, (KeyCode)ks[5], 0);
+					InputManager.SetInput(6, (KeyCode)ks[6], 0);
+					InputManager.SetInput(7, (KeyCode)ks[7], 0);
+					InputManager.SetInput(8, (KeyCode)ks[8], 0);
 				} catch {
 					Debug.LogWarning("Control Scheme could not be loaded correctly and thus it will be reset");
 					InputManager.ResetInputs();
 					return;
 				}
 			} else {
-				InputManager.SetInput(0, KeyCode.LeftArrow);
-				InputManager.SetInput(1, KeyCode.RightArrow);
-				InputManager.SetInput(2, KeyCode.UpArrow);
-				InputManager.SetInput(3, KeyCode.DownArrow);
-				InputManager.SetInput(4, KeyCode.Space);
-				InputManager.SetInput(5, KeyCode.M);
-				InputManager.SetInput(6, KeyCode.N);
-				InputManager.SetInput(7, KeyCode.Escape);
-				InputManager.SetInput(8, KeyCode.Return);
+				InputManager.SetInput(0, KeyCode.LeftArrow, 0);
+				InputManager.SetInput(1, KeyCode.RightArrow, 0);
+				InputManager.SetInput(2, KeyCode.UpArrow, 0);
+				InputManager.SetInput(3, KeyCode.DownArrow, 0);
+				InputManager.SetInput(4, KeyCode.Space, 0);
+				InputManager.SetInput(5, KeyCode.M, 0);
+				InputManager.SetInput(6, KeyCode.N, 0);
+				InputManager.SetInput(7, KeyCode.Escape, 0);
+				InputManager.SetInput(8, KeyCode.Return, 0);
 			}
 			// Keyboard menu navigation (normally not modifiable)
-			InputManager.SetInput(9, KeyCode.UpArrow);
-			InputManager.SetInput(10, KeyCode.DownArrow);
-			InputManager.SetInput(11, KeyCode.LeftArrow);
-			InputManager.SetInput(12, KeyCode.RightArrow);
+			InputManager.SetInput(9, KeyCode.UpArrow, 0);
+			InputManager.SetInput(10, KeyCode.DownArrow, 0);
+			InputManager.SetInput(11, KeyCode.LeftArrow, 0);
+			InputManager.SetInput(12, KeyCode.RightArrow, 0);
 			if (ES2.Exists(_GamepadInputs)) { // Gamepad
 				try {
 					int[] gs = ES2.LoadArray<int>(_GamepadInputs, _SaveSettings);
@@ -343,7 +343,7 @@ namespace Holoville.GameLib
 			ES2.Save(InputManager.toggleBoost, _ToggleBoost, _SaveSettings);
 			// Keyboard
 			ES2.Save(new int[9]{
-				(int)InputManager.GetInputKeyCode(0), (int)InputManager.GetInputKeyCode(1), (int)InputManager.GetInputKeyCode(2), (int)InputManager.GetInputKeyCode(3),	(int)InputManager.GetInputKeyCode(4), (int)InputManager.GetInputKeyCode(5), (int)InputManager.GetInputKeyCode(6), (int)InputManager.GetInputKeyCode(7), (int)InputManager.GetInputKeyCode(8)
+				(int)InputManager.GetInputKeyCode(0, 0), (int)InputManager.GetInputKeyCode(1, 0), (int)InputManager.GetInputKeyCode(2, 0), (int)InputManager.GetInputKeyCode(3, 0),	(int)InputManager.GetInputKeyCode(4, 0), (int)InputManager.GetInputKeyCode(5, 0), (int)InputManager.GetInputKeyCode(6, 0), (int)InputManager.GetInputKeyCode(7, 0), (int)InputManager.GetInputKeyCode(8, 0)
 			}, _KeyboardInputs, _SaveSettings);
 			// Gamepad
 			ES2.Save(new int[7]{

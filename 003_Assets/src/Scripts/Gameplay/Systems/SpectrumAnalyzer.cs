@@ -24,6 +24,7 @@ namespace Holoville.GameLib.SoundSystems
         {
             if (!_isActive) return;
             _src.GetSpectrumData(_Samples, 0, FFTWindow.BlackmanHarris);
+            DrawFeedback();
         }
 
         #endregion

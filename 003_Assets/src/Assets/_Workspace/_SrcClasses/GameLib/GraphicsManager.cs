@@ -24,7 +24,7 @@ namespace Holoville.GameLib
         /// </summary>
         public void Init()
         {
-            SetFps();
+            SetGraphicsQuality();
 
             GameOptions.GameOptionsEvent += GameOptionsEventHandler;
         }

@@ -123,10 +123,11 @@ namespace Holoville.GameLib.SoundSystems.Components
 		/// </summary>
 		public void Play(MusicData musicData) {
 			currMusicData = musicData;
-			_currBeatsXSecond = 1 / (musicData.bpm / 60);
+			_currBeatsXSecond = 60f / musicData.bpm;
 			_lastBeatTime = Time.realtimeSinceStartup;
 			src.clip = musicData.clip;
 			src.Play();
+			SpectrumAnalyzer.Activate(src);
 			DispatchMusicEvent( new MusicEventArgs(MusicEventArgs.EType.TrackStart) );
 		}
 		

@@ -128,7 +128,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components {
 				_readyToCaptureKeyCodes = true;
 			}
 
-			if( _readyToCaptureKeyCodes && Input.anyKeyDown ) {
+			if( _readyToCaptureKeyCodes && ( Input.anyKeyDown || _lastKeyCodePressed != KeyCode.None ) ) {
 				// ACTUAL KEY CODE CAPTURING
 
 				if( InputManager.IsPause() ) {

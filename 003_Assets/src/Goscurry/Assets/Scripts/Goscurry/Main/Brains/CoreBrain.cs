@@ -76,6 +76,7 @@ namespace Holoville.GameLib.Brains
 			}
 			// Add DebugConsole if needed
 			if (Vars.options.showDebugConsole) gameObject.AddComponent<DebugConsole>();
+			if (Vars.options.isDebugMode) this.InstantiateSystemComponent<SpectrumAnalyzer>(true, t);
 			// Setup ConnectionManager
 			ConnectionManager.Startup(Vars.options.leaderboardType);
 		}
