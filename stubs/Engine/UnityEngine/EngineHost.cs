@@ -345,28 +345,18 @@ namespace UnityEngine
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcGo == null) return CloneAsset(original);
 			var map = new Dictionary<object, object>();
-			List<GameObject> prevBuilding = _building;
-			bool prevAsset = _buildingAsset;
-			_building = new List<GameObject>();
-			_buildingAsset = false;
-			GameObject clone;
-			List<GameObject> built;
-			try {
-				clone = CloneHierarchy(srcGo, map);
-				clone.name = srcGo.name + "(Clone)";
+			GameObject clone = Build(() => {
+				GameObject go = CloneHierarchy(srcGo, map);
+				go.name = srcGo.name + "(Clone)";
 				foreach (var pair in map.ToArray()) {
 					if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
 				}
 				if (place) {
-					clone.transform.position = position;
-					clone.transform.rotation = rotation;
+					go.transform.position = position;
+					go.transform.rotation = rotation;
 				}
-			} finally {
-				built = _building;
-				_building = prevBuilding;
-				_buildingAsset = prevAsset;
-			}
-			WakeUp(built);
+				return go;
+			}, false);
 			return original is GameObject ? clone : (Object)map[original];
 		}
 
