@@ -82,13 +82,13 @@ namespace UnityEngine
 			}
 		}
 
-		// OnGUI runs once for the repaint and once for each key or mouse button that went down or up in the frame
+		// OnGUI runs once for the repaint and once for each key or mouse button that went up or down in the frame (releases first)
 		static void RunOnGUI()
 		{
 			GUI.drawnLabels.Clear();
 			var events = new List<Event> { new Event { type = EventType.Repaint } };
-			foreach (KeyCode k in Input.downThisFrame) events.Add(new Event { type = k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 ? EventType.MouseDown : EventType.KeyDown, keyCode = k });
 			foreach (KeyCode k in Input.upThisFrame) events.Add(new Event { type = k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 ? EventType.MouseUp : EventType.KeyUp, keyCode = k });
+			foreach (KeyCode k in Input.downThisFrame) events.Add(new Event { type = k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 ? EventType.MouseDown : EventType.KeyDown, keyCode = k });
 			List<Behaviour> behaviours = LiveBehaviours().FindAll(b => b is MonoBehaviour && FindMethod(b.GetType(), "OnGUI") != null);
 			foreach (Event e in events) {
 				Event.current = e;

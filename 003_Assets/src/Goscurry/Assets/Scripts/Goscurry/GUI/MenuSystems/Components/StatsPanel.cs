@@ -74,13 +74,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 			s.Append("Runs: ").Append(stats.GetTotRuns(d)).Append("\n");
 			s.Append("Longest distance: ").Append(stats.GetMaxDistanceFlown(d)).Append(" (total ").Append(stats.GetTotDistanceFlown(d)).Append(")\n");
 			s.Append("Longest time: ").Append(stats.GetMaxTimeFlown(d).SecondsToTime(false)).Append(" (total ").Append(stats.GetTotTimeFlown(d).SecondsToTime(true)).Append(")\n");
-			s.Append("Max multiplier: x").Append(stats.GetMaxMultiplier(d)).Append("\n");
 			s.Append("Max speed: x").Append(stats.GetMaxSpeedMultiplier(d).ToString("0.00")).Append("\n");
-			s.Append("Gaps jumped: ").Append(stats.GetMaxJumpGapBonuses(d)).Append(" (total ").Append(stats.GetTotJumpGapBonuses(d)).Append(")\n");
-			s.Append("Walls jumped: ").Append(stats.GetMaxJumpWallBonuses(d)).Append(" (total ").Append(stats.GetTotJumpWallBonuses(d)).Append(")\n");
-			s.Append("Dividers evaded: ").Append(stats.GetMaxEvadeDividerBonuses(d)).Append(" (total ").Append(stats.GetTotEvadeDividerBonuses(d)).Append(")\n");
-			s.Append("Walls smashed: ").Append(stats.GetMaxSmashWallBonuses(d)).Append(" (total ").Append(stats.GetTotSmashWallBonuses(d)).Append(")\n");
-			s.Append("Dividers smashed: ").Append(stats.GetMaxSmashDividerBonuses(d)).Append(" (total ").Append(stats.GetTotSmashDividerBonuses(d)).Append(")\n");
 			s.Append("Speed freaks: ").Append(stats.GetMaxSpeedfreaks(d)).Append(" (total ").Append(stats.GetTotSpeedfreaks(d)).Append(")");
 			_txtStats.SetTextMesh(s.ToString());
 			_txtTotTime.SetTextMesh("Time flown in all modes: " + stats.GetTotTimeFlownInAllModes().SecondsToTime(true));
