@@ -183,8 +183,7 @@ namespace Goscurry.Tests
 			SaveManager.LoadFriends();
 			Assert.Equal(new[] { "BUDDY" }, PlayersSystem.Friends);
 
-			FriendBox box = Object.FindObjectsOfType<FriendBox>().First(b => b.name.EndsWith("(Clone)"));
-			box.transform.Find("_btDelete").GetComponent<HOtk2dButton>().SimulatePress();
+			GameFixture.Click("_friendBoxPrefab(Clone)/_btDelete");
 			EngineHost.Frames(30);
 			Assert.Contains("BUDDY", GameFixture.PopupMessage());
 			GameFixture.Click("BT Ok");
