@@ -1,7 +1,6 @@
 using System.Linq;
 using Holoville.GameLib;
 using Holoville.GameLib.GUISystems;
-using Holoville.GameLib.GUISystems.MenuSystems.Components.Players;
 using Holoville.GameLib.PlayersSystems;
 using Holoville.HO2DToolkit;
 using UnityEngine;
