@@ -34,7 +34,8 @@ namespace Goscurry.Host
 			EngineHost.Scenes.Add(Intro);
 			EngineHost.Scenes.Add(Home);
 			EngineHost.Scenes.Add(Gameplay);
-			EngineHost.Prefabs["LevelLoadScreen"] = () => new GameObject("LevelLoadScreen", typeof(LevelLoadScreen), typeof(HOtk2dSprite));
+			EngineHost.Prefabs["LevelLoadScreen"] = LevelLoadScreenPrefab;
+			EngineHost.Prefabs["FriendBox"] = () => new GameObject("FriendBox", typeof(FriendBox));
 			EngineHost.Prefabs["_Systems/GUISystem"] = GUISystemPrefab;
 			EngineHost.Prefabs["_Systems/MenuControlSystem"] = () => new GameObject("MenuControlSystem", typeof(MenuControlSystem));
 			EngineHost.Prefabs["_Systems/SoundSystem"] = () => new GameObject("SoundSystem", typeof(SoundSystem));
@@ -45,6 +46,18 @@ namespace Goscurry.Host
 			foreach (PlayerShipType ship in System.Enum.GetValues(typeof(PlayerShipType))) EngineHost.Prefabs["_Ships/" + ship] = () => Ship(ship.ToString());
 			EngineHost.Prefabs["_Ships/PlayerShipEffects"] = ShipEffects;
 			foreach (string pool in WorldElementPools) EngineHost.Prefabs["WorldElements/" + pool] = () => WorldElement(pool);
+		}
+
+		/// <summary>The load screen: its background and its texts (the hint is the game's).</summary>
+		static GameObject LevelLoadScreenPrefab()
+		{
+			var screen = new GameObject("LevelLoadScreen", typeof(LevelLoadScreen), typeof(HOtk2dSprite));
+			foreach (var text in new[] { new { field = "_txtContinueTrans", text = "PRESS ANY KEY TO CONTINUE" }, new { field = "_txtLoadingTrans", text = "LOADING..." } }) {
+				GameObject go = Child(screen, text.field, typeof(HOtk2dTextMesh));
+				go.GetComponent<HOtk2dTextMesh>().text = text.text;
+				Set(screen.GetComponent<LevelLoadScreen>(), text.field, go.transform);
+			}
+			return screen;
 		}
 
 		/// <summary>The tutorial's boxes, each closed by the command it teaches (the box's text says which).</summary>
@@ -153,7 +166,7 @@ namespace Goscurry.Host
 			popup.transform.parent = guiSystem.transform;
 			// The dialog writes its buttons' labels, and places its OK button opposite to its CANCEL button, on one row
 			GameObject ok = LabelledButton("BT Ok", popup), cancel = LabelledButton("BT Cancel", popup);
-			cancel.transform.localPosition = new Vector3(70, -40, 0);
+			cancel.transform.localPosition = new Vector3(70, 0, 0);
 			Set(popup.GetComponent<PopupDialog>(), "_okButton", ok.GetComponent<HOtk2dButton>());
 			Set(popup.GetComponent<PopupDialog>(), "_cancelButton", cancel.GetComponent<HOtk2dButton>());
 			Set(guiSystem.GetComponent<GUISystem>(), "_popupDialog", popup.GetComponent<PopupDialog>());
@@ -164,7 +177,9 @@ namespace Goscurry.Host
 		{
 			var brain = new GameObject("IntroBrain", typeof(IntroBrain)).GetComponent<IntroBrain>();
 			// The brain switches on one of its two contents, both off in the scene: the intro and the pirate intro (a button to the official site)
-			Set(brain, "_defaultContent", Inactive(new GameObject("IntroGUI", typeof(IntroGUI))));
+			GameObject intro = new GameObject("IntroGUI", typeof(IntroGUI));
+			Set(intro.GetComponent<IntroGUI>(), "_createPlayerPanel", PlayerPanel(intro, "_createPlayerPanel", typeof(CreatePlayerPanel)).transform);
+			Set(brain, "_defaultContent", Inactive(intro));
 			GameObject pirate = Inactive(new GameObject("IntroPirateGUI", typeof(IntroPirateGUI)));
 			new GameObject("BT Continue", typeof(HOtk2dButton)).transform.parent = pirate.transform;
 			Set(brain, "_pirateVersionContent", pirate);
@@ -213,25 +228,37 @@ namespace Goscurry.Host
 				boxes[boxes.Count - 1].shipType = ship;
 			}
 			Set(ships.GetComponent<ShipSelectionPanel>(), "_shipBoxes", boxes.ToArray());
-			// The players panel's avatar selectors offer avatars (buttons whose sprite is the avatar) in three windows
 			var players = Child(menu, "_playersPanel", typeof(PlayersPanel));
 			Set(menu.GetComponent<MainMenu>(), "_playersPanel", players.GetComponent<PlayersPanel>());
-			foreach (var panel in new[] { new { field = "_createPlayerPanel", type = typeof(CreatePlayerPanel) }, new { field = "_editPlayerPanel", type = typeof(EditPlayerPanel) } }) {
-				GameObject go = Child(players, panel.field, panel.type);
-				Set(players.GetComponent<PlayersPanel>(), panel.field, go.GetComponent(panel.type));
-				GameObject selector = Child(go, "_avatarSelector", typeof(AvatarSelector));
-				Set(go.GetComponent(panel.type), "_avatarSelector", selector.GetComponent<AvatarSelector>());
-				foreach (string window in new[] { "Males", "Females", "Aliens" }) {
-					GameObject win = Child(selector, "_win" + window);
-					Set(selector.GetComponent<AvatarSelector>(), "_win" + window, win);
-					for (int i = 1; i <= 2; ++i) Child(win, window.Substring(0, window.Length - 1) + "0" + i, typeof(HOtk2dButton)).GetComponent<HOtk2dSprite>().SetSprite(window.Substring(0, window.Length - 1) + "0" + i);
-				}
-			}
+			Set(players.GetComponent<PlayersPanel>(), "_createPlayerPanel", PlayerPanel(players, "_createPlayerPanel", typeof(CreatePlayerPanel)));
+			Set(players.GetComponent<PlayersPanel>(), "_editPlayerPanel", PlayerPanel(players, "_editPlayerPanel", typeof(EditPlayerPanel)));
+			// The friend box is a prefab, copied for each friend
+			var friends = Child(menu, "_friendsPanel", typeof(FriendsPanel)).GetComponent<FriendsPanel>();
+			Set(menu.GetComponent<MainMenu>(), "_friendsPanel", friends);
+			Set(friends, "_friendBoxPrefab", ((GameObject)Resources.Load("FriendBox")).GetComponent<FriendBox>());
 			Options(menu.GetComponent<MainMenu>());
 			new GameObject("HomeBackground", typeof(HomeBackground));
 			// These two show a sprite and a text of their own object
 			new GameObject("UpdateButton", typeof(HOtk2dSprite), typeof(UpdateButton));
 			new GameObject("VersionText", typeof(HOtk2dTextMesh), typeof(VersionText));
+		}
+
+		/// <summary>A create or edit player panel: its avatar selector offers avatars (buttons whose sprite is the avatar) in three windows; a password shows as one.</summary>
+		static Component PlayerPanel(GameObject parent, string name, System.Type type)
+		{
+			Component panel = Child(parent, name, type).GetComponent(type);
+			GameObject selector = Child(panel.gameObject, "_avatarSelector", typeof(AvatarSelector));
+			Set(panel, "_avatarSelector", selector.GetComponent<AvatarSelector>());
+			foreach (string window in new[] { "Males", "Females", "Aliens" }) {
+				GameObject win = Child(selector, "_win" + window);
+				Set(selector.GetComponent<AvatarSelector>(), "_win" + window, win);
+				for (int i = 1; i <= 2; ++i) Child(win, window.Substring(0, window.Length - 1) + "0" + i, typeof(HOtk2dButton)).GetComponent<HOtk2dSprite>().SetSprite(window.Substring(0, window.Length - 1) + "0" + i);
+			}
+			if (type != typeof(CreatePlayerPanel)) return panel;
+			var password = Child(panel.gameObject, "_passwordInput", typeof(TextInput)).GetComponent<TextInput>();
+			password.displayAsPassword = true;
+			Set(panel, "_passwordInput", password);
+			return panel;
 		}
 
 		/// <summary>The options panel: radio buttons for sound and quality, check boxes, the volume slider, and its two states' containers with the panels inside.</summary>
@@ -323,7 +350,13 @@ namespace Goscurry.Host
 		{
 			var brain = new GameObject("GameplayBrain", typeof(GameplayBrain)).GetComponent<GameplayBrain>();
 			brain.gameoverPanel = Child(brain.gameObject, "gameoverPanel", typeof(GameoverPanel)).GetComponent<GameoverPanel>();
-			Set(brain.gameoverPanel, "_highscoresPanel", Highscores(brain.gameoverPanel.gameObject));
+			HighscoresPanel highscores = Highscores(brain.gameoverPanel.gameObject);
+			Set(brain.gameoverPanel, "_highscoresPanel", highscores);
+			// A submit shows the highscores in place of the upper panel, where the submit button is
+			Set(brain.gameoverPanel, "_highscoresPanelTrans", highscores.transform);
+			GameObject upper = Child(brain.gameoverPanel.gameObject, "_upperPanelTrans");
+			Set(brain.gameoverPanel, "_upperPanelTrans", upper.transform);
+			Set(brain.gameoverPanel, "_submitScoreButton", Child(upper, "_submitScoreButton", typeof(HOtk2dButton)).GetComponent<HOtk2dButton>());
 			brain.gameplayPausePanel = Child(brain.gameObject, "gameplayPausePanel", typeof(GameplayPausePanel)).GetComponent<GameplayPausePanel>();
 			Options(brain.gameplayPausePanel);
 			new GameObject("GameplayInterface", typeof(GameplayInterface));
@@ -336,8 +369,8 @@ namespace Goscurry.Host
 			// The track name slides in from the right edge
 			new GameObject("MusicPopup", typeof(MusicPopup)).transform.position = new Vector3(300, 700, 0);
 			new GameObject("DebugBeatReactor", typeof(HOtk2dSprite), typeof(DebugBeatReactor));
-			// The panel sits on its frame; the map's size is its scale
-			GameObject map = new GameObject("MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel));
+			// The route map is part of the game over screen; it sits on its frame, and the map's size is its scale
+			GameObject map = Child(brain.gameoverPanel.gameObject, "MapPanel", typeof(HOtk2dSlicedSprite), typeof(MapPanel));
 			Set(map.GetComponent<MapPanel>(), "_map", Child(map, "_map", typeof(Renderer)).transform);
 			map.transform.Find("_map").localScale = new Vector3(200, 200, 1);
 			// The pool operator needs its id and its pools (id and prefab each) or it spawns nothing

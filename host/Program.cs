@@ -1,9 +1,13 @@
 // The host: plays Unity's part. Starts the game at scene 0 and reads commands from standard input, one a line.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Goscurry.Host;
 using Holoville.ConnectionLib;
 using Holoville.GameCore;
+using Holoville.GameLib.Enums;
+using Holoville.GameLib.GameplaySystems;
+using Holoville.GameLib.GameplaySystems.WorldSystems;
 using Holoville.HO2DToolkit;
 using UnityEngine;
 
@@ -56,6 +60,8 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			foreach (HOtk2dButton b in UnityEngine.Object.FindObjectsOfType<HOtk2dButton>()) {
 				if (b.enabled && b.transform.position.x < Screen.width) Console.WriteLine("button " + Path(b.transform) + Label(b) + (b.selected ? " (selected)" : ""));
 			}
+			string road = RoadAhead();
+			if (road != null) Console.WriteLine("road ahead: " + road);
 			break;
 		case "click":
 			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => (b.name == arg || Path(b.transform).EndsWith("/" + arg)) && b.enabled);
@@ -85,5 +91,21 @@ static string Label(HOtk2dButton b)
 {
 	HOtk2dTextMesh t = b.GetComponentsInChildren<HOtk2dTextMesh>().FirstOrDefault();
 	return t == null || t.text == "" ? "" : " \"" + t.text + "\"";
+}
+// What the road holds from the ship's block (0) to the next blocks (how many blocks ahead: what), up to a fork, where the player chooses a side
+static string RoadAhead()
+{
+	if (GameplaySystem.playerShip == null || GameplaySystem.playerShip.currentBlock == null || GameplaySystem.playerShip.currentBlock.data == null) return null;
+	var seen = new List<string>();
+	BlockData data = GameplaySystem.playerShip.currentBlock.data;
+	for (int ahead = 0; ahead <= 8 && data != null; ++ahead) {
+		string what = data.blockType == BlockType.RoadCorner ? " corner " + (data.direction == data.prevBlockData.direction.RotateBy90(true) ? "right" : "left")
+			: data.blockType == BlockType.Road ? "" : " " + data.blockType;
+		if (data.prop != PropType.None) what += " " + data.prop;
+		if (data.specialFeature != BlockSpecialFeatureType.None) what += " " + data.specialFeature;
+		if (what != "") seen.Add(ahead + ":" + what);
+		data = data.blockType == BlockType.RoadDualBranch || data.nextBlockDatas.Count == 0 ? null : data.nextBlockDatas[0];
+	}
+	return seen.Count == 0 ? "clear" : string.Join(", ", seen);
 }
 static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }

@@ -79,13 +79,15 @@ namespace Goscurry.Tests
 			return Object.FindObjectsOfType<HOtk2dTextMesh>().First(t => t.name == "_txtMessageGO" && t.transform.parent.name == "PopupDialog").text;
 		}
 
-		/// <summary>Creates a local player from the intro's create-player panel, as a player does.</summary>
+		/// <summary>Creates a local player, with an avatar, from the intro's create-player panel, as a player does.</summary>
 		public static void CreatePlayerFromIntro(string name)
 		{
 			Game.LoadLevel(0);
 			EngineHost.Frames(30);
 			Click("_btContinueMain");
 			EngineHost.Frames(40);
+			Click("_btOpenAliensWin");
+			Click("Alien01");
 			Click("_nameInput");
 			Type(name);
 			Click("_createLocalPlayerButton");

@@ -23,7 +23,7 @@ namespace Goscurry.Tests
 		public readonly List<CityType> cities = new List<CityType>();
 		public readonly HashSet<string> atmospheres = new HashSet<string>();
 		public readonly List<int> plainBlockPoints = new List<int>(), plainBlockExpected = new List<int>();
-		public readonly float startSpeed, endSpeed;
+		public readonly float startSpeed, endSpeed, speedMultiplier;
 		public readonly Dictionary<string, string> hud = new Dictionary<string, string>();
 		public readonly string[] cityTexts;
 		public readonly Vector3 shipPos, backgroundCamPos, gameplayCamPos;
@@ -48,6 +48,7 @@ namespace Goscurry.Tests
 				PlayerShip.PlayerShipEvent -= OnBlock;
 				StatsAndAchievementsSystem.StatsEvent -= OnStats;
 				endSpeed = Run.ship.speed;
+				speedMultiplier = BonusSystem.speedMultiplier;
 				score = Run.stats.GetCurrScore();
 				gaps = Run.stats.GetCurrJumpGapBonuses();
 				walls = Run.stats.GetCurrJumpWallBonuses();
@@ -112,18 +113,19 @@ namespace Goscurry.Tests
 			Assert.Equal("GOAT X " + _flight.walls, _flight.hud["_txtWallsJumpedGO"]);
 			Assert.Equal("SNAKE X " + _flight.dividers, _flight.hud["_txtDividersEvadedGO"]);
 			Assert.Equal("TRAVEL HERO X 1", _flight.hud["_txt1000DistanceGO"]);
+			Assert.Equal("X" + _flight.speedMultiplier.ToString("#.#"), _flight.hud["_txtSpeedMultiplierGO"]);
 		}
 
 		[Fact]
 		public void CitiesChangeEvery400BlocksWithTheirQuoteAndAtmospheresAndCamerasFollow()
 		{
-			Assert.Equal(new[] { CityType.City1, CityType.City2, CityType.City15 }, _flight.cities);
-			Assert.Equal(1, StatsAndAchievementsSystem.stats.generalStats.unlockedCities[(int)CityType.City15]);
+			Assert.Equal(new[] { CityType.City1, CityType.City2, CityType.City3 }, _flight.cities);
+			Assert.Equal(1, StatsAndAchievementsSystem.stats.generalStats.unlockedCities[(int)CityType.City3]);
 			string[] quotes = File.ReadAllText(Path.Combine(Resources.folder, "_Texts/CityMessages.txt")).Split('\n').Select(q => q.Replace("\\n", "\n")).ToArray();
 			string[] texts = _flight.cityTexts.Where(t => t != "").ToArray(); // A city just built has no text yet
 			Assert.NotEmpty(texts);
 			Assert.All(texts, t => Assert.Contains(t, quotes));
-			Assert.True(_flight.atmospheres.Count >= 2);
+			Assert.Contains(_flight.atmospheres, a => a.StartsWith("Dust")); // City3's own
 			Assert.Equal(_flight.shipPos.x, _flight.backgroundCamPos.x, 3);
 			Assert.Equal(_flight.shipPos.z, _flight.backgroundCamPos.z, 3);
 			Assert.True(Vector3.Distance(_flight.shipPos, _flight.gameplayCamPos) < 20);

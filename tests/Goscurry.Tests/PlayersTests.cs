@@ -1,6 +1,7 @@
 using System.Linq;
 using Holoville.GameLib;
 using Holoville.GameLib.GUISystems;
+using Holoville.GameLib.GUISystems.MenuSystems.Components.Players;
 using Holoville.GameLib.PlayersSystems;
 using Holoville.HO2DToolkit;
 using UnityEngine;
@@ -117,6 +118,8 @@ namespace Goscurry.Tests
 		[Fact]
 		public void PlayersAreSelectedEditedAndDeletedFromTheirBoxes()
 		{
+			string current = "PlayerBox" + (PlayersSystem.Players.IndexOf(PlayersSystem.currPlayer) + 1);
+			Assert.DoesNotContain(Object.FindObjectsOfType<HOtk2dButton>(), b => b.enabled && b.transform.parent != null && b.transform.parent.name == current && b.name != "_editButton"); // No select or delete
 			FillCreatePlayer("Second");
 			GameFixture.Click("_createLocalPlayerButton");
 			EngineHost.Frames(30);
@@ -165,6 +168,7 @@ namespace Goscurry.Tests
 			EngineHost.Frames(60);
 			GameFixture.Click("friendsButton");
 			EngineHost.Frames(60);
+			Assert.Null(GameFixture.Find<FriendBox>()); // No friends, no boxes
 
 			GameFixture.Click("_btOpenAddFriendsPanel");
 			GameFixture.Type("ghost");
@@ -182,7 +186,7 @@ namespace Goscurry.Tests
 			SaveManager.LoadFriends();
 			Assert.Equal(new[] { "BUDDY" }, PlayersSystem.Friends);
 
-			GameFixture.Click("_friendBoxPrefab(Clone)/_btDelete");
+			GameFixture.Click("FriendBox(Clone)/_btDelete");
 			EngineHost.Frames(30);
 			Assert.Contains("BUDDY", GameFixture.PopupMessage());
 			GameFixture.Click("BT Ok");

@@ -44,6 +44,9 @@ namespace Goscurry.Tests
 				Assert.Equal("Reach a HARD score of 50,000", step.description);
 				Assert.True(Achievements.IsUnlocked(AchievementId.UnlockOneCity));
 				Assert.False(Achievements.IsUnlocked(AchievementId.UnlockAllCities));
+				for (int city = (int)CityType.City1; city <= (int)CityType.City15; ++city) stats.generalStats.unlockedCities[city] = 1; // City0 is open from the start
+				Achievements.Recalculate();
+				Assert.True(Achievements.IsShipUnlocked(PlayerShipType.Dragon));
 			} finally {
 				Vars.gameState = prevState;
 				Vars.options.gameDifficulty = prevDifficulty;

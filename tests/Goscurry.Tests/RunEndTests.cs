@@ -65,6 +65,7 @@ namespace Goscurry.Tests
 		{
 			Run.Start(GameDifficulty.Hard);
 			Run.Until(() => Run.stats.GetCurrDistanceFlown() >= 6, 300, true); // The road starts straight
+			Assert.Null(GameFixture.Find<MapPanel>()); // Part of the game over screen
 			Run.Crash();
 			Run.Frames(60);
 			Transform map = GameFixture.Find<MapPanel>().transform.Find("_map");

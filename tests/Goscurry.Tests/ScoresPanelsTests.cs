@@ -46,8 +46,9 @@ namespace Goscurry.Tests
 				Run.stats.SetCurrScore(5000);
 				Run.Crash();
 				Run.Frames(60);
-				HighscoresPanel panel = GameFixture.Find<HighscoresPanel>();
 				GameFixture.Click("_submitScoreButton");
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<HOtk2dButton>(), b => b.name == "_submitScoreButton"); // Submitted once
+				HighscoresPanel panel = GameFixture.Find<HighscoresPanel>();
 				GameFixture.RunUntil(() => panel.state == HighscoresPanel.State.Idle && Text(panel, "_playerRankBox/_txtPositionGO") != "XXX");
 				int score = Run.stats.GetCurrScore();
 				Assert.Contains(_game.scoreoid.data.scores, s => s.username == "SCORER" && s.score == score && s.difficulty == 2);

@@ -44,6 +44,7 @@ namespace Goscurry.Tests
 			Assert.Equal(1, Application.loadedLevel);
 			Assert.Equal(GameState.Home, Vars.gameState);
 			Assert.Equal("ZED", PlayersSystem.currPlayer.name);
+			Assert.Equal("Alien01", PlayersSystem.currPlayer.avatarId);
 		}
 
 		[Fact]
@@ -112,8 +113,10 @@ namespace Goscurry.Tests
 			string answer = null;
 			GUISystem.ShowPopupDialog("Sure?", "YES", "NO", () => answer = "yes", () => answer = "no");
 			EngineHost.Frames(30);
+			Assert.Equal(1, HOMenuControlSystem.columnFocusId);
 			Input.PressKey(KeyCode.LeftArrow);
 			EngineHost.Frames(2);
+			Assert.Equal(0, HOMenuControlSystem.columnFocusId);
 			Input.PressKey(KeyCode.Return);
 			EngineHost.Frames(30);
 			Assert.Equal("yes", answer);
@@ -140,6 +143,8 @@ namespace Goscurry.Tests
 			Assert.True(Vars.options.soundOn);
 			Assert.Equal(GameDifficulty.Pro, Vars.options.gameDifficulty);
 			Assert.Empty(PlayersSystem.Players);
+			SaveManager.LoadPlayers();
+			Assert.Empty(PlayersSystem.Players); // Nor saved
 			GUISystem.ClosePopup();
 		}
 

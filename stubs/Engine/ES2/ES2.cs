@@ -14,9 +14,11 @@ public static class ES2
 {
 	public enum SaveLocation { File, PlayerPrefs, Memory, Resources }
 
+	static string Folder { get { return Path.Combine(Application.persistentDataPath, "ES2"); } }
+
 	static string PathOf(string identifier)
 	{
-		return Path.Combine(Application.persistentDataPath, "ES2", Uri.EscapeDataString(identifier) + ".json");
+		return Path.Combine(Folder, Uri.EscapeDataString(identifier) + ".json");
 	}
 
 	public static void Save<T>(T data, string identifier, ES2Settings settings = null)
@@ -40,5 +42,11 @@ public static class ES2
 	{
 		string file = PathOf(identifier);
 		if (File.Exists(file)) File.Delete(file);
+	}
+
+	/// <summary>Deletes every key saved in the default (file) location.</summary>
+	public static void DeleteDefaultFolder()
+	{
+		if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
 	}
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
 		public static readonly List<Action> LateUpdaters = new List<Action>();
 
 		static readonly List<GameObject> _Objects = new List<GameObject>();
+		static readonly List<Behaviour> _ToStart = new List<Behaviour>(); // Awoken and not started yet, in the order they woke up
 		static readonly List<Coroutine> _Coroutines = new List<Coroutine>();
 		static readonly List<InvokeData> _Invokes = new List<InvokeData>();
 		static readonly List<KeyValuePair<Object, float>> _ToDestroy = new List<KeyValuePair<Object, float>>();
@@ -46,7 +47,11 @@ namespace UnityEngine
 		#region Scenes and frames
 
 		/// <summary>Loads the given scene as the first one, as the player does at startup.</summary>
-		public static void Start(int level) { LoadScene(level, false); }
+		public static void Start(int level)
+		{
+			Screen.Restore();
+			LoadScene(level, false);
+		}
 
 		public static void Frames(int count) { for (int i = 0; i < count; ++i) Frame(); }
 
@@ -55,9 +60,11 @@ namespace UnityEngine
 			Time.Advance();
 			Screen.ApplyPending();
 			Input.BeginFrame();
-			foreach (Behaviour b in LiveBehaviours()) {
-				if (!b._started && b._awoken && b.isActiveAndEnabled && !b._destroyed) {
+			_ToStart.RemoveAll(b => b._destroyed);
+			foreach (Behaviour b in _ToStart.ToArray()) {
+				if (b.isActiveAndEnabled && !b._destroyed) {
 					b._started = true;
+					_ToStart.Remove(b);
 					Send(b, "Start");
 				}
 			}
@@ -184,6 +191,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in _Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			_Objects.Clear();
+			_ToStart.Clear();
 			_Coroutines.Clear();
 			_Invokes.Clear();
 			_ToDestroy.Clear();
@@ -219,6 +227,7 @@ namespace UnityEngine
 		{
 			if (!b._awoken) {
 				b._awoken = true;
+				_ToStart.Add(b);
 				Send(b, "Awake");
 			}
 			if (b._enabled && !b._enableSent && !b._destroyed && b.gameObject.activeInHierarchy) {

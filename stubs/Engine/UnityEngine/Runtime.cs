@@ -39,8 +39,8 @@ namespace UnityEngine
 		static Resolution? _pending;
 		static bool _pendingFullScreen;
 
-		public static int width { get; set; } = 1024;
-		public static int height { get; set; } = 768;
+		public static int width { get; set; }
+		public static int height { get; set; }
 		public static bool fullScreen { get; set; }
 		public static bool lockCursor { get; set; }
 		public static bool showCursor { get; set; } = true;
@@ -68,6 +68,19 @@ namespace UnityEngine
 			height = _pending.Value.height;
 			fullScreen = _pendingFullScreen;
 			_pending = null;
+			PlayerPrefs.SetInt(_WidthKey, width);
+			PlayerPrefs.SetInt(_HeightKey, height);
+			PlayerPrefs.SetInt(_FullScreenKey, fullScreen ? 1 : 0);
+		}
+
+		const string _WidthKey = "Screenmanager Resolution Width", _HeightKey = "Screenmanager Resolution Height", _FullScreenKey = "Screenmanager Is Fullscreen mode";
+
+		/// <summary>The resolution and full-screen mode of the last run, as the standalone player remembers them at startup.</summary>
+		internal static void Restore()
+		{
+			width = PlayerPrefs.GetInt(_WidthKey, 1024);
+			height = PlayerPrefs.GetInt(_HeightKey, 768);
+			fullScreen = PlayerPrefs.GetInt(_FullScreenKey, 0) == 1;
 		}
 	}
 
@@ -110,7 +123,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random _Rnd = new System.Random(0);
+		static System.Random _Rnd = new System.Random(); // Seeded differently at each launch
 		public static int seed { set { _Rnd = new System.Random(value); } }
 		public static float value { get { return (float)_Rnd.NextDouble(); } }
 		/// <summary>Min inclusive, max exclusive.</summary>

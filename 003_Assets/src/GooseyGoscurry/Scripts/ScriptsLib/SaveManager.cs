@@ -112,6 +112,7 @@ namespace Holoville.GameLib
 		public static void DeleteAllSavedData()
 		{
 			PlayerPrefs.DeleteAll();
+			ES2.DeleteDefaultFolder();
 		}
 
 		/// <summary>

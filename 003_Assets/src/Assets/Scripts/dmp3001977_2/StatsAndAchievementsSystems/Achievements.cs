@@ -65,12 +65,12 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 			}
 			int[] cities = stats.generalStats.unlockedCities;
 			int totCitiesFound = 0;
-			for (int i = (int)CityType.City0; i < cities.Length; ++i) {
+			for (int i = (int)CityType.City1; i < cities.Length; ++i) { // City0 is open from the start
 				if (cities[i] > 0) totCitiesFound++;
 			}
 			Unlock(AchievementId.FlyFor, stats.GetTotTimeFlownInAllModes() >= _FlyForSeconds, duringRun);
 			Unlock(AchievementId.UnlockOneCity, totCitiesFound > 0, duringRun);
-			Unlock(AchievementId.UnlockAllCities, totCitiesFound == cities.Length - (int)CityType.City0, duringRun);
+			Unlock(AchievementId.UnlockAllCities, totCitiesFound == cities.Length - (int)CityType.City1, duringRun);
 		}
 
 		public static void Reset()

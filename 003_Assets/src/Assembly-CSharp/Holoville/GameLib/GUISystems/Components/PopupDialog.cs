@@ -137,7 +137,7 @@ namespace Holoville.GameLib.GUISystems.Components {
 			_txtMessage.SetTextMesh( message );
 
 			_openSequence.ApplyCallback( CallbackType.OnComplete, new TweenDelegate.TweenCallback( ()=>{
-				if( allowKeyboardNavigation ) HOMenuControlSystem.Activate(transform);
+				if( allowKeyboardNavigation ) HOMenuControlSystem.Activate(transform, null, true); // Its buttons change from one opening to the next
 			} ) );
 			_openSequence.PlayForward();
 		}

@@ -46,6 +46,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		{
 			_btNewPlayer.enabled = doEnable;
 			foreach (PlayerBox box in _playerBoxes) box.Enable(doEnable);
+			if (doEnable) Refresh(); // The current player's box keeps Select and Delete off
 		}
 
 		public override void Destroy()
