@@ -66,14 +66,7 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 		case "click":
 			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => (b.name == arg || Path(b.transform).EndsWith("/" + arg)) && b.enabled);
 			if (button == null) Console.WriteLine("No active button " + arg);
-			else {
-				try {
-					button.SimulatePress();
-				} catch (Exception e) {
-					Debug.LogException(e); // As Unity logs what a handler throws
-				}
-				EngineHost.Frame();
-			}
+			else EngineHost.Frame(button.SimulatePress);
 			break;
 		case "quit":
 			Application.Quit();

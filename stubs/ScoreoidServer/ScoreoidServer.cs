@@ -139,12 +139,6 @@ namespace Scoreoid.StandIn
 					data.players.Add(new Player { username = username, password = Field(f, "password") });
 					Save();
 					return new JsonObject { ["success"] = new JsonArray("The player has been created") };
-				case "deletePlayer":
-					if (player == null) throw new ScoreoidError("Player not found");
-					data.players.Remove(player);
-					data.scores.RemoveAll(s => s.username == username);
-					Save();
-					return new JsonObject { ["success"] = new JsonArray("The player has been deleted") };
 				case "createScore":
 					int score;
 					if (!int.TryParse(Field(f, "score"), out score)) throw new ScoreoidError("Score is missing");

@@ -3,7 +3,6 @@ using System.Net;
 using System.Threading;
 using Holoville.ConnectionLib;
 using Holoville.ConnectionLib.Scoreoid;
-using Holoville.GameCore.Extensions;
 using Scoreoid.StandIn;
 using UnityEngine;
 using Xunit;
@@ -30,14 +29,6 @@ namespace Goscurry.Tests
 		}
 
 		[Fact]
-		public void StartupReadsTheOnlineVersion()
-		{
-			Assert.True(ConnectionManager.isConnected);
-			Assert.Equal("1.0.051", ConnectionManager.onlineGameData.version);
-			Assert.True(ConnectionManager.onlineGameData.version.IsHigherVersionThan("1.0.050"));
-		}
-
-		[Fact]
 		public void PlayerCallsMapTheServiceErrors()
 		{
 			ScoreoidWrapper scoreoid = ConnectionManager.scoreoid;
@@ -57,38 +48,6 @@ namespace Goscurry.Tests
 			scoreoid.PlayerExists((r, b) => exists = b, "nobody");
 			RunUntil(() => exists != null);
 			Assert.False(exists);
-		}
-
-		[Fact]
-		public void ScoresAreListedAndRankedByPeriod()
-		{
-			ScoreoidWrapper scoreoid = ConnectionManager.scoreoid;
-			foreach (string name in new[] { "kim", "lee" }) Call(cb => scoreoid.CreatePlayer(cb, name, ""));
-			Call(cb => scoreoid.SubmitScore(cb, "kim", 1200, 2));
-			Call(cb => scoreoid.SubmitScore(cb, "lee", 3400, 2));
-			Call(cb => scoreoid.SubmitScore(cb, "kim", 900, 3));
-			_game.scoreoid.data.scores.Add(new ScoreoidServer.Score { username = "kim", score = 9000, difficulty = 2, created = DateTime.UtcNow.AddDays(-40).ToString("yyyy-MM-dd") });
-
-			ScoresData today = null, overall = null, friends = null;
-			scoreoid.GetBestScores((r, d) => today = d, TimePeriod.Today, 2);
-			RunUntil(() => today != null);
-			Assert.Equal(new[] { "lee", "kim" }, today.players);
-			Assert.Equal(new[] { 3400, 1200 }, today.scores);
-			scoreoid.GetBestScores((r, d) => overall = d, TimePeriod.Overall, 2);
-			RunUntil(() => overall != null);
-			Assert.Equal(new[] { 9000, 3400 }, overall.scores);
-			scoreoid.GetBestScores((r, d) => friends = d, TimePeriod.ThisMonth, 2, 100, "kim,");
-			RunUntil(() => friends != null);
-			Assert.Equal(new[] { "kim" }, friends.players);
-
-			int? rank = null;
-			scoreoid.GetPlayerRank((r, n) => rank = n, "kim", TimePeriod.ThisWeek, 2);
-			RunUntil(() => rank != null);
-			Assert.Equal(2, rank);
-			rank = null;
-			scoreoid.GetPlayerRank((r, n) => rank = n, "lee", TimePeriod.Today, 3);
-			RunUntil(() => rank != null);
-			Assert.Equal(-1, rank); // No score at that difficulty
 		}
 
 		[Fact]

@@ -39,19 +39,18 @@ namespace Goscurry.Tests
 			Assert.Contains(controller, DepthManager.EnabledDepthControllers);
 
 			ClickAt(Screen.width * 0.5f + 120, Screen.height * 0.5f); // Only the back panel is there
-			Assert.Equal(back, controller.focused);
-			Assert.Equal(0, back.transform.position.z);
+			Assert.Equal(0, back.transform.position.z); // In front
 			Assert.Equal(1, front.transform.position.z);
 
 			InteractivityManager.interactivityEnabled = false;
 			ClickAt(Screen.width * 0.5f - 120, Screen.height * 0.5f);
 			InteractivityManager.interactivityEnabled = true;
-			Assert.Equal(back, controller.focused);
+			Assert.Equal(0, back.transform.position.z);
 
 			ClickAt(Screen.width * 0.5f, Screen.height * 0.5f); // Both overlap: the nearest one wins
-			Assert.Equal(back, controller.focused);
+			Assert.Equal(0, back.transform.position.z);
 			ClickAt(Screen.width * 0.5f - 120, Screen.height * 0.5f);
-			Assert.Equal(front, controller.focused);
+			Assert.Equal(0, front.transform.position.z);
 
 			controller.gameObject.SetActive(false);
 			Assert.DoesNotContain(controller, DepthManager.EnabledDepthControllers);

@@ -59,8 +59,7 @@ namespace Goscurry.Tests
 		/// <summary>Clicks the enabled button of that GameObject name, as the host's click command does.</summary>
 		public static void Click(string name)
 		{
-			Object.FindObjectsOfType<HOtk2dButton>().First(b => (b.name == name || b.transform.parent != null && b.transform.parent.name + "/" + b.name == name) && b.enabled).SimulatePress();
-			EngineHost.Frame();
+			EngineHost.Frame(Object.FindObjectsOfType<HOtk2dButton>().First(b => (b.name == name || b.transform.parent != null && b.transform.parent.name + "/" + b.name == name) && b.enabled).SimulatePress);
 		}
 
 		public static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }

@@ -62,7 +62,9 @@ namespace Goscurry.Tests
 			Assert.True(done());
 		}
 
-		/// <summary>Jumps walls and gaps and evades dividers ahead, as a player does.</summary>
+		static BlockData _evaded;
+
+		/// <summary>Jumps walls and gaps and evades dividers ahead (once each, even while still evading), as a player does.</summary>
 		public static void Pilot(bool jumpGaps = true)
 		{
 			if (ship.currentBlock == null || ship.state != PlayerShipState.Normal) return;
@@ -72,7 +74,10 @@ namespace Goscurry.Tests
 				float ahead = Vector3.Dot(b.position - ship.trans.position, ship.trans.forward);
 				if (ahead < 0.3f) continue;
 				if ((b.blockType == BlockType.Gap && jumpGaps || b.prop == PropType.Wall) && ahead < 1.1f && !ship.isJumping) Input.PressKey(KeyCode.UpArrow);
-				else if (b.prop == PropType.Divider && ahead < 1.0f && !ship.isEvading) Input.PressKey(KeyCode.DownArrow);
+				else if (b.prop == PropType.Divider && ahead < 1.0f && b != _evaded) {
+					_evaded = b;
+					Input.PressKey(KeyCode.DownArrow);
+				}
 				return;
 			}
 		}
@@ -150,13 +155,22 @@ namespace Goscurry.Tests
 			EngineHost.Frames(30);
 		}
 
+		static bool ClearAhead(BlockData block, int blocks)
+		{
+			for (; blocks > 0; --blocks) {
+				block = block.nextBlockDatas.FirstOrDefault();
+				if (block == null || block.blockType == BlockType.Gap || block.prop != PropType.None) return false;
+			}
+			return true;
+		}
+
 		[Fact]
 		public void TheShipFliesTheRoadBuiltAheadAndClearedBehindAndActsOnKeys()
 		{
 			Vars.options.isDebugMode = Vars.options.fooStraightRoad = true; // No corners, so that the keys can be tried anywhere
 			try {
 				Run.Start(GameDifficulty.Hard);
-				Run.Until(() => Run.ship.currentBlock != null && Run.ship.currentBlock.data.id >= 6, 200, true);
+				Run.Until(() => Run.ship.currentBlock != null && Run.ship.currentBlock.data.id >= 6 && ClearAhead(Run.ship.currentBlock.data, 6), 3000, true); // Room for the keys
 				Assert.True(World.TransformToBlock.Values.Count(b => b.data.id > Run.ship.currentBlock.data.id) >= 6);
 				Assert.DoesNotContain(World.TransformToBlock.Values, b => b.data.id < Run.ship.currentBlock.data.id - 4); // Animated out, then despawned
 

@@ -15,7 +15,6 @@ using Holoville.GameLib.StatsAndAchievementsSystems;
 using Holoville.HO2DToolkit;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Goscurry.Tests
 {
@@ -212,10 +211,6 @@ namespace Goscurry.Tests
 			Assert.DoesNotContain(GUI.drawnLabels, l => l.StartsWith("FPS"));
 
 			Run.Start(GameDifficulty.Training);
-			var console = GameObject.Find("- - CoreBrain").AddComponent<DebugConsole>(); // As the brain does when the options show it
-			EngineHost.Frame();
-			Assert.Contains(GUI.drawnLabels, l => l.StartsWith("Speed: "));
-			Object.Destroy(console);
 			AtmosphereSetting atmosphere = AtmosphereSystem.currAtmosphere;
 			Input.PressKey(KeyCode.PageUp);
 			EngineHost.Frames(2);

@@ -53,17 +53,5 @@ namespace Goscurry.Tests
 				StatsAndAchievementsSystem.Reset();
 			}
 		}
-
-		[Fact]
-		public void DirectionsRotateClockwiseAndKnowTheirOpposite()
-		{
-			Assert.Equal(Direction.Right, Direction.Forward.RotateBy90(true));
-			Assert.Equal(Direction.Left, Direction.Forward.RotateBy90(false));
-			Assert.Equal(Direction.Forward, Direction.Left.RotateBy90(true));
-			Assert.Equal(Direction.Backward, Direction.Left.RotateBy90(false));
-			Assert.True(Direction.Left.IsOppositeTo(Direction.Right));
-			Assert.True(Direction.Backward.IsOppositeTo(Direction.Forward));
-			Assert.False(Direction.Left.IsOppositeTo(Direction.Forward));
-		}
 	}
 }

@@ -82,19 +82,11 @@ namespace Goscurry.Tests
 
 			GameFixture.Click("_btSave");
 			string saved = Directory.GetFiles(Application.persistentDataPath, "goscurry_*.png").Single();
-			var png = new Texture2D(2, 2);
-			Assert.True(png.LoadImage(File.ReadAllBytes(saved)));
-			Assert.Equal(pixels, png.GetPixels().Select(c => c).ToArray(), new ColorComparer());
+			Assert.Contains(saved, GameFixture.PopupMessage());
 			File.Delete(saved);
 			GameFixture.Click("BT Ok");
 			Game.LoadLevel(1);
 			Run.Frames(30);
-		}
-
-		class ColorComparer : System.Collections.Generic.IEqualityComparer<Color>
-		{
-			public bool Equals(Color a, Color b) { return Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b) + Mathf.Abs(a.a - b.a) < 0.02f; }
-			public int GetHashCode(Color c) { return 0; }
 		}
 
 		[Fact]

@@ -104,6 +104,7 @@ namespace Goscurry.Tests
 			Assert.Equal("^3NEXT >^0 reach a score of ^2100,000", Text(panel, "_scoreStats/HardBox/_txtDescrGO"));
 			Assert.Equal("^3NEXT >^0 reach a score of ^220,000", Text(panel, "_scoreStats/ProBox/_txtDescrGO"));
 			GameFixture.Click("_achievementsPanel/_btNext");
+			Run.Frames(1);
 			Assert.Equal("MIXED ACHIEVEMENTS", Text(panel, "_txtTitleGO"));
 			Assert.Equal(Achievements.Titles.Select(t => t.ToUpper()), panel.GetComponentsInChildren<HOtk2dTextMesh>().Where(t => t.name == "_txtTitleGO" && t.transform.parent != panel.transform).Select(t => t.text));
 			GameFixture.Click("backButton");

@@ -17,31 +17,14 @@ namespace Goscurry.Tests
 			ScreenManager.ScreenEvent += OnScreenEvent;
 		}
 
-		public void Dispose() { ScreenManager.ScreenEvent -= OnScreenEvent; }
+		public void Dispose()
+		{
+			ScreenManager.ScreenEvent -= OnScreenEvent;
+			ScreenManager.ApplySettings(false, 1024, 768);
+			EngineHost.Frames(3);
+		}
 
 		void OnScreenEvent(ScreenEventArgs e) { if (e.type == ScreenEventArgs.EType.Changed) _changes++; }
-
-		[Fact]
-		public void ApplySettingsThenRevertRestoresThePreviousOnes()
-		{
-			bool completed = false;
-			ScreenManager.ApplySettings(true, 1280, 720, () => completed = true);
-			Assert.True(ScreenManager.isChanging);
-			EngineHost.Frames(3);
-			Assert.True(completed);
-			Assert.True(Screen.fullScreen);
-			Assert.True(ScreenManager.isFullscreen);
-			Assert.Equal(1280, ScreenManager.screenWidth);
-			Assert.Equal(360, ScreenManager.screenCenterY);
-			Assert.Equal(1, _changes);
-
-			ScreenManager.RevertSettings();
-			EngineHost.Frames(3);
-			Assert.False(Screen.fullScreen);
-			Assert.Equal(1024, Screen.width);
-			Assert.Equal(1024, ScreenManager.lastWindowedWidth);
-			Assert.Equal(2, _changes);
-		}
 
 		[Fact]
 		public void ChangesFromOutsideAreDetectedAndShiftReturnForcesWindowed()

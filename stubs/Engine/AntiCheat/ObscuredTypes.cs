@@ -20,19 +20,16 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt value) { return value.GetDecrypted(); }
-		public static ObscuredInt operator ++(ObscuredInt value) { return value.GetDecrypted() + 1; }
-		public static ObscuredInt operator --(ObscuredInt value) { return value.GetDecrypted() - 1; }
 		public bool Equals(ObscuredInt other) { return GetDecrypted() == other.GetDecrypted(); }
 		public override bool Equals(object obj) { return obj is ObscuredInt && Equals((ObscuredInt)obj); }
 		public override int GetHashCode() { return GetDecrypted().GetHashCode(); }
 		public override string ToString() { return GetDecrypted().ToString(); }
-		public string ToString(string format) { return GetDecrypted().ToString(format); }
 	}
 
 	[Serializable]
 	public struct ObscuredFloat : IEquatable<ObscuredFloat>
 	{
-		static int _CryptoKey = 230887;
+		const int _CryptoKey = 230887;
 		int _hiddenValue, _key;
 
 		ObscuredFloat(float value)
@@ -41,7 +38,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			_hiddenValue = BitConverter.SingleToInt32Bits(value) ^ _key;
 		}
 
-		public static void SetNewCryptoKey(int newKey) { _CryptoKey = newKey; }
 		public float GetDecrypted() { return BitConverter.Int32BitsToSingle(_hiddenValue ^ _key); }
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }

@@ -12,7 +12,7 @@ public class ES2Settings
 
 public static class ES2
 {
-	public enum SaveLocation { File, PlayerPrefs, Memory, Resources }
+	public enum SaveLocation { File }
 
 	static string Folder { get { return Path.Combine(Application.persistentDataPath, "ES2"); } }
 

@@ -67,12 +67,10 @@ namespace Holoville.HO2DToolkit
 		[SerializeField] Vector3 _scale = Vector3.one;
 		[SerializeField] string _text = "";
 
-		/// <summary>The text as last committed (what would be drawn).</summary>
-		public string committedText { get; private set; } = "";
 		public Color color { get { return _color; } set { _color = value; } }
 		public Vector3 scale { get { return _scale; } set { _scale = value; } }
 		public string text { get { return _text; } set { _text = value; } }
-		public void Commit() { committedText = _text; }
+		public void Commit() { }
 		public Vector2 GetMeshDimensionsForString(string str)
 		{
 			string[] lines = (str ?? "").Split('\n');
@@ -82,7 +80,7 @@ namespace Holoville.HO2DToolkit
 		}
 	}
 
-	public enum HOtk2dButtonEventType { RollOver, RollOut, Press, Release, Toggle, Select }
+	public enum HOtk2dButtonEventType { RollOver, Press, Release, Toggle, Select }
 
 	public class HOtk2dButtonEvent
 	{
@@ -106,7 +104,7 @@ namespace Holoville.HO2DToolkit
 		public string toggleGroupId = "";
 		bool _selected;
 
-		public event HOtk2dButtonEventDelegate RollOver, Press, Toggle, Select;
+		public event HOtk2dButtonEventDelegate Press, Toggle, Select;
 
 		public Transform trans { get { return transform; } }
 		public bool selected { get { return _selected; } }
@@ -135,8 +133,6 @@ namespace Holoville.HO2DToolkit
 			Dispatch(HOtk2dButtonEventType.Release);
 		}
 
-		public void SimulateRollOver() { if (enabled) Dispatch(HOtk2dButtonEventType.RollOver); }
-
 		public void ToggleOn(bool dispatchEvents = true)
 		{
 			if (_selected) return;
@@ -162,10 +158,6 @@ namespace Holoville.HO2DToolkit
 		{
 			var e = new HOtk2dButtonEvent(type, this);
 			switch (type) {
-				case HOtk2dButtonEventType.RollOver:
-				case HOtk2dButtonEventType.RollOut:
-					if (RollOver != null) RollOver(e);
-					break;
 				case HOtk2dButtonEventType.Toggle:
 					if (Toggle != null) Toggle(e);
 					break;
@@ -183,19 +175,14 @@ namespace Holoville.HO2DToolkit
 	public static class HOtk2dGUIManager
 	{
 		public static Camera defaultGuiCamera;
-		public static event HOtk2dButtonEventDelegate RollOver, Press, Toggle, Select;
+		public static event HOtk2dButtonEventDelegate RollOver, Press, Select;
 
 		internal static void Dispatch(HOtk2dButtonEvent e)
 		{
 			HOtk2dButtonEventDelegate d;
 			switch (e.type) {
-				case HOtk2dButtonEventType.RollOver:
-				case HOtk2dButtonEventType.RollOut:
-					d = RollOver;
-					break;
 				case HOtk2dButtonEventType.Toggle:
-					d = Toggle;
-					break;
+					return;
 				case HOtk2dButtonEventType.Select:
 					d = Select;
 					break;

@@ -8,14 +8,12 @@ using UnityEngine;
 
 namespace Holoville.HOTween
 {
-	public enum UpdateType { Update, LateUpdate, FixedUpdate, TimeScaleIndependentUpdate }
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum UpdateType { Update, LateUpdate, TimeScaleIndependentUpdate }
+	public enum LoopType { Restart, Yoyo }
 	public enum EaseType
 	{
-		Linear, EaseInSine, EaseOutSine, EaseInOutSine, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseInCubic, EaseOutCubic, EaseInOutCubic,
-		EaseInQuart, EaseOutQuart, EaseInOutQuart, EaseInQuint, EaseOutQuint, EaseInOutQuint, EaseInExpo, EaseOutExpo, EaseInOutExpo,
-		EaseInCirc, EaseOutCirc, EaseInOutCirc, EaseInElastic, EaseOutElastic, EaseInOutElastic, EaseInBack, EaseOutBack, EaseInOutBack,
-		EaseInBounce, EaseOutBounce, EaseInOutBounce
+		Linear, EaseInSine, EaseInOutSine, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseOutCubic,
+		EaseInQuart, EaseOutQuart, EaseInOutQuart, EaseInQuint, EaseOutQuint, EaseInOutCirc, EaseOutElastic, EaseOutBack, EaseInOutBack
 	}
 
 	public static class HOTween
@@ -24,17 +22,11 @@ namespace Holoville.HOTween
 
 		static HOTween() { EngineHost.LateUpdaters.Add(Update); }
 
-		public static void Init() { }
-		public static void Init(bool permanentInstance) { }
 		public static void Init(bool permanentInstance, bool renameInstanceToCountTweens, bool allowOverwriteManager) { }
-
-
-		public static Tweener To(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, false)); }
 		public static void EnableOverwriteManager(bool logWarnings = true) { }
 
-		public static Tweener To(object target, float duration, string propName, object endVal) { return To(target, duration, new TweenParms().Prop(propName, endVal)); }
+		public static Tweener To(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, false)); }
 		public static Tweener From(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, true)); }
-		public static Tweener From(object target, float duration, string propName, object fromVal) { return From(target, duration, new TweenParms().Prop(propName, fromVal)); }
 
 		static Tweener Add(Tweener t)
 		{
@@ -44,9 +36,7 @@ namespace Holoville.HOTween
 		}
 		internal static void Register(ABSTweenComponent t) { if (!Tweens.Contains(t)) Tweens.Add(t); }
 
-		public static int Kill() { return Kill(t => true); }
 		public static int Kill(int intId) { return Kill(t => t.intId == intId); }
-		public static int Kill(string id) { return Kill(t => t.id == id); }
 		public static int Kill(object target) { return Kill(t => t.HasTarget(target)); }
 		static int Kill(Func<ABSTweenComponent, bool> match)
 		{
@@ -55,7 +45,6 @@ namespace Holoville.HOTween
 			return found.Length;
 		}
 
-		public static int Complete() { return Complete(t => true); }
 		public static int Complete(int intId) { return Complete(t => t.intId == intId); }
 		public static int Complete(object target) { return Complete(t => t.HasTarget(target)); }
 		static int Complete(Func<ABSTweenComponent, bool> match)
@@ -64,8 +53,6 @@ namespace Holoville.HOTween
 			foreach (ABSTweenComponent t in found) t.Complete();
 			return found.Length;
 		}
-
-		public static bool IsTweening(object target) { return Tweens.Any(t => t.HasTarget(target) && !t.isPaused && !t.isComplete); }
 
 		static void Update()
 		{
@@ -90,35 +77,20 @@ namespace Holoville.HOTween
 			const float back = 1.70158f;
 			switch (ease) {
 				case EaseType.EaseInSine: return 1 - Mathf.Cos(x * Mathf.PI / 2);
-				case EaseType.EaseOutSine: return Mathf.Sin(x * Mathf.PI / 2);
 				case EaseType.EaseInOutSine: return -(Mathf.Cos(Mathf.PI * x) - 1) / 2;
 				case EaseType.EaseInQuad: return x * x;
 				case EaseType.EaseOutQuad: return 1 - (1 - x) * (1 - x);
 				case EaseType.EaseInOutQuad: return InOut(x, 2);
-				case EaseType.EaseInCubic: return x * x * x;
 				case EaseType.EaseOutCubic: return 1 - Mathf.Pow(1 - x, 3);
-				case EaseType.EaseInOutCubic: return InOut(x, 3);
 				case EaseType.EaseInQuart: return Mathf.Pow(x, 4);
 				case EaseType.EaseOutQuart: return 1 - Mathf.Pow(1 - x, 4);
 				case EaseType.EaseInOutQuart: return InOut(x, 4);
 				case EaseType.EaseInQuint: return Mathf.Pow(x, 5);
 				case EaseType.EaseOutQuint: return 1 - Mathf.Pow(1 - x, 5);
-				case EaseType.EaseInOutQuint: return InOut(x, 5);
-				case EaseType.EaseInExpo: return x == 0 ? 0 : Mathf.Pow(2, 10 * x - 10);
-				case EaseType.EaseOutExpo: return x == 1 ? 1 : 1 - Mathf.Pow(2, -10 * x);
-				case EaseType.EaseInOutExpo: return x == 0 || x == 1 ? x : x < 0.5f ? Mathf.Pow(2, 20 * x - 10) / 2 : (2 - Mathf.Pow(2, -20 * x + 10)) / 2;
-				case EaseType.EaseInCirc: return 1 - Mathf.Sqrt(1 - x * x);
-				case EaseType.EaseOutCirc: return Mathf.Sqrt(1 - (x - 1) * (x - 1));
 				case EaseType.EaseInOutCirc: return x < 0.5f ? (1 - Mathf.Sqrt(1 - 4 * x * x)) / 2 : (Mathf.Sqrt(1 - (-2 * x + 2) * (-2 * x + 2)) + 1) / 2;
-				case EaseType.EaseInElastic: return 1 - Elastic(1 - x, amplitude, period);
 				case EaseType.EaseOutElastic: return Elastic(x, amplitude, period);
-				case EaseType.EaseInOutElastic: return x < 0.5f ? (1 - Elastic(1 - 2 * x, amplitude, period)) / 2 : (1 + Elastic(2 * x - 1, amplitude, period)) / 2;
-				case EaseType.EaseInBack: return x * x * ((back + 1) * x - back);
 				case EaseType.EaseOutBack: return 1 + (x - 1) * (x - 1) * ((back + 1) * (x - 1) + back);
 				case EaseType.EaseInOutBack: return x < 0.5f ? 2 * x * x * ((back * 1.525f + 1) * 2 * x - back * 1.525f) : 1 + 2 * (x - 1) * (x - 1) * ((back * 1.525f + 1) * 2 * (x - 1) + back * 1.525f);
-				case EaseType.EaseInBounce: return 1 - Bounce(1 - x);
-				case EaseType.EaseOutBounce: return Bounce(x);
-				case EaseType.EaseInOutBounce: return x < 0.5f ? (1 - Bounce(1 - 2 * x)) / 2 : (1 + Bounce(2 * x - 1)) / 2;
 				default: return x;
 			}
 		}
@@ -130,29 +102,19 @@ namespace Holoville.HOTween
 			float s = p / (2 * Mathf.PI) * Mathf.Asin(1 / a);
 			return a * Mathf.Pow(2, -10 * x) * Mathf.Sin((x - s) * (2 * Mathf.PI) / p) + 1;
 		}
-		static float Bounce(float x)
-		{
-			if (x < 1 / 2.75f) return 7.5625f * x * x;
-			if (x < 2 / 2.75f) { x -= 1.5f / 2.75f; return 7.5625f * x * x + 0.75f; }
-			if (x < 2.5f / 2.75f) { x -= 2.25f / 2.75f; return 7.5625f * x * x + 0.9375f; }
-			x -= 2.625f / 2.75f;
-			return 7.5625f * x * x + 0.984375f;
-		}
 	}
 
 	/// <summary>Settings shared by tweens and sequences.</summary>
 	public abstract class ABSTweenComponentParms<T> where T : ABSTweenComponentParms<T>
 	{
 		internal int intId = -1, loops = 1;
-		internal string id = "";
 		internal float delay;
 		internal bool autoKill = true, paused;
 		internal LoopType loopType;
 		internal UpdateType updateType;
-		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded, onPlay;
+		internal TweenDelegate.TweenCallback onUpdate, onComplete, onRewinded, onPlay;
 
 		public T IntId(int p_intId) { intId = p_intId; return (T)this; }
-		public T Id(string p_id) { id = p_id; return (T)this; }
 		public T Delay(float p_delay) { delay = p_delay; return (T)this; }
 		public T AutoKill(bool p_active) { autoKill = p_active; return (T)this; }
 		public T Pause() { paused = true; return (T)this; }
@@ -160,10 +122,8 @@ namespace Holoville.HOTween
 		public T Loops(int p_loops) { return Loops(p_loops, LoopType.Restart); }
 		public T Loops(int p_loops, LoopType p_loopType) { loops = p_loops; loopType = p_loopType; return (T)this; }
 		public T UpdateType(UpdateType p_updateType) { updateType = p_updateType; return (T)this; }
-		public T OnStart(TweenDelegate.TweenCallback f) { onStart = f; return (T)this; }
 		public T OnUpdate(TweenDelegate.TweenCallback f) { onUpdate = f; return (T)this; }
 		public T OnComplete(TweenDelegate.TweenCallback f) { onComplete = f; return (T)this; }
-		public T OnStepComplete(TweenDelegate.TweenCallback f) { onStepComplete = f; return (T)this; }
 		public T OnRewinded(TweenDelegate.TweenCallback f) { onRewinded = f; return (T)this; }
 		public T OnPlay(TweenDelegate.TweenCallback f) { onPlay = f; return (T)this; }
 	}
@@ -183,7 +143,6 @@ namespace Holoville.HOTween
 			relatives.Add(p_isRelative);
 			return this;
 		}
-		public TweenParms NewProp(string p_propName, object p_endVal) { props.Clear(); relatives.Clear(); return Prop(p_propName, p_endVal); }
 		public TweenParms Ease(EaseType p_easeType) { ease = p_easeType; return this; }
 		public TweenParms Ease(EaseType p_easeType, float p_amplitude, float p_period = 0) { ease = p_easeType; amplitude = p_amplitude; period = p_period; return this; }
 		public TweenParms Ease(AnimationCurve p_animationCurve) { easeCurve = p_animationCurve; return this; }

@@ -24,7 +24,7 @@ namespace Holoville.HOTween.Core
 
 namespace Holoville.HOTween
 {
-	public enum CallbackType { OnStart, OnUpdate, OnStepComplete, OnComplete, OnRewinded }
+	public enum CallbackType { OnComplete }
 
 	public abstract class ABSTweenComponent
 	{
@@ -32,10 +32,9 @@ namespace Holoville.HOTween
 		internal int loops = 1;
 		internal LoopType loopType;
 		internal bool autoKill, destroyed, _started;
-		internal TweenDelegate.TweenCallback onStart, onUpdate, onComplete, onStepComplete, onRewinded, onPlay;
+		internal TweenDelegate.TweenCallback onUpdate, onComplete, onRewinded, onPlay;
 
 		public int intId = -1;
-		public string id = "";
 		public UpdateType updateType { get; internal set; }
 		public bool isPaused { get; internal set; }
 		public bool isComplete { get; internal set; }
@@ -47,17 +46,14 @@ namespace Holoville.HOTween
 		internal void Setup<T>(ABSTweenComponentParms<T> p) where T : ABSTweenComponentParms<T>
 		{
 			intId = p.intId;
-			id = p.id;
 			delay = p.delay;
 			loops = p.loops;
 			loopType = p.loopType;
 			autoKill = p.autoKill;
 			isPaused = p.paused;
 			updateType = p.updateType;
-			onStart = p.onStart;
 			onUpdate = p.onUpdate;
 			onComplete = p.onComplete;
-			onStepComplete = p.onStepComplete;
 			onRewinded = p.onRewinded;
 			onPlay = p.onPlay;
 		}
@@ -78,7 +74,6 @@ namespace Holoville.HOTween
 			if (!_started) {
 				_started = true;
 				OnStartup();
-				if (onStart != null) onStart();
 			}
 			GoTo(_elapsed + (isReversed ? -dt : dt));
 		}
@@ -102,11 +97,9 @@ namespace Holoville.HOTween
 				_started = true;
 				OnStartup();
 			}
-			int prevLoop = duration <= 0 ? 0 : (int)(_elapsed / duration);
 			_elapsed = Math.Max(0, Math.Min(time, fullDuration));
 			Apply();
 			if (onUpdate != null) onUpdate();
-			if (duration > 0 && (int)(_elapsed / duration) != prevLoop && onStepComplete != null) onStepComplete();
 			bool wasComplete = isComplete;
 			if (!isReversed && _elapsed >= fullDuration) {
 				isComplete = true;
@@ -124,13 +117,7 @@ namespace Holoville.HOTween
 
 		public void ApplyCallback(CallbackType type, TweenDelegate.TweenCallback callback)
 		{
-			switch (type) {
-				case CallbackType.OnStart: onStart = callback; break;
-				case CallbackType.OnUpdate: onUpdate = callback; break;
-				case CallbackType.OnStepComplete: onStepComplete = callback; break;
-				case CallbackType.OnComplete: onComplete = callback; break;
-				case CallbackType.OnRewinded: onRewinded = callback; break;
-			}
+			if (type == CallbackType.OnComplete) onComplete = callback;
 		}
 		public void ApplyCallback(CallbackType type, TweenDelegate.TweenCallbackWParms callback, params object[] parms)
 		{
@@ -255,7 +242,7 @@ namespace Holoville.HOTween
 			}
 			float f = HOTween.Ease(_ease, _easeCurve, time, _duration, _amplitude, _period);
 			foreach (PropTween p in _props) {
-				float pf = p.plugin != null && p.plugin.hasEase ? HOTween.Ease(p.plugin.ease, p.plugin.easeCurve, time, _duration, 0, 0) : f;
+				float pf = p.plugin != null && p.plugin.hasEase ? HOTween.Ease(p.plugin.ease, null, time, _duration, 0, 0) : f;
 				Set(p.member, Lerp(p.start, p.end, pf));
 			}
 		}
@@ -312,7 +299,6 @@ namespace Holoville.HOTween.Plugins.Core
 		internal object endVal;
 		internal bool isRelative, hasEase;
 		internal EaseType ease;
-		internal AnimationCurve easeCurve;
 		/// <summary>The whole value with only this plugin's part set to the end value.</summary>
 		internal abstract object WithAxis(object current, object end, bool relative);
 	}

@@ -26,9 +26,6 @@ namespace Holoville.GameCore.External.SimpleJSON
 		public virtual int Count { get { return 0; } }
 		public virtual string Value { get { return ""; } set { } }
 		public virtual int AsInt { get { int v; return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0; } }
-		public virtual float AsFloat { get { float v; return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0; } }
-		public virtual bool AsBool { get { bool v; return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value); } }
-		public JSONArray AsArray { get { return this as JSONArray; } }
 
 		public static implicit operator string(JSONNode d) { return d == null ? null : d.Value; }
 		public static bool operator ==(JSONNode a, object b)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop. Not part of Unity's API: the host program and the tests drive the game through it.
 // It holds the scene list (per build index, a builder of the scene's root objects) and the prefab list (per Resources path),
-// runs frames (Start, Update, Invoke, coroutines, LateUpdate, tweens, triggers, render and GUI messages, Destroy,
+// runs frames (Start, Update, coroutines, LateUpdate, tweens, triggers, render and GUI messages, Destroy,
 // level loading) at a fixed time step,
 // and fills each serialized field still null with a blank placeholder when it builds a scene or a prefab.
 using System;
@@ -27,7 +27,6 @@ namespace UnityEngine
 		static readonly List<GameObject> _Objects = new List<GameObject>();
 		static readonly List<Behaviour> _ToStart = new List<Behaviour>(); // Awoken and not started yet, in the order they woke up
 		static readonly List<Coroutine> _Coroutines = new List<Coroutine>();
-		static readonly List<InvokeData> _Invokes = new List<InvokeData>();
 		static readonly List<KeyValuePair<Object, float>> _ToDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, GameObject> _PrefabTemplates = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, MethodInfo> _MethodCache = new Dictionary<string, MethodInfo>();
@@ -36,13 +35,6 @@ namespace UnityEngine
 		static int _pendingLevel = -1;
 
 		public static bool quitRequested { get; internal set; }
-
-		class InvokeData
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time, repeatRate;
-		}
 
 		#region Scenes and frames
 
@@ -55,7 +47,8 @@ namespace UnityEngine
 
 		public static void Frames(int count) { for (int i = 0; i < count; ++i) Frame(); }
 
-		public static void Frame()
+		/// <summary>Runs a frame; the given input (a click) is handled in it after the Start messages, as the player handles input.</summary>
+		public static void Frame(Action input = null)
 		{
 			Time.Advance();
 			Screen.ApplyPending();
@@ -68,8 +61,12 @@ namespace UnityEngine
 					Send(b, "Start");
 				}
 			}
+			try {
+				if (input != null) input();
+			} catch (Exception e) {
+				Debug.LogException(e); // As Unity logs what a handler throws
+			}
 			foreach (Behaviour b in LiveBehaviours()) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "Update");
-			RunInvokes();
 			RunCoroutines();
 			foreach (Behaviour b in LiveBehaviours()) if (b._started && b.isActiveAndEnabled && !b._destroyed) Send(b, "LateUpdate");
 			foreach (Action a in LateUpdaters.ToArray()) a();
@@ -147,7 +144,6 @@ namespace UnityEngine
 			}
 			Application.loadedLevel = level;
 			Build(Scenes[level], false);
-			Time.LevelLoaded();
 			if (!sendLoaded) return;
 			foreach (Behaviour b in LiveBehaviours()) if (b.isActiveAndEnabled) Send(b, "OnLevelWasLoaded", level);
 		}
@@ -184,20 +180,6 @@ namespace UnityEngine
 				if (!go.activeInHierarchy || go._destroyed) continue;
 				foreach (Behaviour b in go._components.OfType<Behaviour>().ToArray()) Wake(b);
 			}
-		}
-
-		/// <summary>Destroys every object and forgets all state, for a fresh start.</summary>
-		public static void Reset()
-		{
-			foreach (GameObject go in _Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-			_Objects.Clear();
-			_ToStart.Clear();
-			_Coroutines.Clear();
-			_Invokes.Clear();
-			_ToDestroy.Clear();
-			_PrefabTemplates.Clear();
-			_pendingLevel = -1;
-			quitRequested = false;
 		}
 
 		#endregion
@@ -291,7 +273,6 @@ namespace UnityEngine
 				Disable(b);
 				if (b._awoken) Send(b, "OnDestroy");
 				_Coroutines.RemoveAll(co => co.owner == b);
-				_Invokes.RemoveAll(i => i.owner == b);
 			}
 			c._destroyed = true;
 		}
@@ -374,7 +355,6 @@ namespace UnityEngine
 			var go = new GameObject(src.name);
 			go._activeSelf = src._activeSelf;
 			go._isPlaceholder = src._isPlaceholder;
-			go.tag = src.tag;
 			go.layer = src.layer;
 			map[src] = go;
 			map[src.transform] = go.transform;
@@ -527,7 +507,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			object result = Call(c, m, arg);
 			var routine = result as IEnumerator;
-			if (routine != null && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, routine, message);
+			if (routine != null && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, routine);
 			return true;
 		}
 
@@ -556,11 +536,11 @@ namespace UnityEngine
 
 		#endregion
 
-		#region Coroutines and Invoke
+		#region Coroutines
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			if (!owner.gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -572,9 +552,9 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in _Coroutines.Where(c => c.owner == owner && match(c)).ToArray()) {
+			foreach (Coroutine c in _Coroutines.Where(c => c.owner == owner).ToArray()) {
 				c.done = true;
 				_Coroutines.Remove(c);
 			}
@@ -629,29 +609,6 @@ namespace UnityEngine
 				return;
 			}
 			c.done = true;
-		}
-
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeatRate)
-		{
-			_Invokes.Add(new InvokeData { owner = owner, method = method, time = Time.time + time, repeatRate = repeatRate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _Invokes.Exists(i => i.owner == owner && i.method == method);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeData i in _Invokes.ToArray()) {
-				if (i.time > Time.time || !_Invokes.Contains(i)) continue;
-				if (i.repeatRate >= 0) i.time += Math.Max(i.repeatRate, FrameTime);
-				else _Invokes.Remove(i);
-				if (i.owner.isActiveAndEnabled) Send(i.owner, i.method);
-			}
 		}
 
 		#endregion

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input. The host or a test sets keys, axes, mouse and typed text; each change shows from the next frame on.
+// Stand-in for UnityEngine.Input. The host or a test sets keys, mouse and typed text; each change shows from the next frame on.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -9,12 +9,10 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> _Held = new HashSet<KeyCode>(), _Down = new HashSet<KeyCode>(), _Up = new HashSet<KeyCode>();
 		static readonly List<KeyValuePair<KeyCode, bool>> _Queued = new List<KeyValuePair<KeyCode, bool>>();
 		static readonly HashSet<KeyCode> _ReleaseNext = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> _Axes = new Dictionary<string, float>();
 		static string _queuedString = "";
 
 		public static Vector3 mousePosition { get; set; }
 		public static string inputString { get; private set; } = "";
-		public static bool anyKey { get { return _Held.Count > 0; } }
 		public static bool anyKeyDown { get { return _Down.Count > 0; } }
 
 		internal static IEnumerable<KeyCode> downThisFrame { get { return _Down; } }
@@ -24,9 +22,8 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return _Up.Contains(key); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static float GetAxis(string axisName) { float v; return _Axes.TryGetValue(axisName, out v) ? v : 0; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+		/// <summary>No gamepad moves its sticks here.</summary>
+		public static float GetAxis(string axisName) { return 0; }
 		/// <summary>The names of the connected gamepads (set by the host or a test).</summary>
 		public static string[] joystickNames = new string[0];
 		public static string[] GetJoystickNames() { return joystickNames; }
@@ -40,7 +37,6 @@ namespace UnityEngine
 		/// <summary>Holds the key down from the next frame until released.</summary>
 		public static void HoldKey(KeyCode key) { _Queued.Add(new KeyValuePair<KeyCode, bool>(key, true)); }
 		public static void ReleaseKey(KeyCode key) { _Queued.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
-		public static void SetAxis(string axisName, float value) { _Axes[axisName] = value; }
 		/// <summary>Text typed during the next frame.</summary>
 		public static void Type(string text) { _queuedString += text; }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool _destroyed;
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public int GetInstanceID() { return _id; }
 
 		public static implicit operator bool(Object o) { return !(o is null) && !o._destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -62,7 +61,6 @@ namespace UnityEngine
 		internal bool _activeSelf = true, _dontDestroyOnLoad, _isAsset, _isPlaceholder;
 		readonly Transform _transform;
 
-		public string tag = "Untagged";
 		public int layer;
 
 		public GameObject() : this("New Game Object") { }
@@ -126,16 +124,6 @@ namespace UnityEngine
 			EngineHost.SendMessage(this, methodName, value);
 		}
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in _transform.GetComponentsInChildren(typeof(Transform), false)) EngineHost.SendMessage(t.gameObject, methodName, value);
-		}
-		public bool CompareTag(string t) { return tag == t; }
-
-		public static GameObject Find(string name)
-		{
-			return EngineHost.FindObjects(typeof(Transform)).Cast<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
-		}
 
 		// Unity 4 shortcuts
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }

@@ -1,5 +1,4 @@
-// Stand-in for Unity's physics: box and sphere colliders as world bounds, and rays cast against them.
-using System;
+// Stand-in for Unity's physics: box colliders as world bounds, and rays cast against them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,20 +24,6 @@ namespace UnityEngine
 					max = Vector3.Max(max, w);
 				}
 				return new Bounds((min + max) * 0.5f, max - min);
-			}
-		}
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public override Bounds bounds
-		{
-			get {
-				Vector3 s = transform.lossyScale;
-				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), Vector3.one * (r * 2));
 			}
 		}
 	}
@@ -73,14 +58,6 @@ namespace UnityEngine
 				if (b.IntersectRay(ray, out d) && d <= distance) hits.Add(new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) });
 			}
 			return hits.ToArray();
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
-			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
-			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-			return hits.Length > 0;
 		}
 	}
 }

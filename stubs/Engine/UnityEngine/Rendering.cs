@@ -16,29 +16,24 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> _props = new Dictionary<string, object>();
 		public Shader shader;
-		public int renderQueue;
 
 		Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
 			shader = source.shader;
-			renderQueue = source.renderQueue;
 			foreach (var p in source._props) _props[p.Key] = p.Value;
 			name = source.name;
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return Get("_MainTex_ST_Offset", Vector2.zero); } set { _props["_MainTex_ST_Offset"] = value; } }
-		public Vector2 mainTextureScale { get { return Get("_MainTex_ST_Scale", Vector2.one); } set { _props["_MainTex_ST_Scale"] = value; } }
 		public Color GetColor(string n) { return Get(n, Color.white); }
 		public void SetColor(string n, Color c) { _props[n] = c; }
 		public float GetFloat(string n) { return Get(n, 0f); }
 		public void SetFloat(string n, float f) { _props[n] = f; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
 		public void SetTexture(string n, Texture t) { _props[n] = t; }
-		public bool HasProperty(string n) { return _props.ContainsKey(n); }
 		T Get<T>(string n, T def) { object v; return _props.TryGetValue(n, out v) ? (T)v : def; }
 	}
 
@@ -47,7 +42,6 @@ namespace UnityEngine
 		Material _sharedMaterial = new Material((Shader)null);
 		bool _instanced;
 		public bool enabled = true;
-		public bool castShadows, receiveShadows;
 
 		public Material sharedMaterial { get { return _sharedMaterial; } set { _sharedMaterial = value; _instanced = false; } }
 		/// <summary>The renderer's own copy of its material, made on first use.</summary>
@@ -62,12 +56,7 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; }
 		}
-		public Material[] sharedMaterials { get { return new[] { _sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return new[] { material }; } set { sharedMaterials = value; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
-
-	public class MeshRenderer : Renderer { }
 
 	public class Texture : Object
 	{
@@ -75,7 +64,6 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public TextureWrapMode wrapMode;
 		public FilterMode filterMode = FilterMode.Bilinear;
-		public int anisoLevel = 1;
 	}
 
 	public class MovieTexture : Texture
@@ -83,27 +71,14 @@ namespace UnityEngine
 		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
 	}
-
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public int cullingMask = -1;
+		public float orthographicSize = 5, fieldOfView = 60;
 		public Color backgroundColor;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
-		public static Camera main
-		{
-			get {
-				foreach (Camera c in FindObjectsOfType<Camera>()) if (c.tag == "MainCamera") return c;
-				return null;
-			}
-		}
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
 
 		/// <summary>The ray from the camera through a screen point (pixels, origin bottom left).</summary>

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Time, Screen, Application, Random, Debug and the attributes the game uses.
 // Time advances by a fixed step a frame, so runs repeat; Screen and Application hold values the host or a test may set.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,9 +13,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - _levelLoadTime; } }
-		public static float fixedDeltaTime = 0.02f;
-		static float _levelLoadTime;
 
 		internal static void Advance()
 		{
@@ -25,7 +21,6 @@ namespace UnityEngine
 			time += deltaTime;
 			unscaledTime += EngineHost.FrameTime;
 		}
-		internal static void LevelLoaded() { _levelLoadTime = time; }
 	}
 
 	public struct Resolution
@@ -44,7 +39,6 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static bool lockCursor { get; set; }
 		public static bool showCursor { get; set; } = true;
-		public static float dpi { get; set; } = 96;
 		/// <summary>The available resolutions, ascending.</summary>
 		public static Resolution[] resolutions { get; set; } = {
 			new Resolution { width = 800, height = 600, refreshRate = 60 },
@@ -53,7 +47,6 @@ namespace UnityEngine
 			new Resolution { width = 1280, height = 1024, refreshRate = 60 },
 			new Resolution { width = 1920, height = 1080, refreshRate = 60 }
 		};
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
 		/// <summary>Applied at the start of the next frame, as the player does.</summary>
 		public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate = 0)
@@ -86,15 +79,12 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15
+		OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
 	}
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; }
-		public static string loadedLevelName { get { return loadedLevel.ToString(); } }
-		public static int levelCount { get { return EngineHost.Scenes.Count; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get; set; }
 		public static bool isWebPlayer { get; set; }
@@ -102,18 +92,10 @@ namespace UnityEngine
 		public static string srcValue { get; set; } = "";
 		public static string absoluteURL { get; set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Goscurry");
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		/// <summary>The URLs that OpenURL was asked to open.</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static void LoadLevel(int index) { EngineHost.RequestLoadLevel(index); }
-		public static void OpenURL(string url)
-		{
-			OpenedUrls.Add(url);
-			Debug.Log("Application.OpenURL: " + url);
-		}
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void Quit()
 		{
 			EngineHost.Broadcast("OnApplicationQuit");
@@ -123,8 +105,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random _Rnd = new System.Random(); // Seeded differently at each launch
-		public static int seed { set { _Rnd = new System.Random(value); } }
+		static readonly System.Random _Rnd = new System.Random(); // Seeded differently at each launch
 		public static float value { get { return (float)_Rnd.NextDouble(); } }
 		/// <summary>Min inclusive, max exclusive.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : _Rnd.Next(min, max); }
@@ -134,9 +115,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-		/// <summary>Every line logged, for the host and the tests to read.</summary>
-		public static event Action<string> Logged;
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write("Warning: " + message); }
@@ -145,11 +123,9 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Write("Exception: " + e); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
 		static void Write(string line)
 		{
 			Console.WriteLine(line);
-			if (Logged != null) Logged(line);
 		}
 	}
 

@@ -14,14 +14,12 @@ namespace UnityEngine
 		Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
 
-		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-		public Transform root { get { return _parent is null ? this : _parent.root; } }
+		public Transform parent { get { return _parent; } set { SetParent(value); } }
 		public int childCount { get { return _children.Count; } }
-		public Transform GetChild(int index) { return _children[index]; }
 		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		// The world position, rotation and scale stay
+		void SetParent(Transform p)
 		{
 			if (ReferenceEquals(p, _parent)) return;
 			Vector3 wPos = position, wScale = lossyScale;
@@ -30,11 +28,9 @@ namespace UnityEngine
 			if (_parent != null) _parent._children.Remove(this);
 			_parent = p;
 			if (p != null) p._children.Add(this);
-			if (worldPositionStays) {
-				position = wPos;
-				rotation = wRot;
-				localScale = p == null ? wScale : Divide(wScale, p.lossyScale);
-			}
+			position = wPos;
+			rotation = wRot;
+			localScale = p == null ? wScale : Divide(wScale, p.lossyScale);
 			if (wasActive != gameObject.activeInHierarchy) EngineHost.ActivationChanged(gameObject, !wasActive);
 		}
 		internal void _parentSet(Transform p)
@@ -47,8 +43,6 @@ namespace UnityEngine
 			if (_parent != null) _parent._children.Remove(this);
 			_parent = null;
 		}
-		public void DetachChildren() { foreach (Transform t in _children.ToArray()) t.parent = null; }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
 		public Transform Find(string n)
 		{
@@ -59,12 +53,10 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string n) { return Find(n); }
 
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
@@ -83,11 +75,7 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? rotation * v : v; }
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 euler, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(euler);

@@ -19,8 +19,6 @@ namespace Holoville.GameCore.Components
         /// <summary>Z distance between each object and the one in front of it</summary>
         public float depthStep = 1;
 
-        public Collider focused { get; private set; }
-
         void OnEnable()
         {
             if (!DepthManager.EnabledDepthControllers.Contains(this)) DepthManager.EnabledDepthControllers.Add(this);
@@ -37,7 +35,6 @@ namespace Holoville.GameCore.Components
         public void FocusOn(Collider col)
         {
             if (Array.IndexOf(managedColliders, col) == -1) return;
-            focused = col;
             List<Collider> others = new List<Collider>(managedColliders);
             others.Remove(col);
             others.Sort((a, b) => a.transform.position.z.CompareTo(b.transform.position.z));

@@ -40,7 +40,6 @@ namespace Holoville.HOPoolOperatorV2
         #region Private/internal properties
 
         internal int totInstances => _spawned.Count + _despawned.Count;
-        internal int totSpawned => _spawned.Count;
 
         [System.NonSerialized] List<Transform> _spawned = new List<Transform>();
         [System.NonSerialized] List<Transform> _despawned = new List<Transform>(); // Most recently despawned first

@@ -1,20 +1,22 @@
+using System;
+
 namespace Holoville.GameCore.Events
 {
-	/// <summary>
-	/// Arguments of the events dispatched by <see cref="ScreenManager"/>
-	/// </summary>
-	public class ScreenEventArgs
-	{
-		public enum EType
-		{
-			Changed
-		}
+    /// <summary>
+    /// Arguments of the events dispatched by <see cref="ScreenManager"/>
+    /// </summary>
+    public class ScreenEventArgs : EventArgs
+    {
+        public enum EType
+        {
+            Changed
+        }
 
-		public readonly EType type;
+        public EType type { get; private set; }
 
-		public ScreenEventArgs(EType type)
-		{
-			this.type = type;
-		}
-	}
+        public ScreenEventArgs(EType type)
+        {
+            this.type = type;
+        }
+    }
 }
