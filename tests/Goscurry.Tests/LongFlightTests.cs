@@ -129,6 +129,27 @@ namespace Goscurry.Tests
 			Assert.Equal(_flight.shipPos.x, _flight.backgroundCamPos.x, 3);
 			Assert.Equal(_flight.shipPos.z, _flight.backgroundCamPos.z, 3);
 			Assert.True(Vector3.Distance(_flight.shipPos, _flight.gameplayCamPos) < 20);
+
+			// A city whose blocks move instead of their container, and a camera with bloom but no vignetting
+			System.Action gameplay = EngineHost.Scenes[2];
+			EngineHost.Scenes[2] = () => { gameplay(); Object.DestroyImmediate(Object.FindObjectOfType<VignettingFilter>()); };
+			Vars.options.staticBatchedCity = false;
+			Vars.options.allowCheats = true;
+			try {
+				Run.Start(GameDifficulty.Hard);
+				Run.Until(() => Run.stats.GetCurrDistanceFlown() >= 6, 300, true);
+				Assert.True(Object.FindObjectsOfType<CityBlock>().Max(b => b.trans.position.z) > CamerasSystem.backgroundCam.trans.position.z + 192); // Shifted ahead, as a static batched city
+				Assert.False(CamerasSystem.gameplayCam.GetComponent<FisheyeFilter>().enabled); // Only for speed-freak sections
+				AtmosphereSetting atmosphere = AtmosphereSystem.currAtmosphere;
+				Input.PressKey(KeyCode.PageUp);
+				Run.Frames(2);
+				Assert.NotSame(atmosphere, AtmosphereSystem.currAtmosphere);
+				Run.Crash();
+			} finally {
+				EngineHost.Scenes[2] = gameplay;
+				Vars.options.staticBatchedCity = true;
+				Vars.options.allowCheats = false;
+			}
 		}
 	}
 }

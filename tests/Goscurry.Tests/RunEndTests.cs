@@ -28,8 +28,13 @@ namespace Goscurry.Tests
 		public void GameOverStoresTheStatsPopsTheNewAchievementsAndRestartsOrGoesHome()
 		{
 			Achievements.Owned[AchievementId.DoA360] = false;
+			GameFixture.AtHome();
+			Run.stats.SetTotRuns(9, GameDifficulty.Hard); // Totals that the runs do not divide evenly
+			Run.stats.SetTotScore(15, GameDifficulty.Hard);
+			Run.stats.SetCurrSpeedfreaks(2, GameDifficulty.Hard); // From an earlier run
 			int runs = Run.stats.GetTotRuns(GameDifficulty.Hard);
 			Run.Start(GameDifficulty.Hard);
+			Assert.Equal(0, Run.stats.GetCurrSpeedfreaks(GameDifficulty.Hard));
 			Run.Frames(20);
 			for (int i = 0; i < 4; ++i) { // A 360: four turns in a row
 				Input.PressKey(KeyCode.LeftArrow);
@@ -40,6 +45,8 @@ namespace Goscurry.Tests
 			string[] quotes = JSON.Parse(File.ReadAllText(Path.Combine(Resources.folder, "_Texts/DeathMessages.txt")))[char.ToLower(reason[0]) + reason.Substring(1)].ToStringArray();
 			Assert.Contains(GameoverText("_txtQuoteGO"), quotes);
 			Assert.Equal(Run.stats.GetCurrScore().ToString("N0"), GameoverText("_txtTotalGO"));
+			Assert.Equal("2", GameoverText("_txtPreviousAvrgGO")); // Averages are rounded up
+			Assert.Equal(((15 + Run.stats.GetCurrScore()) / 10 + 1).ToString("N0"), GameoverText("_txtAvrgGO"));
 			Assert.Equal(runs + 1, Run.stats.GetTotRuns(GameDifficulty.Hard));
 			SaveManager.LoadStats(PlayersSystem.currPlayer);
 			Assert.Equal(runs + 1, Run.stats.GetTotRuns(GameDifficulty.Hard));

@@ -47,11 +47,13 @@ namespace Holoville.GameLib
         {
             CitySetting c = new CitySetting
             {
+                enabled = this.enabled,
                 name = this.name,
                 type = this.type,
                 defaultBlock = this.defaultBlock,
                 extraBlock = this.extraBlock,
-                extraBlockProbability = this.extraBlockProbability
+                extraBlockProbability = this.extraBlockProbability,
+                hasSingleLineText = this.hasSingleLineText
             };
             return c;
         }

@@ -107,6 +107,11 @@ namespace Holoville.GameLib.GameplaySystems
             PlayerShip.PlayerShipEvent += PlayerShipEventHandler;
         }
 
+        // Center of the grid: a static batched city moves its container, the other one its blocks
+        Vector3 gridCenter {
+            get { return Vars.options.staticBatchedCity ? _cityContainer.position : _grid[_TotRows / 2, _TotColumns / 2].trans.position; }
+        }
+
         void LateUpdate()
         {
             if (GameplaySystem.gameplayState != GameplayState.Running) return;
@@ -119,18 +124,18 @@ namespace Holoville.GameLib.GameplaySystems
             switch (GameplaySystem.playerShip.direction) {
                     case Direction.Forward:
                         triggerDistance = 96;
-                        while (CamerasSystem.backgroundCam.trans.position.z - (_cityContainer.position.z - triggerDistance) > _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.z - (gridCenter.z - triggerDistance) > _BlockOffset)
                             ShiftGridUp();
                         break;
                     case Direction.Backward:
                         triggerDistance = 32;
-                        while (CamerasSystem.backgroundCam.trans.position.z - (_cityContainer.position.z + triggerDistance) < _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.z - (gridCenter.z + triggerDistance) < _BlockOffset)
                             ShiftGridDown();
                         break;
                     default:
-                        while (CamerasSystem.backgroundCam.trans.position.z - _cityContainer.position.z > _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.z - gridCenter.z > _BlockOffset)
                             ShiftGridUp();
-                        while (CamerasSystem.backgroundCam.trans.position.z - _cityContainer.position.z < -_BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.z - gridCenter.z < -_BlockOffset)
                             ShiftGridDown();
                         break;
             }
@@ -138,18 +143,18 @@ namespace Holoville.GameLib.GameplaySystems
             switch (GameplaySystem.playerShip.direction) {
                     case Direction.Right:
                         triggerDistance = 96;
-                        while (CamerasSystem.backgroundCam.trans.position.x - (_cityContainer.position.x - triggerDistance) > _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.x - (gridCenter.x - triggerDistance) > _BlockOffset)
                             ShiftGridRight();
                         break;
                     case Direction.Left:
                         triggerDistance = 32;
-                        while (CamerasSystem.backgroundCam.trans.position.x - (_cityContainer.position.x + triggerDistance) < _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.x - (gridCenter.x + triggerDistance) < _BlockOffset)
                             ShiftGridLeft();
                         break;
                     default:
-                        while (CamerasSystem.backgroundCam.trans.position.x - _cityContainer.position.x > _BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.x - gridCenter.x > _BlockOffset)
                             ShiftGridRight();
-                        while (CamerasSystem.backgroundCam.trans.position.x - _cityContainer.position.x < -_BlockOffset)
+                        while (CamerasSystem.backgroundCam.trans.position.x - gridCenter.x < -_BlockOffset)
                             ShiftGridLeft();
                         break;
             }

@@ -181,7 +181,7 @@ namespace Holoville.GameLib.GameplaySystems
 					.Ease(EaseType.EaseInOutBack, 0.2f, 0.5f)
 				));
 				// Vignette effect
-				introSeq.Insert(0, HOTween.From(CamerasSystem.gameplayCam.vignettingFilter, introDuration, new TweenParms()
+				if (CamerasSystem.gameplayCam.vignettingFilter != null) introSeq.Insert(0, HOTween.From(CamerasSystem.gameplayCam.vignettingFilter, introDuration, new TweenParms()
 					.Prop("aberration", 160)
 					.Ease(EaseType.EaseInOutBack, 0.2f, 0.5f)
 				));

@@ -166,7 +166,7 @@ namespace Holoville.GameLib
 		{
 			foreach (PlayerData player in PlayersSystem.Players) {
 				string plName = player.name;
-				for (int i = 0; i < 3; i++) {
+				for (int i = 0; i < 6; i++) {
 					ES2.Save(0, plName + _PlayerHighscore + i, _SaveSettings);
 				}
 			}

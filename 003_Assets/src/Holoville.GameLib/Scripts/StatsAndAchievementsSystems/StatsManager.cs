@@ -91,7 +91,7 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 			int tot = GetTotRuns(gameDifficulty);
 			if (tot == 0) return 0;
 			ulong totScores = GetTotScore(gameDifficulty);
-			return Mathf.CeilToInt((float)(totScores/(ulong)tot));
+			return Mathf.CeilToInt((float)totScores/tot);
 		}
 
 		public int GetTotTimeFlownInAllModes() {

@@ -135,6 +135,7 @@ namespace Holoville.GameLib.GameplaySystems
 
 			Game.GameEvent -= GameEventHandler;
 			_gameplayPausePanel.MenuCommand -= MenuCommandHandler;
+			_gameoverPanel.MenuCommand -= MenuCommandHandler;
 			PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
 			TutorialSystem.TutorialEvent -= TutorialEventHandler;
 			StopAllCoroutines();

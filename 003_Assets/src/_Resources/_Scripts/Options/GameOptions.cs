@@ -288,6 +288,7 @@ namespace Holoville.GameLib
         public AtmosphereCollection Clone()
         {
             AtmosphereCollection aCollClone = new AtmosphereCollection();
+            aCollClone.enabled = enabled;
             aCollClone.cityType = cityType;
             aCollClone.behavior = behavior;
             foreach (AtmosphereSetting atS in atmospheres) aCollClone.atmospheres.Add(atS.Clone());
@@ -320,6 +321,7 @@ namespace Holoville.GameLib
         {
             return new AtmosphereSetting
             {
+                enabled = enabled,
                 id = id,
                 fogColor = fogColor,
                 fogDensity = fogDensity,

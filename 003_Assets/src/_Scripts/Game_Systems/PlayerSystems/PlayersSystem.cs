@@ -108,9 +108,11 @@ namespace Holoville.GameLib.PlayersSystems
                         "CANCEL",
                         delegate () {
                             CreateOrClaimPlayer(playerName, password, true, avatarId, onComplete);
+                        },
+                        delegate () {
+                            if (onComplete != null) onComplete(false);
                         }
                     );
-                    if (onComplete != null) onComplete(false);
                     break;
                 case ResponseType.ScoreoidError:
                     switch (scoreoidResult.scoreoidErrorType) {
@@ -153,9 +155,11 @@ namespace Holoville.GameLib.PlayersSystems
                         "CANCEL",
                         delegate {
                             CreateOrClaimPlayer_CreateOnline(playerName, password, avatarId, onComplete);
+                        },
+                        delegate {
+                            if (onComplete != null) onComplete(false);
                         }
                     );
-                    if (onComplete != null) onComplete(false);
                     break;
                 case ResponseType.ScoreoidError:
                     GUISystems.GUISystem.ShowPopupDialog(

@@ -66,14 +66,14 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 
 		public void ResetCurrentStats()
 		{
-			currScore = currDistanceFlown = currJumpGapBonuses = currJumpWallBonuses = currEvadeDividerBonuses = currSmashWallBonuses = currSmashDividerBonuses = 0;
+			currScore = currDistanceFlown = currJumpGapBonuses = currJumpWallBonuses = currEvadeDividerBonuses = currSmashWallBonuses = currSmashDividerBonuses = currSpeedfreaks = 0;
 			currTimeFlown = 0;
 			currMaxMultiplier = 1;
 			currMaxSpeedMultiplier = 1;
 
 			prevHighScore = (int)highScore;
 			prevAvrgScore = totRuns > 0
-				? UnityEngine.Mathf.CeilToInt((float)(totScore / (ulong)totRuns))
+				? UnityEngine.Mathf.CeilToInt((float)totScore / totRuns)
 				: 0;
 		}
 

@@ -41,7 +41,7 @@ namespace Holoville.GameLib.GUISystems.Components
 				bool stopped = !Input.GetMouseButton(0);
 				Vector3 currMousePos = Input.mousePosition;
 				float mouseGUIDiff = currMousePos.x - _sliderBar.transform.position.x;
-				float percentage = mouseGUIDiff / _maxW;
+				float percentage = Mathf.Clamp01(mouseGUIDiff / _maxW);
 				SetPercentage(percentage);
 				DispatchSliderEvent(new SliderEventArgs(SliderEventArgs.EType.Dragging, this, percentage));
 				if (stopped) {
@@ -111,6 +111,7 @@ namespace Holoville.GameLib.GUISystems.Components
 		/// Accepts also a negative value for decreasing.
 		private void ShiftPercentageBy(float val)
 		{
+			Initialize();
 			float percentage = _innerBar.dimensions.x/_maxW;
 			float newPerc = percentage + val;
 			if (newPerc < 0) newPerc = 0;

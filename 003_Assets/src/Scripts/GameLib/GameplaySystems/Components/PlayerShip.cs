@@ -618,7 +618,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                     _shipEffects.explosionEffect.Play();
                     break;
             }
-            StartCoroutine(DestructionCompleteCoroutine(_shipEffects.explosionEffect.duration * 0.6f));
+            StartCoroutine(DestructionCompleteCoroutine((explosionType == ExplosionType.Ensnare ? _shipEffects.ensnareExplosionEffect : _shipEffects.explosionEffect).duration * 0.6f));
         }
 
         /// <summary>Smashes the ship against a wall or a divider</summary>
@@ -698,7 +698,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                 });
                 if (foundBlock != null && foundBlockNext != null)
                     return foundBlock.data.blockType == BlockType.Gap ? foundBlockNext : foundBlock;
-                return blocks[0];
+                return blocks.Count == 0 ? null : blocks[0];
             }
         }
 

@@ -164,7 +164,7 @@ namespace Holoville.GameLib.GUISystems.Components {
 			// Screen events
 			ScreenManager.ScreenEvent -= ScreenEventHandler;
 			// Button events
-			foreach( HOtk2dButton bt in _buttons ) bt.Press -= ButtonsEventHandler;
+			if( _buttons != null ) foreach( HOtk2dButton bt in _buttons ) bt.Press -= ButtonsEventHandler;
 			// Other
 			if( _openSequence != null ) {
 				_openSequence.Kill();

@@ -78,7 +78,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
 				_background.SetActive(false);
 				_selectButton.enabled = true;
 				_selectButton.sprite.color = _deleteButton.sprite.color.CloneAndChangeAlpha(1);
-				_txtSelectButton.SetTextMesh(_txtDeleteButton.color.CloneAndChangeAlpha(1));
+				_txtSelectButton.SetTextMesh(_txtSelectButton.color.CloneAndChangeAlpha(1));
 				_deleteButton.enabled = true;
 				_deleteButton.sprite.color = _deleteButton.sprite.color.CloneAndChangeAlpha(1);
 				_txtDeleteButton.SetTextMesh(_txtDeleteButton.color.CloneAndChangeAlpha(1));

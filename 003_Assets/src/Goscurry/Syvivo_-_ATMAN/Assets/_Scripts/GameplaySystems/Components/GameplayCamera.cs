@@ -403,7 +403,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             HOTween.Kill(trans);     // Kill previously active tweens on the camera (for example the startup one)
             Shake(_playerShip.deathReason == PlayerShipDeathReason.MissedSmasheable ? 1.5f : 0.5f);
             // Vignetting effect
-            if (Vars.options.graphicsQuality != GraphicsQuality.High) return;   // Can be used only in high quality
+            if (Vars.options.graphicsQuality != GraphicsQuality.High || vignettingFilter == null) return;   // Can be used only in high quality, with a vignetting filter
             ((MonoBehaviour)vignettingFilter).enabled = true;
             vignettingFilter.aberration = _FooDefFOV;
             Sequence fooShipDeathSeq = new Sequence(new SequenceParms().IntId(_FooIntId));
@@ -429,7 +429,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
         // Sets the quality depending on the graphic quality options.
         private void SetQuality()
         {
-            foreach (MonoBehaviour t in _highQualityFilters) t.enabled = Vars.options.graphicsQuality == GraphicsQuality.High;
+            foreach (MonoBehaviour t in _highQualityFilters) if (t != null) t.enabled = Vars.options.graphicsQuality == GraphicsQuality.High;
         }
 
         private void SetFOV(float newFov)
