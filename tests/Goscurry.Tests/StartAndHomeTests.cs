@@ -134,6 +134,12 @@ namespace Goscurry.Tests
 			Assert.Equal(Vars.Version, Vars.options.lastPlayedVersion);
 			Assert.True(GUISystem.isPopupOpen);
 			GUISystem.ClosePopup();
+			Vars.options.graphicsQuality = GraphicsQuality.Low;
+			Vars.options.lastPlayedVersion = "0.8"; // Fewer parts than the versions it is compared with
+			new GameObject("Update").AddComponent<UpdateSystem>();
+			EngineHost.Frames(30);
+			Assert.Equal(GraphicsQuality.High, Vars.options.graphicsQuality);
+			GUISystem.ClosePopup();
 
 			Vars.options.soundOn = false;
 			Vars.options.gameDifficulty = GameDifficulty.Hard;

@@ -10,7 +10,7 @@ namespace Holoville.GameCore.Extensions
 		/// <summary>
 		/// Compares 2 strings as version numbers and returns TRUE if <paramref name="v0"/>
 		/// is the same version as <paramref name="v1"/>.<para/>
-		/// Auto-detects front zeroes (10 = 010 = 0010 etc)
+		/// Auto-detects front zeroes (10 = 010 = 0010 etc) and missing parts (1.2 = 1.2.0)
 		/// </summary>
 		public static bool IsSameVersionAs(this string v0, string v1)
 		{
@@ -45,13 +45,13 @@ namespace Holoville.GameCore.Extensions
 		{
 			string[] v0splitted = v0.Split(".".ToCharArray()[0]);
 			string[] v1splitted = v1.Split(".".ToCharArray()[0]);
-			if (v0splitted.Length == 0 || v0splitted.Length != v1splitted.Length) {
+			if (v0splitted.Length == 0 || v1splitted.Length == 0) {
 				Debug.LogWarning("Strings are not compatible with version format (" + v0 + " : " + v1 + ")");
 				return 0;
 			}
-			for (int i = 0; i < v0splitted.Length; i++) {
-				int v0i = System.Convert.ToInt32(v0splitted[i]);
-				int v1i = System.Convert.ToInt32(v1splitted[i]);
+			for (int i = 0; i < Mathf.Max(v0splitted.Length, v1splitted.Length); i++) {
+				int v0i = i < v0splitted.Length ? System.Convert.ToInt32(v0splitted[i]) : 0;
+				int v1i = i < v1splitted.Length ? System.Convert.ToInt32(v1splitted[i]) : 0;
 				if (v0i != v1i) {
 					return v0i <= v1i ? -1 : 1;
 				}

@@ -90,13 +90,13 @@ namespace Holoville.GameCore.Components
 			HOTween.HOTween.From(mat, 0.3f, new TweenParms().UpdateType(UpdateType.TimeScaleIndependentUpdate).IntId(_TweenId)
 				.Prop("color", _txtContinue.color.CloneAndChangeAlpha(0))
 				.Ease(EaseType.EaseOutElastic, 4, 0.15f)
-				.OnComplete(delegate { textRenderer.sharedMaterial = origMat; }));
+				.OnComplete(delegate { textRenderer.sharedMaterial = origMat; Destroy(mat); }));
 		}
 
 		public void HideContent()
 		{
 			hasVisibleHints = false;
-			HOTween.HOTween.Kill(_TweenId);
+			HOTween.HOTween.Complete(_TweenId); // Its OnComplete gives the text its own material back
 			_txtHintTrans.gameObject.SetActive(false);
 			_txtContinueTrans.gameObject.SetActive(false);
 			_txtLoadingTrans.gameObject.SetActive(false);

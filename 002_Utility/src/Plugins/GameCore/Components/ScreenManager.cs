@@ -114,12 +114,13 @@ namespace Holoville.GameCore
         }
         
         /// <summary>
-        /// Returns the last set windowed resolution, and then stores them & dispatches
+        /// Returns the last set windowed resolution (the minimum one if none was set yet), and then stores them & dispatches
         /// a <see cref="ScreenEvent{eventType}"/> event.
         /// </summary>
         public static void GoWindowed(GameAction onComplete=null, bool isRevert=false)
         {
-            GoWindowed(lastWindowedWidth, lastWindowedHeight, onComplete, isRevert);
+            if (lastWindowedWidth == 0) GoWindowed(MinResolutionW, MinResolutionH, onComplete, isRevert);
+            else GoWindowed(lastWindowedWidth, lastWindowedHeight, onComplete, isRevert);
         }
 
         /// <summary>
@@ -220,7 +221,7 @@ namespace Holoville.GameCore
         {
             if (isChanging) return;
 			
-            if ((isFullscreen && !Screen.fullScreen) || (Screen.width != screenWidth || Screen.height != screenHeight)) {
+            if (isFullscreen != Screen.fullScreen || (Screen.width != screenWidth || Screen.height != screenHeight)) {
                 StoreScreenData();
                 DispatchScreenEvent(new ScreenEventArgs(ScreenEventArgs.EType.Changed));
             }
