@@ -100,7 +100,7 @@ namespace Scoreoid.StandIn
 				} catch (Exception) {
 					return Error("The request could not be decrypted");
 				}
-				foreach (var f in Fields(plain, false)) fields[f.Key] = f.Value;
+				foreach (var f in Fields(plain, true)) fields[f.Key] = f.Value;
 			} else fields = Fields(body, true);
 
 			if (Field(fields, "game_id") != _gameId) return Error("The game ID is broken or missing, please correct and try again");

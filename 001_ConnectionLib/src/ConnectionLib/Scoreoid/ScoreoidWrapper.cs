@@ -250,7 +250,7 @@ namespace Holoville.ConnectionLib.Scoreoid
 			wwwOperations.Add( w );
 			yield return w;
 			wwwOperations.Remove( w );
-		    if ( w.error != null ) scrResultToFill.responseType = ResponseType.ConnectionError;
+		    if ( w.error != null || getFinalScores && w.text.Length < 8 ) scrResultToFill.responseType = ResponseType.ConnectionError; // An encrypted reply is never that short
 			else {
 				bool ok = getFinalScores && w.text.Substring( 0, 8 ) != "{\"error\"";
 				string txt = ok ? Decrypt( w.text ) : w.text;
@@ -340,7 +340,7 @@ namespace Holoville.ConnectionLib.Scoreoid
 			var values = new StringBuilder();
 			values.Append( "api_key=" ).Append( _apiKey );
 			values.Append( "&response=" ).Append( _ResponseFormat );
-			foreach ( KeyValuePair<string,object> kvp in parms ) values.Append( "&" ).Append( kvp.Key ).Append( "=" ).Append( kvp.Value );
+			foreach ( KeyValuePair<string,object> kvp in parms ) values.Append( "&" ).Append( kvp.Key ).Append( "=" ).Append( Uri.EscapeDataString( kvp.Value.ToString() ) );
 			string encryptedValue = Encrypt( values.ToString() );
 			
 			request.Append( encryptedValue );
