@@ -14,7 +14,8 @@ using UnityEngine;
 for (int i = 0; i < args.Length - 1; ++i) {
 	if (args[i] != "--url-map") continue;
 	string[] map = args[i + 1].Split('=', 2);
-	WWW.UrlMap[map[0]] = map[1];
+	if (map.Length == 2) WWW.UrlMap[map[0]] = map[1];
+	else Console.WriteLine("--url-map takes FROM=TO: " + args[i + 1]);
 }
 
 GoscurryScenes.Register();
@@ -26,9 +27,15 @@ string line;
 while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 	string[] cmd = line.Trim().Split(' ', 2);
 	string arg = cmd.Length > 1 ? cmd[1] : "";
+	if ((cmd[0] == "key" || cmd[0] == "hold" || cmd[0] == "release") && !Enum.TryParse(arg, true, out KeyCode _)) {
+		Console.WriteLine("Unknown key " + arg);
+		continue;
+	}
 	switch (cmd[0]) {
 		case "frames":
-			EngineHost.Frames(int.Parse(arg));
+			int frames;
+			if (int.TryParse(arg, out frames)) EngineHost.Frames(frames);
+			else Console.WriteLine("Unknown command: " + line);
 			break;
 		case "key":
 			Input.PressKey(Key(arg));
@@ -42,7 +49,9 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			break;
 		case "mouse":
 			string[] xy = arg.Split(' ');
-			Input.mousePosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0);
+			float x, y;
+			if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y)) Input.mousePosition = new Vector3(x, y, 0);
+			else Console.WriteLine("Unknown command: " + line);
 			break;
 		case "type":
 			Input.Type(arg);
@@ -64,7 +73,8 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			if (road != null) Console.WriteLine("road ahead: " + road);
 			break;
 		case "click":
-			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().FirstOrDefault(b => (b.name == arg || Path(b.transform).EndsWith("/" + arg)) && b.enabled);
+			// The one on screen first, as the screen command lists them
+			HOtk2dButton button = UnityEngine.Object.FindObjectsOfType<HOtk2dButton>().Where(b => (b.name == arg || Path(b.transform).EndsWith("/" + arg)) && b.enabled).OrderBy(b => b.transform.position.x >= Screen.width).FirstOrDefault();
 			if (button == null) Console.WriteLine("No active button " + arg);
 			else EngineHost.Frame(button.SimulatePress);
 			break;
