@@ -27,7 +27,8 @@ string line;
 while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 	string[] cmd = line.Trim().Split(' ', 2);
 	string arg = cmd.Length > 1 ? cmd[1] : "";
-	if ((cmd[0] == "key" || cmd[0] == "hold" || cmd[0] == "release") && !Enum.TryParse(arg, true, out KeyCode _)) {
+	KeyCode key = KeyCode.None;
+	if ((cmd[0] == "key" || cmd[0] == "hold" || cmd[0] == "release") && !Enum.TryParse(arg, true, out key)) {
 		Console.WriteLine("Unknown key " + arg);
 		continue;
 	}
@@ -38,14 +39,14 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 			else Console.WriteLine("Unknown command: " + line);
 			break;
 		case "key":
-			Input.PressKey(Key(arg));
+			Input.PressKey(key);
 			EngineHost.Frame();
 			break;
 		case "hold":
-			Input.HoldKey(Key(arg));
+			Input.HoldKey(key);
 			break;
 		case "release":
-			Input.ReleaseKey(Key(arg));
+			Input.ReleaseKey(key);
 			break;
 		case "mouse":
 			string[] xy = arg.Split(' ');
@@ -89,7 +90,6 @@ while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null) {
 	}
 }
 
-static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 static string Label(HOtk2dButton b)
 {
 	HOtk2dTextMesh t = b.GetComponentsInChildren<HOtk2dTextMesh>().FirstOrDefault();

@@ -45,7 +45,7 @@ namespace Holoville.GameCore.Extensions
 		{
 			string[] v0splitted = v0.Split(".".ToCharArray()[0]);
 			string[] v1splitted = v1.Split(".".ToCharArray()[0]);
-			if (v0splitted.Length == 0 || v1splitted.Length == 0) {
+			if (v0splitted.Length == 0) {
 				Debug.LogWarning("Strings are not compatible with version format (" + v0 + " : " + v1 + ")");
 				return 0;
 			}
