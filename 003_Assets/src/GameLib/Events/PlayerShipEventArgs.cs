@@ -1,5 +1,4 @@
 using System;
-using GamePlayersSystems = Holoville.GameLib.PlayersSystems;
 using Holoville.GameLib.GameplaySystems.Components;
 using Holoville.GameLib.PlayersSystems;
 namespace Holoville.GameLib.Events

@@ -1,4 +1,5 @@
 using Holoville.GameLib.Core.Bases;
+using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.SoundSystems.Components;
@@ -9,7 +10,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
 using UnityEngine;
-using HOTK2D = Holoville.HO2DToolkit.IHOtk2dTextMesh;
 
 namespace Holoville.GameLib.GUISystems.Components
 {
@@ -30,14 +30,14 @@ namespace Holoville.GameLib.GUISystems.Components
 		#region PRIVATE METHODS AND FIELDS ///////////////////////////////////////////////////////////
 		
 		private int _orX;
-		private HOTK2D _txtSong;
+		private IHOtk2dTextMesh _txtSong;
 		private Transform _trans;
 		
 		private void Start()
 		{
 			_trans = transform;
 			_orX = (int)transform.position.x;
-			_txtSong = _txtSongGO.GetComponent(typeof(HOTK2D)) as HOTK2D;
+			_txtSong = _txtSongGO.GetComponent(typeof(IHOtk2dTextMesh)) as IHOtk2dTextMesh;
 			gameObject.SetActive(false);
 			
 			GameplaySystem.GameplayEvent += GameplayEventHandler;
@@ -53,21 +53,21 @@ namespace Holoville.GameLib.GUISystems.Components
 			GameplaySystem.GameplayEvent -= GameplayEventHandler;
 			MusicPlayer.MusicEvent -= MusicEventHandler;
 			
-			HOTween.Kill(15);
+			HOTween.Kill(TweenId.SongPopup);
 		
 			base.Destroy();
 		}
 		
 		private void Show(string songName)
 		{
-			HOTween.Kill(15);
+			HOTween.Kill(TweenId.SongPopup);
 			_trans.SetPositionX(0);
 			gameObject.SetActive(true);
 			_txtSong.SetTextMesh(songName);
 			
 			Sequence seq = new Sequence(
 				new SequenceParms()
-					.IntId(15)
+					.IntId(TweenId.SongPopup)
 					.OnComplete(()=>{gameObject.SetActive(false);})
 			);
 			seq.Append(

@@ -10,11 +10,6 @@ using Holoville.HO2DToolkit;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using UnityEngine;
-using UMat = UnityEngine.Mathf;
-using UQuat = UnityEngine.Quaternion;
-using UVec2 = UnityEngine.Vector2;
-using UVec3 = UnityEngine.Vector3;
-using UVec4 = UnityEngine.Vector4;
 
 namespace Holoville.GameLib.GUISystems.Components
 {

@@ -12,27 +12,6 @@ using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
 using Holoville.HOTween.Plugins.Core;
 using UnityEngine;
-using UVec3 = UnityEngine.Vector3;
-using UQuat = UnityEngine.Quaternion;
-using UVec4 = UnityEngine.Vector4;
-using UVec2 = UnityEngine.Vector2;
-using URect = UnityEngine.Rect;
-using UMath = UnityEngine.Mathf;
-using UMatrix = UnityEngine.Matrix4x4;
-using UDebug = UnityEngine.Debug;
-using UObjUtils = UnityEngine.Object;
-using Component = UnityEngine.Component;
-using UComponent = UnityEngine.Component;
-using URenderer = UnityEngine.Renderer;
-using UMesh = UnityEngine.Mesh;
-using USpace = UnityEngine.Space;
-using UPrimitiveType = UnityEngine.PrimitiveType;
-using UPhysics = UnityEngine.Physics;
-using UAppPlatform = UnityEngine.Application;
-using UCamera = UnityEngine.Camera;
-using UMaterial = UnityEngine.Material;
-using UTransform = UnityEngine.Transform;
-using UGameObject = UnityEngine.GameObject;
 
 namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 {
@@ -79,8 +58,8 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
             // Shake
             _shakeTween = new Sequence(new SequenceParms().AutoKill(false).Loops(-1, LoopType.Yoyo)
                 .OnUpdate(delegate {
-                              UVec3 v = _innerPanelTrans.position;
-                              v.x = UMath.Round(v.x); // Prevents blurring
+                              Vector3 v = _innerPanelTrans.position;
+                              v.x = Mathf.Round(v.x); // Prevents blurring
                               _innerPanelTrans.position = v;
                           }));
             _shakeTween.Append(Holoville.HOTween.HOTween.To(_innerPanelTrans, 2, new TweenParms().Prop("localPosition", new PlugVector3X(-40, true)).Ease(EaseType.EaseInOutSine)));
