@@ -96,28 +96,28 @@ namespace Holoville.GameLib
         public static void ResetInputs()
         {
             // Keyboard (input 0)
-            SetInput(0, KeyCode.LeftArrow, 0);
-            SetInput(1, KeyCode.RightArrow, 0);
-            SetInput(2, KeyCode.UpArrow, 0);
-            SetInput(3, KeyCode.DownArrow, 0);
-            SetInput(4, KeyCode.Space, 0);
-            SetInput(7, KeyCode.Escape, 0);
-            SetInput(8, KeyCode.Return, 0);
-            SetInput(5, KeyCode.M, 0);
-            SetInput(6, KeyCode.N, 0);
+            SetInput(InputId.TurnCCW, KeyCode.LeftArrow, 0);
+            SetInput(InputId.TurnCW, KeyCode.RightArrow, 0);
+            SetInput(InputId.Jump, KeyCode.UpArrow, 0);
+            SetInput(InputId.Evade, KeyCode.DownArrow, 0);
+            SetInput(InputId.Boost, KeyCode.Space, 0);
+            SetInput(InputId.Pause, KeyCode.Escape, 0);
+            SetInput(InputId.Enter, KeyCode.Return, 0);
+            SetInput(InputId.NextSong, KeyCode.M, 0);
+            SetInput(InputId.PrevSong, KeyCode.N, 0);
             // Keyboard navigation (input 0)
-            SetInput(9, KeyCode.UpArrow, 0);
-            SetInput(10, KeyCode.DownArrow, 0);
-            SetInput(11, KeyCode.LeftArrow, 0);
-            SetInput(12, KeyCode.RightArrow, 0);
+            SetInput(InputId.MenuNavUp, KeyCode.UpArrow, 0);
+            SetInput(InputId.MenuNavDown, KeyCode.DownArrow, 0);
+            SetInput(InputId.MenuNavLeft, KeyCode.LeftArrow, 0);
+            SetInput(InputId.MenuNavRight, KeyCode.RightArrow, 0);
             // Gamepad (input 1)
-            SetInput(2, KeyCode.JoystickButton16, 1); // Jump
-            SetInput(3, KeyCode.JoystickButton17, 1); // Evade
-            SetInput(4, KeyCode.JoystickButton14, 1); // Boost
-            SetInput(7, KeyCode.JoystickButton9, 1); // Pause
-            SetInput(8, KeyCode.JoystickButton16, 1); // Enter
-            SetInput(5, KeyCode.JoystickButton19, 1); // Next Song
-            SetInput(6, KeyCode.JoystickButton18, 1); // Prev Song
+            SetInput(InputId.Jump, KeyCode.JoystickButton16, 1); // Jump
+            SetInput(InputId.Evade, KeyCode.JoystickButton17, 1); // Evade
+            SetInput(InputId.Boost, KeyCode.JoystickButton14, 1); // Boost
+            SetInput(InputId.Pause, KeyCode.JoystickButton9, 1); // Pause
+            SetInput(InputId.Enter, KeyCode.JoystickButton16, 1); // Enter
+            SetInput(InputId.NextSong, KeyCode.JoystickButton19, 1); // Next Song
+            SetInput(InputId.PrevSong, KeyCode.JoystickButton18, 1); // Prev Song
         }
 
         /// <summary>
@@ -149,14 +149,12 @@ namespace Holoville.GameLib
 
         public static bool IsJump()
         {
-            bool r = Input.GetKeyDown(_InputGroups[_currInputGroup][2]);
-            return r;
+            return Input.GetKeyDown(_InputGroups[_currInputGroup][InputId.Jump]);
         }
 
         public static bool IsEvade()
         {
-            bool r = Input.GetKeyDown(_InputGroups[_currInputGroup][3]);
-            return r;
+            return Input.GetKeyDown(_InputGroups[_currInputGroup][InputId.Evade]);
         }
 
         /// <summary>
@@ -164,8 +162,7 @@ namespace Holoville.GameLib
         /// </summary>
         public static bool IsBoost()
         {
-            bool r = Input.GetKeyDown(_InputGroups[_currInputGroup][4]);
-            return r;
+            return Input.GetKeyDown(_InputGroups[_currInputGroup][InputId.Boost]);
         }
 
         /// <summary>
@@ -173,33 +170,32 @@ namespace Holoville.GameLib
         /// </summary>
         public static bool IsBoostUp()
         {
-            return Input.GetKeyUp(_InputGroups[_currInputGroup][4]);
+            return Input.GetKeyUp(_InputGroups[_currInputGroup][InputId.Boost]);
         }
 
         public static bool IsNextSong()
         {
-            return Input.GetKeyUp(_InputGroups[_currInputGroup][5]);
+            return Input.GetKeyUp(_InputGroups[_currInputGroup][InputId.NextSong]);
         }
 
         public static bool IsPrevSong()
         {
-            return Input.GetKeyUp(_InputGroups[_currInputGroup][6]);
+            return Input.GetKeyUp(_InputGroups[_currInputGroup][InputId.PrevSong]);
         }
 
         public static bool IsPause()
         {
-            bool r = Input.GetKeyDown(_InputGroups[0][7]) || Input.GetKeyDown(_InputGroups[1][7]);
-            return r;
+            return Input.GetKeyDown(_InputGroups[0][InputId.Pause]) || Input.GetKeyDown(_InputGroups[1][InputId.Pause]);
         }
 
         public static bool IsEnter()
         {
-            return Input.GetKeyDown(_InputGroups[0][8]) || Input.GetKeyDown(_InputGroups[1][8]);
+            return Input.GetKeyDown(_InputGroups[0][InputId.Enter]) || Input.GetKeyDown(_InputGroups[1][InputId.Enter]);
         }
 
         public static bool IsEnterUp()
         {
-            return Input.GetKeyUp(_InputGroups[0][8]) || Input.GetKeyUp(_InputGroups[1][8]);
+            return Input.GetKeyUp(_InputGroups[0][InputId.Enter]) || Input.GetKeyUp(_InputGroups[1][InputId.Enter]);
         }
 
         public static bool IsTurnCCW()
@@ -210,7 +206,7 @@ namespace Holoville.GameLib
                 r = GetNegativeAxisDown("Horizontal");
                 break;
             default:
-                r = Input.GetKeyDown(_InputGroups[_currInputGroup][0]);
+                r = Input.GetKeyDown(_InputGroups[_currInputGroup][InputId.TurnCCW]);
                 break;
             }
             return r;
@@ -224,7 +220,7 @@ namespace Holoville.GameLib
                 r = GetPositiveAxisDown("Horizontal");
                 break;
             default:
-                r = Input.GetKeyDown(_InputGroups[_currInputGroup][1]);
+                r = Input.GetKeyDown(_InputGroups[_currInputGroup][InputId.TurnCW]);
                 break;
             }
             return r;
@@ -232,22 +228,22 @@ namespace Holoville.GameLib
 
         public static bool IsMenuNavUp()
         {
-            return GetPositiveAxisDown("Vertical") || Input.GetKeyDown(_InputGroups[0][9]);
+            return GetPositiveAxisDown("Vertical") || Input.GetKeyDown(_InputGroups[0][InputId.MenuNavUp]);
         }
 
         public static bool IsMenuNavDown()
         {
-            return GetNegativeAxisDown("Vertical") || Input.GetKeyDown(_InputGroups[0][10]);
+            return GetNegativeAxisDown("Vertical") || Input.GetKeyDown(_InputGroups[0][InputId.MenuNavDown]);
         }
 
         public static bool IsMenuNavLeft()
         {
-            return GetNegativeAxisDown("Horizontal") || Input.GetKeyDown(_InputGroups[0][11]);
+            return GetNegativeAxisDown("Horizontal") || Input.GetKeyDown(_InputGroups[0][InputId.MenuNavLeft]);
         }
 
         public static bool IsMenuNavRight()
         {
-            return GetPositiveAxisDown("Horizontal") || Input.GetKeyDown(_InputGroups[0][12]);
+            return GetPositiveAxisDown("Horizontal") || Input.GetKeyDown(_InputGroups[0][InputId.MenuNavRight]);
         }
 
         #endregion Input handlers

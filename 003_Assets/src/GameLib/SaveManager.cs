@@ -275,58 +275,58 @@ namespace Holoville.GameLib
 			if (ES2.Exists(_KeyboardInputs)) { // Keyboard
 				try {
 					int[] ks = ES2.LoadArray<int>(_KeyboardInputs, _SaveSettings);
-					InputManager.SetInput(0, (KeyCode)ks[0], 0);
-					InputManager.SetInput(1, (KeyCode)ks[1], 0);
-					InputManager.SetInput(2, (KeyCode)ks[2], 0);
-					InputManager.SetInput(3, (KeyCode)ks[3], 0);
-					InputManager.SetInput(4, (KeyCode)ks[4], 0);
-					InputManager.SetInput(5, (KeyCode)ks[5], 0);
-					InputManager.SetInput(6, (KeyCode)ks[6], 0);
-					InputManager.SetInput(7, (KeyCode)ks[7], 0);
-					InputManager.SetInput(8, (KeyCode)ks[8], 0);
+					InputManager.SetInput(InputId.TurnCCW, (KeyCode)ks[0], 0);
+					InputManager.SetInput(InputId.TurnCW, (KeyCode)ks[1], 0);
+					InputManager.SetInput(InputId.Jump, (KeyCode)ks[2], 0);
+					InputManager.SetInput(InputId.Evade, (KeyCode)ks[3], 0);
+					InputManager.SetInput(InputId.Boost, (KeyCode)ks[4], 0);
+					InputManager.SetInput(InputId.NextSong, (KeyCode)ks[5], 0);
+					InputManager.SetInput(InputId.PrevSong, (KeyCode)ks[6], 0);
+					InputManager.SetInput(InputId.Pause, (KeyCode)ks[7], 0);
+					InputManager.SetInput(InputId.Enter, (KeyCode)ks[8], 0);
 				} catch {
 					Debug.LogWarning("Control Scheme could not be loaded correctly and thus it will be reset");
 					InputManager.ResetInputs();
 					return;
 				}
 			} else {
-				InputManager.SetInput(0, KeyCode.LeftArrow, 0);
-				InputManager.SetInput(1, KeyCode.RightArrow, 0);
-				InputManager.SetInput(2, KeyCode.UpArrow, 0);
-				InputManager.SetInput(3, KeyCode.DownArrow, 0);
-				InputManager.SetInput(4, KeyCode.Space, 0);
-				InputManager.SetInput(5, KeyCode.M, 0);
-				InputManager.SetInput(6, KeyCode.N, 0);
-				InputManager.SetInput(7, KeyCode.Escape, 0);
-				InputManager.SetInput(8, KeyCode.Return, 0);
+				InputManager.SetInput(InputId.TurnCCW, KeyCode.LeftArrow, 0);
+				InputManager.SetInput(InputId.TurnCW, KeyCode.RightArrow, 0);
+				InputManager.SetInput(InputId.Jump, KeyCode.UpArrow, 0);
+				InputManager.SetInput(InputId.Evade, KeyCode.DownArrow, 0);
+				InputManager.SetInput(InputId.Boost, KeyCode.Space, 0);
+				InputManager.SetInput(InputId.NextSong, KeyCode.M, 0);
+				InputManager.SetInput(InputId.PrevSong, KeyCode.N, 0);
+				InputManager.SetInput(InputId.Pause, KeyCode.Escape, 0);
+				InputManager.SetInput(InputId.Enter, KeyCode.Return, 0);
 			}
 			// Keyboard menu navigation (normally not modifiable)
-			InputManager.SetInput(9, KeyCode.UpArrow, 0);
-			InputManager.SetInput(10, KeyCode.DownArrow, 0);
-			InputManager.SetInput(11, KeyCode.LeftArrow, 0);
-			InputManager.SetInput(12, KeyCode.RightArrow, 0);
+			InputManager.SetInput(InputId.MenuNavUp, KeyCode.UpArrow, 0);
+			InputManager.SetInput(InputId.MenuNavDown, KeyCode.DownArrow, 0);
+			InputManager.SetInput(InputId.MenuNavLeft, KeyCode.LeftArrow, 0);
+			InputManager.SetInput(InputId.MenuNavRight, KeyCode.RightArrow, 0);
 			if (ES2.Exists(_GamepadInputs)) { // Gamepad
 				try {
 					int[] gs = ES2.LoadArray<int>(_GamepadInputs, _SaveSettings);
-					InputManager.SetInput(2, (KeyCode)gs[0], 1);
-					InputManager.SetInput(3, (KeyCode)gs[1], 1);
-					InputManager.SetInput(4, (KeyCode)gs[2], 1);
-					InputManager.SetInput(5, (KeyCode)gs[3], 1);
-					InputManager.SetInput(6, (KeyCode)gs[4], 1);
-					InputManager.SetInput(7, (KeyCode)gs[5], 1);
-					InputManager.SetInput(8, (KeyCode)gs[6], 1);
+					InputManager.SetInput(InputId.Jump, (KeyCode)gs[0], 1);
+					InputManager.SetInput(InputId.Evade, (KeyCode)gs[1], 1);
+					InputManager.SetInput(InputId.Boost, (KeyCode)gs[2], 1);
+					InputManager.SetInput(InputId.NextSong, (KeyCode)gs[3], 1);
+					InputManager.SetInput(InputId.PrevSong, (KeyCode)gs[4], 1);
+					InputManager.SetInput(InputId.Pause, (KeyCode)gs[5], 1);
+					InputManager.SetInput(InputId.Enter, (KeyCode)gs[6], 1);
 				} catch {
 					Debug.LogWarning("Control Scheme could not be loaded correctly and thus it will be reset");
 					InputManager.ResetInputs();
 				}
 			} else {
-				InputManager.SetInput(2, KeyCode.JoystickButton16, 1);
-				InputManager.SetInput(3, KeyCode.JoystickButton17, 1);
-				InputManager.SetInput(4, KeyCode.JoystickButton14, 1);
-				InputManager.SetInput(5, KeyCode.JoystickButton19, 1);
-				InputManager.SetInput(6, KeyCode.JoystickButton18, 1);
-				InputManager.SetInput(7, KeyCode.JoystickButton9, 1);
-				InputManager.SetInput(8, KeyCode.JoystickButton16, 1);
+				InputManager.SetInput(InputId.Jump, KeyCode.JoystickButton16, 1);
+				InputManager.SetInput(InputId.Evade, KeyCode.JoystickButton17, 1);
+				InputManager.SetInput(InputId.Boost, KeyCode.JoystickButton14, 1);
+				InputManager.SetInput(InputId.NextSong, KeyCode.JoystickButton19, 1);
+				InputManager.SetInput(InputId.PrevSong, KeyCode.JoystickButton18, 1);
+				InputManager.SetInput(InputId.Pause, KeyCode.JoystickButton9, 1);
+				InputManager.SetInput(InputId.Enter, KeyCode.JoystickButton16, 1);
 			}
 		}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Holoville.GameLib.Enums
 {
 	/// <summary>
-	/// Input ids (to be used with <see cref="Holoville.GameLib.Input.InputManager"/>)
+	/// Input ids (to be used with <see cref="Holoville.GameLib.InputManager"/>)
 	/// </summary>
 	public static class InputId
 	{

@@ -207,8 +207,8 @@ namespace Holoville.GameLib.GameplaySystems
 			CitySystem.CityEvent -= CityEventHandler;
 			StatsAndAchievementsSystem.StatsEvent -= StatsEventHandler;
 			
-			HOTween.Kill(4);
-			HOTween.Kill(21);
+			HOTween.Kill(TweenId.AtmosphereSystem);
+			HOTween.Kill(TweenId.Beats);
 			
 			base.Destroy();
 		}
@@ -254,7 +254,7 @@ namespace Holoville.GameLib.GameplaySystems
 			currAtmosphere = atmosphereSetting;
 			DispatchAtmosphereEvent(new AtmosphereEventArgs(AtmosphereEventArgs.EType.Change));
 
-			HOTween.Kill(4);
+			HOTween.Kill(TweenId.AtmosphereSystem);
 			if (animDuration <= 0) {
 				// Instant set
 				isChanging = false;
@@ -287,7 +287,7 @@ namespace Holoville.GameLib.GameplaySystems
 				_gameplayInterface.SetColors(atmosphereSetting.interfaceColor, animDuration);
 			}
 			EaseType ease = EaseType.Linear;
-			Sequence seq = new Sequence(new SequenceParms().IntId(4)
+			Sequence seq = new Sequence(new SequenceParms().IntId(TweenId.AtmosphereSystem)
 					.OnComplete(()=>{isChanging = false;})
 			);
 			seq.Append(HOTween.To(this, animDuration, new TweenParms()

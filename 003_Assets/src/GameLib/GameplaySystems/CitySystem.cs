@@ -167,8 +167,8 @@ namespace Holoville.GameLib.GameplaySystems
             StopAllCoroutines();
             GameOptions.GameOptionsEvent -= GameOptionsEventHandler;
             PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
-            HOTween.HOTween.Kill(5);
-            HOTween.HOTween.Kill(21);
+            HOTween.HOTween.Kill(TweenId.CitySystem);
+            HOTween.HOTween.Kill(TweenId.Beats);
             if (_beatClock != null) {
                 _beatClock.Destroy();
                 _beatClock = null;
@@ -262,7 +262,7 @@ namespace Holoville.GameLib.GameplaySystems
             #region Detect travel direction
 
             isChangingCity = true;
-            HOTween.HOTween.Kill(21);
+            HOTween.HOTween.Kill(TweenId.Beats);
             Direction travelDir = GameplaySystem.playerShip.currentBlock == null ? GameplaySystem.playerShip.direction : GameplaySystem.playerShip.currentBlock.data.direction;
             Transform oldContainer = _cityContainer;
             bool isZTravel = travelDir == Direction.Forward || travelDir == Direction.Backward;
@@ -308,7 +308,7 @@ namespace Holoville.GameLib.GameplaySystems
             }
 
             Sequence s = new Sequence(new SequenceParms()
-                                      .IntId(5)
+                                      .IntId(TweenId.CitySystem)
                                       .OnComplete(() => {
                     isChangingCity = false;
                     SetRandomCityText();
@@ -318,7 +318,7 @@ namespace Holoville.GameLib.GameplaySystems
             // Travel Forward/Backward: new city has to travel on Z
             // Travel Right/Left: new city has to travel on X
             TweenParms tp = new TweenParms().Prop("localPosition", new PlugVector3Y(-40, true)).Ease(EaseType.EaseInOutQuart)
-                .OnComplete(() => { HOTween.HOTween.Kill(21); Destroy(oldContainer.gameObject); });
+                .OnComplete(() => { HOTween.HOTween.Kill(TweenId.Beats); Destroy(oldContainer.gameObject); });
             if (isZTravel) tp.Prop("position", new PlugVector3Z(oldContainer.position.z - oldBlockPos));
             else tp.Prop("position", new PlugVector3X(oldContainer.position.x - oldBlockPos));
             s.Append(HOTween.HOTween.To(oldContainer, CityChangeDuration, tp));
@@ -344,7 +344,7 @@ namespace Holoville.GameLib.GameplaySystems
             int beat = _gridShifts % 2 == 0 ? 0 : 1; // Skip every other block (to simulate triplets)
             foreach (CityBlock b in _grid) {
                 if ((totSequentialBeats == 1 && beat % 2 == 0) || (totSequentialBeats == 2 && beat % 2 != 0)) {
-                    Sequence s = new Sequence(new SequenceParms().IntId(21).UpdateType(UpdateType.TimeScaleIndependentUpdate));
+                    Sequence s = new Sequence(new SequenceParms().IntId(TweenId.Beats).UpdateType(UpdateType.TimeScaleIndependentUpdate));
                     s.Append(HOTween.HOTween.To(b.trans, 0.1f, new TweenParms().Prop("localScale", new PlugVector3Z(1.1f))));
                     s.Append(HOTween.HOTween.To(b.trans, 0.5f, new TweenParms().Prop("localScale", new PlugVector3Z(1)).Ease(EaseType.EaseInOutQuad)));
                     s.Play();

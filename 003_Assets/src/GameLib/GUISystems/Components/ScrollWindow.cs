@@ -1,5 +1,6 @@
 using Holoville.GameCore.Extensions;
 using Holoville.GameLib.Core.Bases;
+using Holoville.GameLib.Enums;
 using Holoville.HO2DToolkit;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
@@ -70,7 +71,7 @@ namespace Holoville.GameLib.GUISystems.Components
 
 			_btScrollUp.Press -= ButtonsEventHandler;
 			_btScrollDown.Press -= ButtonsEventHandler;
-			HOTween.HOTween.Kill(12);
+			HOTween.HOTween.Kill(TweenId.ScrollWindow);
 			base.Destroy();
 		}
 
@@ -81,7 +82,7 @@ namespace Holoville.GameLib.GUISystems.Components
 			int toY = (int)(scrollContainer.localPosition.y + _scrollXStep);
 			if (toY > _maxLocalScrollY) toY = _maxLocalScrollY;
 			
-			HOTween.HOTween.To(scrollContainer, 0.4f, new TweenParms().IntId(12).UpdateType(UpdateType.TimeScaleIndependentUpdate).Prop("localPosition", new PlugVector3Y(toY)).Ease(EaseType.EaseInOutQuad)
+			HOTween.HOTween.To(scrollContainer, 0.4f, new TweenParms().IntId(TweenId.ScrollWindow).UpdateType(UpdateType.TimeScaleIndependentUpdate).Prop("localPosition", new PlugVector3Y(toY)).Ease(EaseType.EaseInOutQuad)
 				.OnUpdate(delegate
 				{
 					_scrollbar.JumpToPercentage((scrollContainer.localPosition.y - _minLocalScrollY) / _scrollSize);
@@ -96,7 +97,7 @@ namespace Holoville.GameLib.GUISystems.Components
 			int toY = (int)(scrollContainer.localPosition.y - _scrollXStep);
 			if (toY < _minLocalScrollY) toY = _minLocalScrollY;
 			
-			HOTween.HOTween.To(scrollContainer, 0.4f, new TweenParms().IntId(12).UpdateType(UpdateType.TimeScaleIndependentUpdate).Prop("localPosition", new PlugVector3Y(toY)).Ease(EaseType.EaseInOutQuad)
+			HOTween.HOTween.To(scrollContainer, 0.4f, new TweenParms().IntId(TweenId.ScrollWindow).UpdateType(UpdateType.TimeScaleIndependentUpdate).Prop("localPosition", new PlugVector3Y(toY)).Ease(EaseType.EaseInOutQuad)
 				.OnUpdate(delegate
 				{
 					_scrollbar.JumpToPercentage((scrollContainer.localPosition.y - _minLocalScrollY) / _scrollSize);

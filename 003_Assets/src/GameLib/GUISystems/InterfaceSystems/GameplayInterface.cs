@@ -103,13 +103,13 @@ namespace Holoville.GameLib.GUISystems.InterfaceSystems
 			color.a = _DefInterfaceTransparency;
 
 			// Kill any color tween
-			HOTween.Complete(10);
-			HOTween.Kill(11);
+			HOTween.Complete(TweenId.GameplayInterfaceBonusEvent);
+			HOTween.Kill(TweenId.GameplayInterfaceChangeColors);
 			
 			if (_txtCurrScore == null) PrepareData(); // For editor
 
 			if (tweenDuration > 0) {
-				Sequence seq = new Sequence( new SequenceParms().IntId(11) );
+				Sequence seq = new Sequence( new SequenceParms().IntId(TweenId.GameplayInterfaceChangeColors) );
 				seq.Insert(0, HOTween.To(_coloredTextMaterial, tweenDuration, new TweenParms().Prop("color", color)));
 				seq.Insert(0, HOTween.To(_coloredTextFullAlphaMaterial, tweenDuration, new TweenParms().Prop("color", color.CloneAndChangeAlpha(1f))));
 				foreach (IHOtk2dSprite sprite in _spritesWithVariableColor) {
@@ -143,8 +143,8 @@ namespace Holoville.GameLib.GUISystems.InterfaceSystems
 			Commander.GlobalCommand -= GlobalCommandHandler;
 			PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
 			StatsAndAchievementsSystem.StatsEvent -= StatsEventHandler;
-			HOTween.Kill(10);
-			HOTween.Kill(11);
+			HOTween.Kill(TweenId.GameplayInterfaceBonusEvent);
+			HOTween.Kill(TweenId.GameplayInterfaceChangeColors);
 			base.Destroy();
 		}
 		#endregion
@@ -275,7 +275,7 @@ namespace Holoville.GameLib.GUISystems.InterfaceSystems
 			txtBonus.text = text;
 			txtBonus.scale = Vector3.one;
 			txtBonus.Commit();
-			Sequence seqChangeValue = new Sequence( new SequenceParms().IntId(10) );
+			Sequence seqChangeValue = new Sequence( new SequenceParms().IntId(TweenId.GameplayInterfaceBonusEvent) );
 			seqChangeValue.Append(HOTween.From(tr, 0.35f, new TweenParms().Prop("position", new PlugVector3X(50, true)).Ease(EaseType.EaseOutQuad)));
 			seqChangeValue.Insert(0, HOTween.From(txtBonus, 0.35f, new TweenParms().Prop("scale", new Vector3(1.6f, 1.6f, 1.6f)).Ease(EaseType.EaseOutQuad)));
 			seqChangeValue.Play();

@@ -84,7 +84,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                 _cityChangeTween.Kill();
                 _cityChangeTween = null;
             }
-            HOTween.Kill(2);
+            HOTween.Kill(TweenId.BackgroundCamera);
 
             base.Destroy();
         }
@@ -120,7 +120,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
                 }
 
                 HOTween.To(trans, 10f / GameplaySystem.playerShip.speed, new TweenParms()
-                    .IntId(2)
+                    .IntId(TweenId.BackgroundCamera)
                     .Prop("localRotation", rot)
                     .Ease(Vars.options.rotateBackgroundCurve)
                 );

@@ -110,7 +110,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 
       destroyed = true;
       PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
-      HOTween.HOTween.Kill(0);
+      HOTween.HOTween.Kill(TweenId.World);
 
       TransformToBlock.Clear();
     }
@@ -126,7 +126,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
       block.transform.localScale = new Vector3(1, 1, 0.99f);
       HOTween.HOTween.From(block.transform, 4 / GameplaySystem.playerShip.speed,
                            new TweenParms()
-                          .IntId(0)
+                          .IntId(TweenId.World)
                           .Delay(tweenDelay)
                           .Prop("localScale", new Vector3(0.1f, 0.1f, 0.1f))
                           .Prop("position", new PlugVector3Y(-4, EaseType.EaseOutQuart, true))
@@ -185,7 +185,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 
       HOTween.HOTween.To(block.transform, 0.5f,
                          new TweenParms()
-                        .IntId(0)
+                        .IntId(TweenId.World)
                         .Prop("localScale", new Vector3(0.1f, 0.1f, 0.1f))
                         .Prop("position", new PlugVector3Y(-2, EaseType.EaseInQuart, true))
                         .Ease(EaseType.EaseInQuad)
@@ -205,7 +205,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
         case PlayerShipState.Falling:
         case PlayerShipState.Exploding:
         case PlayerShipState.Ensnaring:
-          HOTween.HOTween.Kill(0);
+          HOTween.HOTween.Kill(TweenId.World);
           break;
         case PlayerShipState.Destroyed:
           break;

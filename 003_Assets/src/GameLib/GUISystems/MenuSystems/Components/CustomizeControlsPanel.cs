@@ -212,14 +212,14 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components {
 			} else {
 				// Store current control scheme
 				_storedToggleBoost = InputManager.toggleBoost;
-				_storedScheme[0] = InputManager.GetInputKeyCode( 0 );
-				_storedScheme[1] = InputManager.GetInputKeyCode( 1 );
-				_storedScheme[2] = InputManager.GetInputKeyCode( 2 );
-				_storedScheme[3] = InputManager.GetInputKeyCode( 3 );
-				_storedScheme[4] = InputManager.GetInputKeyCode( 4 );
-				_storedScheme[5] = InputManager.GetInputKeyCode( 5 );
-				_storedScheme[6] = InputManager.GetInputKeyCode( 6 );
-				_storedScheme[7] = InputManager.GetInputKeyCode( 7 );
+				_storedScheme[0] = InputManager.GetInputKeyCode( InputId.TurnCCW );
+				_storedScheme[1] = InputManager.GetInputKeyCode( InputId.TurnCW );
+				_storedScheme[2] = InputManager.GetInputKeyCode( InputId.Jump );
+				_storedScheme[3] = InputManager.GetInputKeyCode( InputId.Evade );
+				_storedScheme[4] = InputManager.GetInputKeyCode( InputId.Boost );
+				_storedScheme[5] = InputManager.GetInputKeyCode( InputId.NextSong );
+				_storedScheme[6] = InputManager.GetInputKeyCode( InputId.PrevSong );
+				_storedScheme[7] = InputManager.GetInputKeyCode( InputId.Pause );
 			}
 			Refresh();
 		}
@@ -308,19 +308,19 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components {
 			}
 			switch( InputManager.currControlScheme ) {
 				case ControlScheme.Keyboard:
-					InputManager.SetInput( 0, _storedScheme[0] );
-					InputManager.SetInput( 1, _storedScheme[1] );
+					InputManager.SetInput( InputId.TurnCCW, _storedScheme[0] );
+					InputManager.SetInput( InputId.TurnCW, _storedScheme[1] );
 					break;
 				case ControlScheme.Gamepad:
-					InputManager.SetInput( 8, _storedScheme[2] );
+					InputManager.SetInput( InputId.Enter, _storedScheme[2] );
 					break;
 			}	
-			InputManager.SetInput( 2, _storedScheme[2] );
-			InputManager.SetInput( 3, _storedScheme[3] );
-			InputManager.SetInput( 4, _storedScheme[4] );
-			InputManager.SetInput( 5, _storedScheme[5] );
-			InputManager.SetInput( 6, _storedScheme[6] );
-			InputManager.SetInput( 7, _storedScheme[7] );
+			InputManager.SetInput( InputId.Jump, _storedScheme[2] );
+			InputManager.SetInput( InputId.Evade, _storedScheme[3] );
+			InputManager.SetInput( InputId.Boost, _storedScheme[4] );
+			InputManager.SetInput( InputId.NextSong, _storedScheme[5] );
+			InputManager.SetInput( InputId.PrevSong, _storedScheme[6] );
+			InputManager.SetInput( InputId.Pause, _storedScheme[7] );
 			InputManager.toggleBoost = _storedToggleBoost;
 			
 			SaveManager.SaveControlSchemes();
@@ -409,14 +409,14 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components {
 						_storedToggleBoost = _btToggleBoost.selected;
 					// KEY SET BUTTONS
 					} else if( System.Array.IndexOf(_schemeButtons, e.target) != -1 ) {
-						if( e.target == _btTurnCCW ) OpenKeyWindow(0);
-						if( e.target == _btTurnCW ) OpenKeyWindow(1);
-						if( e.target == _btJump ) OpenKeyWindow(2);
-						if( e.target == _btEvade ) OpenKeyWindow(3);
-						if( e.target == _btBoost ) OpenKeyWindow(4);
-						if( e.target == _btNextSong ) OpenKeyWindow(5);
-						if( e.target == _btPrevSong ) OpenKeyWindow(6);
-						if( e.target == _btPause ) OpenKeyWindow(7);
+						if( e.target == _btTurnCCW ) OpenKeyWindow(InputId.TurnCCW);
+						if( e.target == _btTurnCW ) OpenKeyWindow(InputId.TurnCW);
+						if( e.target == _btJump ) OpenKeyWindow(InputId.Jump);
+						if( e.target == _btEvade ) OpenKeyWindow(InputId.Evade);
+						if( e.target == _btBoost ) OpenKeyWindow(InputId.Boost);
+						if( e.target == _btNextSong ) OpenKeyWindow(InputId.NextSong);
+						if( e.target == _btPrevSong ) OpenKeyWindow(InputId.PrevSong);
+						if( e.target == _btPause ) OpenKeyWindow(InputId.Pause);
 					}
 					break;
 			}
