@@ -30,8 +30,8 @@ namespace Holoville.GameLib.GameplaySystems
         private static TutorialEventDelegate _TutorialEvent;
 
         public static event TutorialEventDelegate TutorialEvent {
-            add { _TutorialEvent = (TutorialEventDelegate)Delegate.Combine(_TutorialEvent, value); }
-            remove { _TutorialEvent = (TutorialEventDelegate)Delegate.Remove(_TutorialEvent, value); }
+            add { _TutorialEvent += value; }
+            remove { _TutorialEvent -= value; }
         }
 
         private static void DispatchTutorialEvent(TutorialEventArgs e)
@@ -116,7 +116,7 @@ namespace Holoville.GameLib.GameplaySystems
         {
             if (destroyed) return;
             PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
-            HOTween.HOTween.Kill(13);
+            HOTween.HOTween.Kill(TweenId.TutorialSystem);
             base.Destroy();
         }
 
@@ -134,7 +134,7 @@ namespace Holoville.GameLib.GameplaySystems
             _openTutorialBoxTime = Time.realtimeSinceStartup;
             box.gameObject.SetActive(true);
             HOTween.HOTween.From(box.transform, 0.35f, new TweenParms()
-                .IntId(13)
+                .IntId(TweenId.TutorialSystem)
                 .UpdateType(UpdateType.TimeScaleIndependentUpdate)
                 .Prop("position", new HOTween.Plugins.PlugVector3Y(-Screen.height))
                 .Ease(EaseType.EaseOutQuart));
@@ -148,7 +148,7 @@ namespace Holoville.GameLib.GameplaySystems
             TutorialBox outBox = _shownBox;
             _shownBox = null;
             HOTween.HOTween.To(outBox.transform, 0.35f, new TweenParms()
-                .IntId(13)
+                .IntId(TweenId.TutorialSystem)
                 .UpdateType(UpdateType.TimeScaleIndependentUpdate)
                 .Prop("position", new HOTween.Plugins.PlugVector3Y(-Screen.height))
                 .Ease(EaseType.EaseInQuart)

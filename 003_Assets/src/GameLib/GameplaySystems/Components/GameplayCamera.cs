@@ -19,17 +19,15 @@ namespace Holoville.GameLib.GameplaySystems.Components
         #region #### CONSTANTS ####
         
         // Default field of view.
-        private const float _FooDefFOV = 60;
+        private const float _DefFOV = 60;
         // Default field of view when on paranoid.
-        private const float _FooDefParanoidFOV = 80;
+        private const float _DefParanoidFOV = 80;
         // FOV when rotating with the ship.
         private const float _DefRotateWithShipFOV = 70;
         // Default smoothChangeTime value.
         private const float _DefSmoothChangeTime = 1.1f;
         // Target smoothChangeTime multiplier when rotating with the ship.
         private const float _RotateWithShipSmoothChangeTimeMult = 0.7f;
-        // Int id used by all the tweens created by the camera.
-        private const int _FooIntId = 1;
 
         #endregion
 
@@ -105,8 +103,8 @@ namespace Holoville.GameLib.GameplaySystems.Components
             get
             {
                 return Vars.options.gameDifficulty == GameDifficulty.Paranoid
-                               ? _FooDefParanoidFOV
-                               : _FooDefFOV;
+                               ? _DefParanoidFOV
+                               : _DefFOV;
             }
         }
         private PlayerShip _playerShip
@@ -151,9 +149,9 @@ namespace Holoville.GameLib.GameplaySystems.Components
             get
             {
                 if (_fooVignettingFilter == null) {
-                    foreach (Component fooIntf in GetComponents(typeof(ICameraVignettingFilter))) {
-                        _fooVignettingFilter = fooIntf as ICameraVignettingFilter;
-                        if (((MonoBehaviour)fooIntf).enabled) break;
+                    foreach (Component filter in GetComponents(typeof(ICameraVignettingFilter))) {
+                        _fooVignettingFilter = filter as ICameraVignettingFilter;
+                        if (((MonoBehaviour)filter).enabled) break;
                     }
                 }
                 return _fooVignettingFilter;
@@ -203,11 +201,11 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Default startup position
             _defPositionOffset = _optimalLookAtOffset = trans.position - _playerShip.trans.position;
             _optimalLookAtOffset = _defLookAtOffset;
-            Vector3 fooPos = trans.position;
-            fooPos.y -= 5.5f;
-            fooPos.z += 8;
-            trans.position = fooPos;
-            lookAtOffset = new Vector3(0, 0, fooPos.z - _playerShip.trans.position.z + 0.5f);
+            Vector3 pos = trans.position;
+            pos.y -= 5.5f;
+            pos.z += 8;
+            trans.position = pos;
+            lookAtOffset = new Vector3(0, 0, pos.z - _playerShip.trans.position.z + 0.5f);
             trans.LookAt(_playerShip.trans.position + lookAtOffset);
             // Misc
             cam.fieldOfView = _targetFOV;
@@ -215,7 +213,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             ((MonoBehaviour)glowFilter).enabled = false;
             // Build standard speedfreak tween
             _speedFreakTween = new Sequence(new SequenceParms()
-                .IntId(_FooIntId)
+                .IntId(TweenId.GameplayCamera)
                 .AutoKill(false)
                 .OnRewinded(delegate() {
                     ((MonoBehaviour)fisheyeFilter).enabled = 
@@ -254,34 +252,34 @@ namespace Holoville.GameLib.GameplaySystems.Components
                 trans.position = _playerShip.trans.position + positionOffset;
             // LookAt
             trans.LookAt(_playerShip.trans.position + lookAtOffset, _rotateWithShip ? Vector3.up : Vector3.forward);
-            Direction fooDir = GetPreemptiveDirection(_rotateWithShip ? 1 : 5);
-            _optimalPositionOffset = GetOptimalPositionOffset(fooDir);
-            _optimalLookAtOffset = GetOptimalLookAtOffset(fooDir);
+            Direction dir = GetPreemptiveDirection(_rotateWithShip ? 1 : 5);
+            _optimalPositionOffset = GetOptimalPositionOffset(dir);
+            _optimalLookAtOffset = GetOptimalLookAtOffset(dir);
             if (_enteringProDownwardsSpeedfreak) {
                 // Special Pro to downwards speedfreak change
-                Vector3 fooPosOff = _optimalPositionOffset;
-                fooPosOff.z += 13.5f;
-                fooPosOff.y += 10.5f;
-                positionOffset = fooPosOff;
+                Vector3 posOffset = _optimalPositionOffset;
+                posOffset.z += 13.5f;
+                posOffset.y += 10.5f;
+                positionOffset = posOffset;
                 lookAtOffset = _optimalLookAtOffset - new Vector3(0, 35, 0);
                 HOTween.From(this, _RotateWithShipSmoothChangeTimeMult, new TweenParms()
-                    .IntId(_FooIntId)
+                    .IntId(TweenId.GameplayCamera)
                     .UpdateType(UpdateType.LateUpdate)
                     .Prop("smoothChangeTime", smoothChangeTime * 0.35f)
                     .Ease(EaseType.EaseOutQuad)
                 );
             } else {
-                float fooSmoothChangeTime = EvaluateSmoothChangeTime();
+                float currSmoothChangeTime = EvaluateSmoothChangeTime();
                 // Position Offset. Can't use parenting because of smoothChangeTime (not usable with lerp either,
                 // which develops the same results, although smoothChangeTime with
                 // parenting would have made shaking by modifying the local coordinates of the cam
                 // quite easy, much easier than doing it globally as I am doing now).
                 positionOffset = Vector3.SmoothDamp(
-                    positionOffset, _optimalPositionOffset, ref _positionOffsetChangeVelocity, fooSmoothChangeTime
+                    positionOffset, _optimalPositionOffset, ref _positionOffsetChangeVelocity, currSmoothChangeTime
                 );
                 // LookAt offset
                 lookAtOffset = Vector3.SmoothDamp(
-                    lookAtOffset, _optimalLookAtOffset, ref _lookAtOffsetChangeVelocity, fooSmoothChangeTime
+                    lookAtOffset, _optimalLookAtOffset, ref _lookAtOffsetChangeVelocity, currSmoothChangeTime
                 );
             }
             _enteringProDownwardsSpeedfreak = false;
@@ -295,7 +293,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             GameplaySystem.GameplayEvent -= GameplayEventHandler;
             PlayerShip.PlayerShipEvent -= PlayerShipEventHandler;
 
-            HOTween.Kill(_FooIntId);
+            HOTween.Kill(TweenId.GameplayCamera);
 
             base.Destroy();
         }
@@ -307,39 +305,39 @@ namespace Holoville.GameLib.GameplaySystems.Components
         // Fly in from above
         private void Startup()
         {
-            Vector3 fooToPos = _playerShip.trans.position + _defPositionOffset;
-            fooToPos.y += 6;
-            fooToPos.z += 3;
-            Vector3 fooToLookAtOffset = _defLookAtOffset;
-            fooToLookAtOffset.z += 5.5f;
-            Sequence fooSeq = new Sequence(new SequenceParms()
-                .IntId(_FooIntId)
+            Vector3 toPos = _playerShip.trans.position + _defPositionOffset;
+            toPos.y += 6;
+            toPos.z += 3;
+            Vector3 toLookAtOffset = _defLookAtOffset;
+            toLookAtOffset.z += 5.5f;
+            Sequence seq = new Sequence(new SequenceParms()
+                .IntId(TweenId.GameplayCamera)
                 .OnComplete(delegate {
-                     positionOffset = fooToPos - _playerShip.trans.position;
-                     lookAtOffset = fooToLookAtOffset;
+                     positionOffset = toPos - _playerShip.trans.position;
+                     lookAtOffset = toLookAtOffset;
                 })
             );
-            fooSeq.Insert(0, HOTween.To(
+            seq.Insert(0, HOTween.To(
                 trans, 0.8f,
                           new TweenParms()
                               .Prop(
                                   "position",
                                   new PlugVector3X(
-                                      fooToPos.x,
+                                      toPos.x,
                                       EaseType.EaseInOutQuart
                                       )
                               )
                               .Prop(
                                   "position",
                                   new PlugVector3Y(
-                                      fooToPos.y,
+                                      toPos.y,
                                       EaseType.EaseInSine
                                       )
                               )
                               .Prop(
                                   "position",
                                   new PlugVector3Z(
-                                      fooToPos.z,
+                                      toPos.z,
                                       EaseType.EaseInSine
                                       )
                               )
@@ -348,54 +346,54 @@ namespace Holoville.GameLib.GameplaySystems.Components
                                   trans.LookAt(_playerShip.trans.position + lookAtOffset);
                               })
                 ));
-            fooSeq.Insert(0, HOTween.To(
+            seq.Insert(0, HOTween.To(
                 this, 0.8f,
                 new TweenParms()
-                    .Prop("lookAtOffset", fooToLookAtOffset)
+                    .Prop("lookAtOffset", toLookAtOffset)
                     .Ease(EaseType.EaseInOutQuad)
                 ));
-            fooSeq.Play();
+            seq.Play();
         }
 
         private void Shake(float amount)
         {
             // Shake camera
-            Vector3 fooPos = trans.position;
-            Vector3 fooPosShake = fooPos;
-            fooPosShake.x += amount;
-            fooPosShake.z += amount;
-            trans.position = fooPosShake;
+            Vector3 pos = trans.position;
+            Vector3 shakePos = pos;
+            shakePos.x += amount;
+            shakePos.z += amount;
+            trans.position = shakePos;
             HOTween.To(trans, 1.6f, new TweenParms()
-                .IntId(_FooIntId)
-                .Prop("position", fooPos)
+                .IntId(TweenId.GameplayCamera)
+                .Prop("position", pos)
                 .Ease(EaseType.EaseOutElastic, 5, 0.2f)
             );
         }
         // Shows an effect when the ship is ensnared
         private void ShipEnsnareEffect()
         {
-            Vector3 fooPos = trans.position;
+            Vector3 pos = trans.position;
             switch (_playerShip.direction)
             {
-                case Direction.Forward: fooPos.x += 6; break;
-                case Direction.Backward: fooPos.x -= 6; break;
-                case Direction.Right: fooPos.z -= 6; break;
-                case Direction.Left: fooPos.z += 6; break;
+                case Direction.Forward: pos.x += 6; break;
+                case Direction.Backward: pos.x -= 6; break;
+                case Direction.Right: pos.z -= 6; break;
+                case Direction.Left: pos.z += 6; break;
             }
-            Vector3 fooOriPos = trans.position;
-            fooOriPos.y = 4.5f;
-            Sequence fooNaSeq = new Sequence(new SequenceParms().IntId(_FooIntId));
-            fooNaSeq.Append(HOTween.To(trans, 1, new TweenParms()
-                .IntId(_FooIntId)
-                .Prop("position", fooPos)
+            Vector3 oriPos = trans.position;
+            oriPos.y = 4.5f;
+            Sequence seq = new Sequence(new SequenceParms().IntId(TweenId.GameplayCamera));
+            seq.Append(HOTween.To(trans, 1, new TweenParms()
+                .IntId(TweenId.GameplayCamera)
+                .Prop("position", pos)
                 .Ease(EaseType.EaseOutQuad)
             ));
-            fooNaSeq.Append(HOTween.To(trans, 0.35f, new TweenParms()
-                .IntId(_FooIntId)
-                .Prop("position", fooOriPos)
+            seq.Append(HOTween.To(trans, 0.35f, new TweenParms()
+                .IntId(TweenId.GameplayCamera)
+                .Prop("position", oriPos)
                 .Ease(EaseType.EaseInQuad)
             ));
-            fooNaSeq.Play();
+            seq.Play();
         }
         // Shows an effect when the ship destroyed
         private void ShipDeathEffect()
@@ -405,19 +403,19 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Vignetting effect
             if (Vars.options.graphicsQuality != GraphicsQuality.High || vignettingFilter == null) return;   // Can be used only in high quality, with a vignetting filter
             ((MonoBehaviour)vignettingFilter).enabled = true;
-            vignettingFilter.aberration = _FooDefFOV;
-            Sequence fooShipDeathSeq = new Sequence(new SequenceParms().IntId(_FooIntId));
-            fooShipDeathSeq.Append(HOTween.To(vignettingFilter, 0.75f, new TweenParms()
-                .IntId(_FooIntId)
+            vignettingFilter.aberration = _DefFOV;
+            Sequence seq = new Sequence(new SequenceParms().IntId(TweenId.GameplayCamera));
+            seq.Append(HOTween.To(vignettingFilter, 0.75f, new TweenParms()
+                .IntId(TweenId.GameplayCamera)
                 .Prop("aberration", 0)
                 .Ease(EaseType.EaseInQuad)
             ));
-            fooShipDeathSeq.Insert(0, HOTween.To(vignettingFilter, 1.6f, new TweenParms()
-                .IntId(_FooIntId)
+            seq.Insert(0, HOTween.To(vignettingFilter, 1.6f, new TweenParms()
+                .IntId(TweenId.GameplayCamera)
                 .Prop("vignetting", vignettingFilter.vignetting * 2)
                 .Ease(EaseType.EaseOutElastic, 15, 0.25f)
             ));
-            fooShipDeathSeq.Play();
+            seq.Play();
         }
 
         private void StartSpeedFreakMode(bool doStart)
@@ -438,7 +436,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
 
             _targetFOV = newFov;
             HOTween.To(cam, 1.4f, new TweenParms()
-                .IntId(_FooIntId)
+                .IntId(TweenId.GameplayCamera)
                 .Prop("fieldOfView", newFov)
                 .Ease(EaseType.EaseInOutSine)
             );
@@ -468,20 +466,20 @@ namespace Holoville.GameLib.GameplaySystems.Components
                                 case Direction.Left:
                                 case Direction.Right: return smoothChangeTime;
                                 default:
-                                    Direction fooDir = _playerShip.currentBlock.data.direction;
+                                    Direction dir = _playerShip.currentBlock.data.direction;
                                     // Check if there is a curve coming (in any case)
-                                    int fooLevel = 4;   // Levels of nexthood
-                                    for (BlockData fooBlock = _playerShip.currentBlock.data.prevBlockData;
-                                         fooBlock != null && fooLevel > 0; fooBlock = fooBlock.prevBlockData) {
-                                        fooLevel--;
+                                    int level = 4;   // Levels of nexthood
+                                    for (BlockData block = _playerShip.currentBlock.data.prevBlockData;
+                                         block != null && level > 0; block = block.prevBlockData) {
+                                        level--;
                                         // If turn within the next 4 main blocks, use half smoothChangeTime
-                                        if (fooBlock.direction != fooDir && fooBlock.prevBlockData != null) {
-                                            int fooLevel2 = 2;  // Levels of nexthood
-                                            for (BlockData fooNaN2 = fooBlock.prevBlockData;
-                                                 fooNaN2 != null && fooLevel2 > 0; fooNaN2 = fooNaN2.prevBlockData) {
-                                                fooLevel2--;
-                                                if (fooNaN2.direction != fooDir &&
-                                                    fooNaN2.direction != fooBlock.direction)
+                                        if (block.direction != dir && block.prevBlockData != null) {
+                                            int innerLevel = 2;  // Levels of nexthood
+                                            for (BlockData innerBlock = block.prevBlockData;
+                                                 innerBlock != null && innerLevel > 0; innerBlock = innerBlock.prevBlockData) {
+                                                innerLevel--;
+                                                if (innerBlock.direction != dir &&
+                                                    innerBlock.direction != block.direction)
                                                     return smoothChangeTime * 0.5f;
                                             }
                                             break;
@@ -500,19 +498,19 @@ namespace Holoville.GameLib.GameplaySystems.Components
         {
             if (_playerShip.currentBlock == null) return _playerShip.direction;
 
-            BlockData fooResult = _playerShip.currentBlock.data;
-            int fooLevel = howFar;   // Levels of nexthood
-            while (fooLevel > 0)
+            BlockData result = _playerShip.currentBlock.data;
+            int level = howFar;   // Levels of nexthood
+            while (level > 0)
             {
-                fooLevel--;
-                if (fooResult.nextBlockDatas.Count > 1)
+                level--;
+                if (result.nextBlockDatas.Count > 1)
                 {
                     // Ramification
-                    return fooResult.direction;
+                    return result.direction;
                 }
-                fooResult = fooResult.nextBlockDatas[0];
+                result = result.nextBlockDatas[0];
             }
-            return fooResult.direction;
+            return result.direction;
         }
 
         // Returns the optimal lookAt offset for the given direction.
@@ -541,25 +539,25 @@ namespace Holoville.GameLib.GameplaySystems.Components
         // Returns the optimal position offset for the given direction.
         private Vector3 GetOptimalPositionOffset(Direction direction)
         {
-            Vector3 fooPos = _defPositionOffset;
+            Vector3 pos = _defPositionOffset;
             if (_rotateWithShip) {
-                fooPos.y += (GameplaySystem.speedFreakType == SpeedFreakType.CornersWithoutProps ? 3 : -3);
+                pos.y += (GameplaySystem.speedFreakType == SpeedFreakType.CornersWithoutProps ? 3 : -3);
                 switch (direction) {
-                    case Direction.Forward: fooPos.z = -1.5f; break;
-                    case Direction.Backward: fooPos = new Vector3(0, fooPos.y, 1.5f); break;
-                    case Direction.Left: fooPos = new Vector3(1.5f, fooPos.y, 0); break;
-                    case Direction.Right: fooPos = new Vector3(-1.5f, fooPos.y, 0); break;
+                    case Direction.Forward: pos.z = -1.5f; break;
+                    case Direction.Backward: pos = new Vector3(0, pos.y, 1.5f); break;
+                    case Direction.Left: pos = new Vector3(1.5f, pos.y, 0); break;
+                    case Direction.Right: pos = new Vector3(-1.5f, pos.y, 0); break;
                 }
             }
             else {
-                fooPos.y += (GameplaySystem.speedFreakType == SpeedFreakType.CornersWithoutProps ? 6 : 0);
+                pos.y += (GameplaySystem.speedFreakType == SpeedFreakType.CornersWithoutProps ? 6 : 0);
                 switch (direction) {
-                    case Direction.Backward: fooPos = new Vector3(0, fooPos.y, -5); break;
-                    case Direction.Left: fooPos = new Vector3(-2, fooPos.y, -2); break;
-                    case Direction.Right: fooPos = new Vector3(2, fooPos.y, -2); break;
+                    case Direction.Backward: pos = new Vector3(0, pos.y, -5); break;
+                    case Direction.Left: pos = new Vector3(-2, pos.y, -2); break;
+                    case Direction.Right: pos = new Vector3(2, pos.y, -2); break;
                 }
             }
-            return fooPos;
+            return pos;
         }
 
         #endregion
@@ -582,13 +580,13 @@ namespace Holoville.GameLib.GameplaySystems.Components
                     break;
                 case GameplayEventArgs.EType.RunningStateChange:
                     // Handles rotation with ship
-                    bool fooWasRotatingWithShip = _rotateWithShip;
+                    bool wasRotatingWithShip = _rotateWithShip;
                     _rotateWithShip = (Vars.options.gameDifficulty != GameDifficulty.Pro &&
                                        Vars.options.gameDifficulty != GameDifficulty.Paranoid &&
                                        Vars.options.gameDifficulty != GameDifficulty.Freak) ||
                                       (GameplaySystem.runningState == RunningState.SpeedFreak &&
                                        GameplaySystem.speedFreakType == SpeedFreakType.StraightWithProps);
-                    if (_rotateWithShip != fooWasRotatingWithShip) {
+                    if (_rotateWithShip != wasRotatingWithShip) {
                         SetFOV(_rotateWithShip ? _DefRotateWithShipFOV : _defFOV);
                     }
                     // Handles SmoothChangeTime

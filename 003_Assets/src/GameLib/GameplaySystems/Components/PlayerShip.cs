@@ -9,7 +9,6 @@ using Holoville.HOTween.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 
 namespace Holoville.GameLib.GameplaySystems.Components
@@ -51,29 +50,11 @@ namespace Holoville.GameLib.GameplaySystems.Components
         {
             add
             {
-                PlayerShipEventDelegate eventDelegate;
-                PlayerShipEventDelegate target = cb;
-                do
-                {
-                    eventDelegate = target;
-                    PlayerShipEventDelegate value2 = (PlayerShipEventDelegate)Delegate.Combine(eventDelegate, value);
-                    target = Interlocked.CompareExchange<PlayerShipEventDelegate>(
-                        ref cb, value2, eventDelegate
-                    );
-                } while (target != eventDelegate);
+                cb += value;
             }
             remove
             {
-                PlayerShipEventDelegate eventDelegate;
-                PlayerShipEventDelegate target = cb;
-                do
-                {
-                    eventDelegate = target;
-                    PlayerShipEventDelegate value2 = (PlayerShipEventDelegate)Delegate.Remove(eventDelegate, value);
-                    target = Interlocked.CompareExchange<PlayerShipEventDelegate>(
-                        ref cb, value2, eventDelegate
-                    );
-                } while (target != eventDelegate);
+                cb -= value;
             }
         }
 
@@ -162,8 +143,8 @@ namespace Holoville.GameLib.GameplaySystems.Components
             _nextSpeedIncreaseDistance = _nextSpeedIncreaseDistanceStep = Vars.options.increaseSpeedEvery;
 
             // Instantiate ship effects and set parent
-            GameObject fooGO = (GameObject)Instantiate(Resources.Load("_Ships/PlayerShipEffects"));
-            _shipEffects = fooGO.GetComponent<PlayerShipEffects>();
+            GameObject effectsGO = (GameObject)Instantiate(Resources.Load("_Ships/PlayerShipEffects"));
+            _shipEffects = effectsGO.GetComponent<PlayerShipEffects>();
             _shipEffects.transform.parent = trans;
         }
 
@@ -319,7 +300,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Tween
             Vector3 rotation = SetDirection(direction.RotateBy90(clockwise));
             Tweener tween = HOTween.To(trans, duration, new TweenParms()
-                .IntId(3)
+                .IntId(TweenId.PlayerShip)
                 .Prop("rotation", rotation)
                 .Ease(EaseType.EaseOutQuad)
 				.OnComplete(() => isTurningClockwise = isTurningCounterClockwise = false)
@@ -435,7 +416,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             CitySystem.CityEvent -= CityEventHandler;
             StopAllCoroutines();
             if (_boostModelTween != null) { _boostModelTween.Kill(); _boostModelTween = null; }
-            HOTween.Kill(3);
+            HOTween.Kill(TweenId.PlayerShip);
 
             base.Destroy();
         }
@@ -580,7 +561,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             SetState(PlayerShipState.Falling);
             _animation.CrossFade(_animationNames[5], 0.3f);
             HOTween.To(trans, 1f, new TweenParms()
-                .IntId(3)
+                .IntId(TweenId.PlayerShip)
                 .Prop("position", trans.rotation * new Vector3(0, -5, speed), true)
                 .Ease(EaseType.Linear)
                 .OnComplete(() => Explode(ExplosionType.Default))

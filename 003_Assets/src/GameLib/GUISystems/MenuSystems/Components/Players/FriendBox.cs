@@ -13,8 +13,8 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
         private static FriendsCommandDelegate _FriendsCommand;
 
         public static event FriendsCommandDelegate FriendsCommand {
-            add { _FriendsCommand = (FriendsCommandDelegate)System.Delegate.Combine(_FriendsCommand, value); }
-            remove { _FriendsCommand = (FriendsCommandDelegate)System.Delegate.Remove(_FriendsCommand, value); }
+            add { _FriendsCommand += value; }
+            remove { _FriendsCommand -= value; }
         }
 
         private static void DispatchFriendsCommand(FriendsCommandArgs e)
