@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using Holoville.GameCore;
+using Holoville.GameCore.Events;
 using Holoville.GameCore.Extensions;
 using Holoville.GameLib.Core.Bases;
-using Holoville.GameLib.GUISystems.Components;
 using Holoville.GameLib.GUISystems.MenuSystems;
 using Holoville.HO2DToolkit;
 using UnityEngine;
@@ -49,10 +49,9 @@ namespace Holoville.GameLib.GUISystems.Components
 			_txtResolution = _txtResolutionGO.GetComponent(typeof(IHOtk2dTextMesh)) as IHOtk2dTextMesh;
 			Reset();
 			ScreenManager.ScreenEvent += ScreenEventHandler;
-			HOtk2dButton[] buttons = _buttons;
-			foreach (HOtk2dButton obj in buttons)
+			foreach (HOtk2dButton button in _buttons)
 			{
-				obj.Press += ButtonsEventHandler;
+				button.Press += ButtonsEventHandler;
 			}
 		}
 
@@ -63,10 +62,9 @@ namespace Holoville.GameLib.GUISystems.Components
 			{
 				Reset();
 			}
-			HOtk2dButton[] buttons = _buttons;
-			foreach (HOtk2dButton hOtk2dButton in buttons)
+			foreach (HOtk2dButton button in _buttons)
 			{
-				hOtk2dButton.enabled = doEnable;
+				button.enabled = doEnable;
 				if (doEnable)
 				{
 					SetResolutionVisuals(ScreenManager.isFullscreen, Screen.width, Screen.height);
@@ -102,10 +100,9 @@ namespace Holoville.GameLib.GUISystems.Components
 			{
 				StopAllCoroutines();
 				ScreenManager.ScreenEvent -= ScreenEventHandler;
-				HOtk2dButton[] buttons = _buttons;
-				foreach (HOtk2dButton obj in buttons)
+				foreach (HOtk2dButton button in _buttons)
 				{
-					obj.Press -= ButtonsEventHandler;
+					button.Press -= ButtonsEventHandler;
 				}
 				base.Destroy();
 			}
@@ -162,10 +159,9 @@ namespace Holoville.GameLib.GUISystems.Components
 		{
 			Resolution[] resolutions = Screen.resolutions;
 			_resolutions.Clear();
-			Resolution[] array = resolutions;
-			foreach (Resolution resolution in array)
+			foreach (Resolution resolution in resolutions)
 			{
-				if (resolution.width >= 800 && resolution.height >= 600)
+				if (resolution.width >= ScreenManager.MinResolutionW && resolution.height >= ScreenManager.MinResolutionH)
 				{
 					_resolutions.Add(resolution);
 				}
@@ -178,15 +174,13 @@ namespace Holoville.GameLib.GUISystems.Components
 			{
 				return new Vector2(width, height);
 			}
-			int num = _resolutions.Count - 1;
-			Resolution resolution = _resolutions[num];
-			int height2 = resolution.height;
-			while (height >= height2)
+			int index = _resolutions.Count - 1;
+			int maxHeight = _resolutions[index].height;
+			while (height >= maxHeight)
 			{
-				num--;
-				Resolution resolution2 = _resolutions[num];
-				width = resolution2.width;
-				height = _resolutions[num].height;
+				index--;
+				width = _resolutions[index].width;
+				height = _resolutions[index].height;
 			}
 			return new Vector2(width, height);
 		}
@@ -213,7 +207,7 @@ namespace Holoville.GameLib.GUISystems.Components
 			float init = Time.realtimeSinceStartup;
 			while (revertCounter > 0)
 			{
-				if (!(Time.realtimeSinceStartup - init < 1f))
+				if (Time.realtimeSinceStartup - init >= 1f)
 				{
 					init = Time.realtimeSinceStartup;
 					revertCounter--;
@@ -225,10 +219,9 @@ namespace Holoville.GameLib.GUISystems.Components
 			ScreenManager.RevertSettings();
 		}
 
-		private void ScreenEventHandler(Holoville.GameCore.Events.ScreenEventArgs e)
+		private void ScreenEventHandler(ScreenEventArgs e)
 		{
-			Holoville.GameCore.Events.ScreenEventArgs.EType type = e.type;
-			if (type == Holoville.GameCore.Events.ScreenEventArgs.EType.Changed)
+			if (e.type == ScreenEventArgs.EType.Changed)
 			{
 				Reset();
 			}
@@ -236,8 +229,7 @@ namespace Holoville.GameLib.GUISystems.Components
 
 		private void ButtonsEventHandler(HOtk2dButtonEvent e)
 		{
-			HOtk2dButtonEventType type = e.type;
-			if (type != HOtk2dButtonEventType.Press)
+			if (e.type != HOtk2dButtonEventType.Press)
 			{
 				return;
 			}

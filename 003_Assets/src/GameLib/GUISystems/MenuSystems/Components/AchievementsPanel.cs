@@ -43,7 +43,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
         public void Enable(bool doEnable)
         {
-            foreach (HOtk2dButton buttons in _buttons) buttons.enabled = doEnable;
+            foreach (HOtk2dButton button in _buttons) button.enabled = doEnable;
         }
 
         public override void Destroy()

@@ -37,14 +37,13 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		private void Refresh()
 		{
 			List<CityTrophy> list = new List<CityTrophy>(_trophies.Length);
-			CityTrophy[] trophies = _trophies;
-			foreach (CityTrophy cityTrophy in trophies)
+			foreach (CityTrophy cityTrophy in _trophies)
 			{
-				int num = StatsAndAchievementsSystem.stats.generalStats.unlockedCities[(int)cityTrophy.cityType];
-				if (num > 0)
+				int count = StatsAndAchievementsSystem.stats.generalStats.unlockedCities[(int)cityTrophy.cityType];
+				if (count > 0)
 				{
 					cityTrophy.gameObject.SetActive(true);
-					cityTrophy.SetCount(num);
+					cityTrophy.SetCount(count);
 					list.Add(cityTrophy);
 				}
 				else
@@ -58,19 +57,18 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 				return;
 			}
 			_noUnlockedCitiesIco.SetActive(false);
-			int num2 = 40 * list.Count;
-			int num3 = -(int)((float)num2 * 0.5f - 20f);
+			int totWidth = _DistanceBetweenTrophies * list.Count;
+			int posX = -(int)(totWidth * 0.5f - 20f);
 			foreach (CityTrophy item in list)
 			{
-				item.transform.SetLocalPositionX(num3);
-				num3 += 40;
+				item.transform.SetLocalPositionX(posX);
+				posX += _DistanceBetweenTrophies;
 			}
 		}
 
 		private void PlayersEventHandler(PlayersEventArgs e)
 		{
-			PlayersEventArgs.EType type = e.type;
-			if (type == PlayersEventArgs.EType.CurrPlayerChanged)
+			if (e.type == PlayersEventArgs.EType.CurrPlayerChanged)
 			{
 				Refresh();
 			}

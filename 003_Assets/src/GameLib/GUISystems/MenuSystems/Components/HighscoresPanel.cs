@@ -67,7 +67,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		[SerializeField]
 		private Transform _loadingScreen;
 
-		private bool _initalized;
+		private bool _initialized;
 
 		private HOtk2dButton[] _scoreButtons;
 
@@ -91,12 +91,11 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 			}
 			FillScores();
 			_playerRankBox.SetRank(-1);
-			HOtk2dButton[] scoreButtons = _scoreButtons;
-			foreach (HOtk2dButton hOtk2dButton in scoreButtons)
+			foreach (HOtk2dButton button in _scoreButtons)
 			{
-				if (hOtk2dButton != null)
+				if (button != null)
 				{
-					hOtk2dButton.Select += ButtonsEventHandler;
+					button.Select += ButtonsEventHandler;
 				}
 			}
 			_friendsOnlyToggle.Press += ButtonsEventHandler;
@@ -105,12 +104,11 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 		public void Enable(bool doEnable)
 		{
 			Initialize();
-			HOtk2dButton[] scoreButtons = _scoreButtons;
-			foreach (HOtk2dButton hOtk2dButton in scoreButtons)
+			foreach (HOtk2dButton button in _scoreButtons)
 			{
-				if (hOtk2dButton != null)
+				if (button != null)
 				{
-					hOtk2dButton.enabled = doEnable;
+					button.enabled = doEnable;
 				}
 			}
 		}
@@ -248,12 +246,11 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 				StopWWWOperations();
 				if (_scoreButtons != null)
 				{
-					HOtk2dButton[] scoreButtons = _scoreButtons;
-					foreach (HOtk2dButton hOtk2dButton in scoreButtons)
+					foreach (HOtk2dButton button in _scoreButtons)
 					{
-						if (hOtk2dButton != null)
+						if (button != null)
 						{
-							hOtk2dButton.Select -= ButtonsEventHandler;
+							button.Select -= ButtonsEventHandler;
 						}
 					}
 				}
@@ -270,46 +267,46 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 				_txtScores.SetTextMesh("");
 				return;
 			}
-			int num = -1;
-			int num2 = Mathf.Min(scoreData.players.Count, 13);
+			int currPlayerIndex = -1;
+			int totScores = Mathf.Min(scoreData.players.Count, 13);
 			StringBuilder stringBuilder = new StringBuilder(40 * scoreData.players.Count);
-			for (int i = 0; i < num2; i++)
+			for (int i = 0; i < totScores; i++)
 			{
-				string text = scoreData.players[i];
+				string playerName = scoreData.players[i];
 				if (i > 0)
 				{
 					stringBuilder.Append("\n");
 				}
-				if (text == PlayersSystem.currPlayer.name)
+				if (playerName == PlayersSystem.currPlayer.name)
 				{
-					num = i;
+					currPlayerIndex = i;
 					stringBuilder.Append("^2");
-					stringBuilder.Append(text);
+					stringBuilder.Append(playerName);
 					stringBuilder.Append("^0");
 				}
 				else
 				{
-					stringBuilder.Append(text);
+					stringBuilder.Append(playerName);
 				}
 			}
 			_txtPlayers.SetTextMesh(stringBuilder.ToString());
 			stringBuilder = new StringBuilder(20 * scoreData.players.Count);
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < totScores; j++)
 			{
-				string text2 = scoreData.formattedScores[j];
+				string score = scoreData.formattedScores[j];
 				if (j > 0)
 				{
 					stringBuilder.Append("\n");
 				}
-				if (j == num)
+				if (j == currPlayerIndex)
 				{
 					stringBuilder.Append("^2");
-					stringBuilder.Append(text2);
+					stringBuilder.Append(score);
 					stringBuilder.Append("^0");
 				}
 				else
 				{
-					stringBuilder.Append(text2);
+					stringBuilder.Append(score);
 				}
 			}
 			_txtScores.SetTextMesh(stringBuilder.ToString());
@@ -317,9 +314,9 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
 		private void Initialize()
 		{
-			if (!_initalized)
+			if (!_initialized)
 			{
-				_initalized = true;
+				_initialized = true;
 				_scoreButtons = new HOtk2dButton[10]
 				{
 					_difficultyButton0,
@@ -348,8 +345,8 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
 		private void ButtonsEventHandler(HOtk2dButtonEvent e)
 		{
-			GameDifficulty gameDifficulty = (GameDifficulty)((!_difficultyButton0.selected) ? (_difficultyButton1.selected ? 1 : (_difficultyButton2.selected ? 2 : (_difficultyButton3.selected ? 3 : ((!_difficultyButton5.selected) ? 4 : 5)))) : 0);
-			TimePeriod period = (_overallButton.selected ? TimePeriod.Overall : ((!_dailyButton.selected) ? ((!_weeklyButton.selected) ? TimePeriod.ThisMonth : TimePeriod.ThisWeek) : TimePeriod.Today));
+			GameDifficulty gameDifficulty = _difficultyButton0.selected ? GameDifficulty.Training : _difficultyButton1.selected ? GameDifficulty.Hard : _difficultyButton2.selected ? GameDifficulty.Pro : _difficultyButton3.selected ? GameDifficulty.Insane : _difficultyButton5.selected ? GameDifficulty.Paranoid : GameDifficulty.Freak;
+			TimePeriod period = _overallButton.selected ? TimePeriod.Overall : _dailyButton.selected ? TimePeriod.Today : _weeklyButton.selected ? TimePeriod.ThisWeek : TimePeriod.ThisMonth;
 			switch (e.type)
 			{
 				case HOtk2dButtonEventType.Select:
