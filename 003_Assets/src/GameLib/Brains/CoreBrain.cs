@@ -56,11 +56,11 @@ namespace Holoville.GameLib.Brains
 			this.InstantiateSystemComponent<ConnectionManager>(true, t);
 			ConnectionManager.logMessages = Vars.options.logDebugMessages;
 			this.InstantiateSystemComponent<PlayersSystem>(true, t);
-			this.InstantiateSystemComponent<GUISystem>(true, t, "_Systems/GUISystem");
+			this.InstantiateSystemComponent<GUISystem>(true, t, ResourcePath.GUISystem);
 			this.InstantiateSystemComponent<DepthManager>(true, t);
-			this.InstantiateSystemComponent<MenuControlSystem>(true, t, "_Systems/MenuControlSystem");
+			this.InstantiateSystemComponent<MenuControlSystem>(true, t, ResourcePath.MenuControlSystem);
 			this.InstantiateSystemComponent<StatsAndAchievementsSystem>(true, t);
-			this.InstantiateSystemComponent<SoundSystem>(true, t, "_Systems/SoundSystem");
+			this.InstantiateSystemComponent<SoundSystem>(true, t, ResourcePath.SoundSystem);
 			this.InstantiateSystemComponent<CheatsSystem>(true, t);
 			this.InstantiateSystemComponent<InputManager>(true, t);
 			this.InstantiateSystemComponent<UpdateSystem>(false, t);
@@ -68,10 +68,10 @@ namespace Holoville.GameLib.Brains
 			if (GameInfo.genericPlatformType == GenericPlatformType.Webplayer) {
 				if (Vars.options.isFullscreen) {
 					if (ScreenManager.IsValidResolution(Vars.options.resolution[0], Vars.options.resolution[1])) ScreenManager.GoFullscreen(Vars.options.resolution[0], Vars.options.resolution[1]);
-					else ScreenManager.GoFullscreen(800, 600);
+					else ScreenManager.GoFullscreen(ScreenManager.MinResolutionW, ScreenManager.MinResolutionH);
 				} else {
 					if (ScreenManager.IsValidResolution(Vars.options.resolution[0], Vars.options.resolution[1])) ScreenManager.GoWindowed(Vars.options.resolution[0], Vars.options.resolution[1]);
-					else ScreenManager.GoWindowed(800, 600);
+					else ScreenManager.GoWindowed(ScreenManager.MinResolutionW, ScreenManager.MinResolutionH);
 				}
 			}
 			// Add DebugConsole if needed

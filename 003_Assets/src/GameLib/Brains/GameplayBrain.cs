@@ -4,6 +4,7 @@ using Holoville.GameCore;
 using Holoville.GameCore.Extensions;
 using Holoville.GameCore.Interfaces;
 using Holoville.GameLib.Core.Bases;
+using Holoville.GameLib.Enums;
 using Holoville.GameLib.GameplaySystems;
 using Holoville.GameLib.GUISystems.MenuSystems.Components;
 using Holoville.HO2DToolkit;
@@ -52,7 +53,7 @@ namespace Holoville.GameLib.Brains
       GameplaySystem.sharedBackgroundMaterial = backgroundMaterial;
       // Systems
       _systems.Add(this.InstantiateSystemComponent<GameplaySystem>(false, transform));
-      _systems.Add(this.InstantiateSystemComponent<CitySystem>(false, null, "_Systems/CitySystem"));
+      _systems.Add(this.InstantiateSystemComponent<CitySystem>(false, null, ResourcePath.CitySystem));
       _systems.Add(this.InstantiateSystemComponent<WorldSystem>(false, transform));
       _systems.Add(this.InstantiateSystemComponent<CamerasSystem>(false, transform));
       _systems.Add(this.InstantiateSystemComponent<AtmosphereSystem>(false, transform));

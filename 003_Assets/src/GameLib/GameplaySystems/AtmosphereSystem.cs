@@ -80,8 +80,8 @@ namespace Holoville.GameLib.GameplaySystems
 		/// Background illumin material multiplier.
 		/// </summary>
 		public float backgroundIlluminMultiplier {
-			get { return GameplaySystem.sharedBackgroundMaterial.GetFloat("_IlluminMult"); }
-			set { GameplaySystem.sharedBackgroundMaterial.SetFloat("_IlluminMult", value); }
+			get { return GameplaySystem.sharedBackgroundMaterial.GetFloat(ShaderProperty.IlluminationMultiplier); }
+			set { GameplaySystem.sharedBackgroundMaterial.SetFloat(ShaderProperty.IlluminationMultiplier, value); }
 		}
 
 		/// <summary>

@@ -97,7 +97,7 @@ namespace Holoville.GameLib.GameplaySystems
 				case Direction.Right: screenPos.x -= 90f; break;
 				case Direction.Backward: screenPos.y += 90f; break;
 			}
-			Transform elem = HOPoolManager.Spawn("WorldElementsPOP.BonusText", screenPos, Quaternion.identity, null);
+			Transform elem = HOPoolManager.Spawn(WorldElementsPoolId.BonusText, screenPos, Quaternion.identity, null);
 			int colorIndex = comboMultiplier - 2;
 			if (colorIndex > Vars.options.bonusScoreTextColors.Count-1) colorIndex = Vars.options.bonusScoreTextColors.Count-1;
 			elem.GetComponent<BonusText>().Animate("X" + multiplier, Vars.options.bonusScoreTextColors[colorIndex]);
@@ -116,7 +116,7 @@ namespace Holoville.GameLib.GameplaySystems
 	                default:break;
 				}
 			}
-			Transform elem = HOPoolManager.Spawn("WorldElementsPOP.BonusTextMessage", wPos, Quaternion.Euler(rot), null);
+			Transform elem = HOPoolManager.Spawn(WorldElementsPoolId.BonusTextMessage, wPos, Quaternion.Euler(rot), null);
 			elem.GetComponent<BonusText>().Animate(msg, AtmosphereSystem.currAtmosphere.bonusMessageColor);
 		}
 		
@@ -128,7 +128,7 @@ namespace Holoville.GameLib.GameplaySystems
 				case Direction.Right: screenPos.x -= 90f; break;
 				case Direction.Backward: screenPos.y += 90f; break;
 			}
-			Transform elem = HOPoolManager.Spawn("WorldElementsPOP.BonusSpecial", screenPos, Quaternion.identity, null);
+			Transform elem = HOPoolManager.Spawn(WorldElementsPoolId.BonusSpecial, screenPos, Quaternion.identity, null);
 			elem.GetComponent<BonusText>().Animate(null, Color.white);
 		}
         

@@ -94,7 +94,7 @@ namespace Holoville.GameLib.GameplaySystems
 
         void Start()
         {
-            _cityBlockTxtMaterial = new Material(Resources.Load("CityBlockTextMaterial") as Material);
+            _cityBlockTxtMaterial = new Material(Resources.Load(ResourcePath.CityBlockTextMat) as Material);
             _txtCol = _cityBlockTxtMaterial.color;
 
             CreateCity(0);

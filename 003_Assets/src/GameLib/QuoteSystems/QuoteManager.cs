@@ -68,8 +68,8 @@ namespace Holoville.GameLib.QuoteSystems
 
         static void LoadGameplayQuotes()
         {
-            _cityMessages = SimpleTextAssetToArray("_Texts/CityMessages");
-            JSONNode data = TextAssetToJSONNode("_Texts/DeathMessages");
+            _cityMessages = SimpleTextAssetToArray(ResourcePath.CityMessages);
+            JSONNode data = TextAssetToJSONNode(ResourcePath.DeathMessages);
             _fellOutsideRoadQuotes = data["fellOutsideRoad"].ToStringArray();
             _fellThroughGapQuotes = data["fellThroughGap"].ToStringArray();
             _hitWallQuotes = data["hitWall"].ToStringArray();

@@ -1,4 +1,5 @@
 using Holoville.GameCore.Interfaces;
+using Holoville.GameLib.Enums;
 using UnityEngine;
 
 namespace Holoville.GameLib.SoundSystems
@@ -52,7 +53,7 @@ namespace Holoville.GameLib.SoundSystems
             if (_debugLineRenderer == null)
             {
                 _debugLineRenderer = _instance.gameObject.AddComponent<LineRenderer>();
-                _instance.gameObject.layer = 10;
+                _instance.gameObject.layer = LayerId.GUI;
                 _debugLineRenderer.material = new Material(Shader.Find("Particles/Additive"));
                 _debugLineRenderer.SetColors(Color.white, Color.white);
                 _debugLineRenderer.SetWidth(1, 1);

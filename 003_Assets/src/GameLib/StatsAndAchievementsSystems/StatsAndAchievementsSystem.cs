@@ -90,7 +90,7 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 
 		public static bool IsLocked( GameDifficulty mode )
 		{
-			if ( Vars.options.unlockAllModes  || PlayersSystem.currPlayer.name == "BEYONDER" ) return false;
+			if ( Vars.options.unlockAllModes  || PlayersSystem.currPlayer.name == CheatsIds.UnlockAllPlayerName ) return false;
 			switch ( mode ) {
 				case GameDifficulty.Paranoid:
 					return stats.GetHighScore( GameDifficulty.Pro ) < MinProScoreToUnlockParanoid;

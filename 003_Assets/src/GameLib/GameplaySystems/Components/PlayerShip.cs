@@ -143,7 +143,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             _nextSpeedIncreaseDistance = _nextSpeedIncreaseDistanceStep = Vars.options.increaseSpeedEvery;
 
             // Instantiate ship effects and set parent
-            GameObject effectsGO = (GameObject)Instantiate(Resources.Load("_Ships/PlayerShipEffects"));
+            GameObject effectsGO = (GameObject)Instantiate(Resources.Load(ResourcePath.PlayerShipEffects));
             _shipEffects = effectsGO.GetComponent<PlayerShipEffects>();
             _shipEffects.transform.parent = trans;
         }

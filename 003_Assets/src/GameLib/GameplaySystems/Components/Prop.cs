@@ -53,7 +53,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
         {
             switch (type) {
             case PropType.AltWall: case PropType.AltDivider:
-                HOPoolManager.Spawn("WorldElementsPOP.SmashWallParticles", transform.position, transform.rotation);
+                HOPoolManager.Spawn(WorldElementsPoolId.SmashWallParticles, transform.position, transform.rotation);
                 break;
             }
             renderer.enabled = false;

@@ -46,29 +46,29 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 
         private static string PoolElementId(BlockData data)
         {
-            if (data.specialFeature == BlockSpecialFeatureType.SpeedFreakMode) return "WorldElementsPOP.RoadSpeedFreak";
+            if (data.specialFeature == BlockSpecialFeatureType.SpeedFreakMode) return WorldElementsPoolId.RoadSpeedFreak;
             switch (data.blockType) {
                 case BlockType.RoadCorner:
-                    return "WorldElementsPOP.RoadCorner";
+                    return WorldElementsPoolId.RoadCorner;
                 case BlockType.RoadDualBranch:
-                    return "WorldElementsPOP.RoadDualBranch";
+                    return WorldElementsPoolId.RoadDualBranch;
                 case BlockType.Gap:
-                    return "WorldElementsPOP.RoadGap";
+                    return WorldElementsPoolId.RoadGap;
                 default:
-                    return "WorldElementsPOP.Road";
+                    return WorldElementsPoolId.Road;
             }
         }
         private static string PoolElementIdFromPropType(PropType propType)
         {
             switch (propType) {
                 case PropType.Divider:
-                    return "WorldElementsPOP.Divider";
+                    return WorldElementsPoolId.Divider;
                 case PropType.AltDivider:
-                    return "WorldElementsPOP.AltDivider";
+                    return WorldElementsPoolId.AltDivider;
                 case PropType.AltWall:
-                    return "WorldElementsPOP.AltWall";
+                    return WorldElementsPoolId.AltWall;
                 default: // Wall
-                    return "WorldElementsPOP.Wall";
+                    return WorldElementsPoolId.Wall;
             }
         }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using Holoville.GameCore;
 using Holoville.GameCore.Extensions;
 using Holoville.GameLib.Core.Bases;
+using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.PlayersSystems;
 using Holoville.HO2DToolkit;
@@ -50,7 +51,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
 			_txtName.SetTextMesh(player.name);
 			_txtPlayerType.SetTextMesh(player.hasOnlineAccess ? "FULL PLAYER" : "LOCAL PLAYER");
 			_txtDescr.SetTextMesh(player.hasOnlineAccess ? "Participates in online leaderboard" : "Can't participate in online leaderboard");
-			_onlineIcon.SetSprite(player.hasOnlineAccess ? "FullPlayerIcon" : "LocalPlayerIcon");
+			_onlineIcon.SetSprite(player.hasOnlineAccess ? SpriteId.FullPlayerIconId : SpriteId.LocalPlayerIcon);
 		}
 
 		public override void Destroy()

@@ -4,6 +4,7 @@ using Holoville.GameLib.PlayersSystems;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.Core.Bases;
 using Holoville.GameCore.Extensions;
+using Holoville.GameLib.Enums;
 namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
 {
 	public class PlayerBox : ABSDestroyableMonoBehaviour
@@ -62,7 +63,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components.Players
 
 			_txtName.SetTextMesh(player.name);
 
-			_onlineIconSprite.SetSprite(player.hasOnlineAccess ? "FullPlayerIcon" : "LocalPlayerIcon");
+			_onlineIconSprite.SetSprite(player.hasOnlineAccess ? SpriteId.FullPlayerIconId : SpriteId.LocalPlayerIcon);
 
 			_avatarSprite.SetSprite(player.avatarId);
 
