@@ -1,4 +1,5 @@
 using Holoville.GameCore;
+using Holoville.GameLib.Enums;
 using Holoville.GameLib.Events;
 using Holoville.GameLib.GUISystems.MenuSystems.Components.Players;
 using Holoville.GameLib.PlayersSystems;
@@ -102,7 +103,7 @@ namespace Holoville.GameLib.GUISystems
                     ShowSecondaryContent(_fullScreenPanel);
                     break;
                 }
-                Game.LoadLevel(1);
+                Game.LoadLevel(LevelId.Home);
                 break;
             }
         }
@@ -123,9 +124,9 @@ namespace Holoville.GameLib.GUISystems
                         ShowSecondaryContent(_fullScreenPanel);
                         return;
                     }
-                    Game.LoadLevel(1);
+                    Game.LoadLevel(LevelId.Home);
                 }
-                else if (e.target == _btContinueFinal) Game.LoadLevel(1);
+                else if (e.target == _btContinueFinal) Game.LoadLevel(LevelId.Home);
                 else if (e.target == _btFullscreen) ScreenManager.GoFullscreen();
                 break;
             }

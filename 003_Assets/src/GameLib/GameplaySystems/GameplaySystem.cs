@@ -256,11 +256,11 @@ namespace Holoville.GameLib.GameplaySystems
 				break;
 			case MenuCommandArgs.EType.Restart:
 				Time.timeScale = Vars.options.defaultTimeScale; // Reset timeScale to original value
-				Game.LoadLevel( 2, false );
+				Game.LoadLevel( LevelId.Gameplay, false );
 				break;
 			case MenuCommandArgs.EType.BackHome:
 				Time.timeScale = Vars.options.defaultTimeScale; // Reset timeScale to original value
-				Game.LoadLevel( 1, false );
+				Game.LoadLevel( LevelId.Home, false );
 				break;
 			}
 		}

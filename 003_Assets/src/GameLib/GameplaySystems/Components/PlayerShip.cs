@@ -292,7 +292,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             if (clockwise) isTurningClockwise = true;
             else isTurningCounterClockwise = true;
             // Animation
-            string aName = _animationNames[clockwise ? 1 : 0];
+            string aName = _animationNames[clockwise ? AnimationId.ShipTurnRight : AnimationId.ShipTurnLeft];
             _animation.Rewind(aName); // Ensures it always starts at the beginning
             _animation[aName].speed = speed * SpeedIncreaseStep;
             _animation[aName].time = Time.deltaTime;
@@ -315,9 +315,9 @@ namespace Holoville.GameLib.GameplaySystems.Components
 		public void Jump()
         {
             // Animation
-            _animation.Rewind(_animationNames[4]);
-            _animation[_animationNames[4]].speed = speed * SpeedIncreaseStep;
-            _animation.CrossFade(_animationNames[4], 0.25f / speed, PlayMode.StopAll);
+            _animation.Rewind(_animationNames[AnimationId.ShipJump]);
+            _animation[_animationNames[AnimationId.ShipJump]].speed = speed * SpeedIncreaseStep;
+            _animation.CrossFade(_animationNames[AnimationId.ShipJump], 0.25f / speed, PlayMode.StopAll);
 
             // Logic
             isJumping = true;
@@ -348,7 +348,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             }
 
             // Animation
-            string aName = _animationNames[_evadeRight ? 3 : 2];
+            string aName = _animationNames[_evadeRight ? AnimationId.ShipEvadeRight : AnimationId.ShipEvadeLeft];
             _animation.Rewind(aName);
             _animation[aName].speed = speed * SpeedIncreaseStep;
             if (isEvading) _animation.CrossFade(aName, 0.5f / speed, PlayMode.StopAll);
@@ -559,7 +559,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
 		void StartFalling()
         {
             SetState(PlayerShipState.Falling);
-            _animation.CrossFade(_animationNames[5], 0.3f);
+            _animation.CrossFade(_animationNames[AnimationId.ShipFall], 0.3f);
             HOTween.To(trans, 1f, new TweenParms()
                 .IntId(TweenId.PlayerShip)
                 .Prop("position", trans.rotation * new Vector3(0, -5, speed), true)

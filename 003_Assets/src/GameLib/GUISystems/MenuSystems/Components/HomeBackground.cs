@@ -1,5 +1,6 @@
 using Holoville.GameCore;
 using Holoville.GameLib.Core.Bases;
+using Holoville.GameLib.Enums;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
 using UnityEngine;
@@ -16,7 +17,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
 
         void Start()
         {
-            if (Game.currentLevel == 0) return;
+            if (Game.currentLevel == LevelId.Intro) return;
             
             _trans = transform;
             _shakeTween = new Sequence(new SequenceParms()

@@ -212,7 +212,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
                             SaveManager.DeleteStats(PlayersSystem.currPlayer);
                             StatsAndAchievementsSystems.StatsAndAchievementsSystem.Reset();
                             SaveManager.LoadStats(PlayersSystem.currPlayer);
-                            Game.LoadLevel(1);
+                            Game.LoadLevel(LevelId.Home);
                         });
                     });
                 }

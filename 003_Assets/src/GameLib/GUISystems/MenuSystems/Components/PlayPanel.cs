@@ -185,7 +185,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
                     GameplaySystem.isTutorialMode = (difficulty == GameDifficulty.Hard || difficulty == GameDifficulty.Pro) && _tutorialToggle.selected;
                     Vars.options.gameDifficulty = difficulty;
                     SaveManager.SaveUserOptions();
-                    Game.LoadLevel(2, true);
+                    Game.LoadLevel(LevelId.Gameplay, true);
                 }
                 // Other
                 else if (e.target == _btChangeShip) ShowPanel(PanelType.ShipSelection);
