@@ -252,7 +252,7 @@ namespace Holoville.GameLib.GUISystems.InterfaceSystems
 		private void SetSpeedbar()
 		{
 			_txtSpeedMultiplier.SetTextMesh("X" + BonusSystem.speedMultiplier.ToString("#.#"));
-			float perc = (GameplaySystem.playerShip.speed-5) / 10; // With speed at 10 the bar will appear 100% full
+			float perc = (GameplaySystem.playerShip.speed-PlayerShip.MinSpeed) / 10; // With speed at 10 the bar will appear 100% full
 			if (perc > 1) perc = 1;
 			_speedbar.dimensions = new Vector2(_speedbar.dimensions.x, _defSpeedbarH * perc);
 			_speedbar.color = Vars.options.speedGUIGradient.Evaluate(perc);

@@ -178,7 +178,7 @@ namespace Holoville.GameLib.GUISystems.MenuSystems.Components
                 int buttonIndex = System.Array.IndexOf(_difficultyButtons, e.target);
                 if (buttonIndex != -1) {
                     if (buttonIndex == 5 && StatsAndAchievementsSystem.IsLocked(GameDifficulty.Paranoid)) {
-                        GUISystem.ShowPopupDialog("You must have a minimum PRO highscore of ^2" + 200000.ToString("N0") + "^0 to unlock PARANOID mode", null, false);
+                        GUISystem.ShowPopupDialog("You must have a minimum PRO highscore of ^2" + StatsAndAchievementsSystem.MinProScoreToUnlockParanoid.ToString("N0") + "^0 to unlock PARANOID mode", null, false);
                         return;
                     }
                     GameDifficulty difficulty = (GameDifficulty)buttonIndex;
