@@ -344,11 +344,11 @@ namespace Holoville.GameLib
 			ES2.Save(InputManager.toggleBoost, _ToggleBoost, _SaveSettings);
 			// Keyboard
 			ES2.Save(new int[9]{
-				(int)InputManager.GetInputKeyCode(0, 0), (int)InputManager.GetInputKeyCode(1, 0), (int)InputManager.GetInputKeyCode(2, 0), (int)InputManager.GetInputKeyCode(3, 0),	(int)InputManager.GetInputKeyCode(4, 0), (int)InputManager.GetInputKeyCode(5, 0), (int)InputManager.GetInputKeyCode(6, 0), (int)InputManager.GetInputKeyCode(7, 0), (int)InputManager.GetInputKeyCode(8, 0)
+				(int)InputManager.GetInputKeyCode(InputId.TurnCCW, 0), (int)InputManager.GetInputKeyCode(InputId.TurnCW, 0), (int)InputManager.GetInputKeyCode(InputId.Jump, 0), (int)InputManager.GetInputKeyCode(InputId.Evade, 0),	(int)InputManager.GetInputKeyCode(InputId.Boost, 0), (int)InputManager.GetInputKeyCode(InputId.NextSong, 0), (int)InputManager.GetInputKeyCode(InputId.PrevSong, 0), (int)InputManager.GetInputKeyCode(InputId.Pause, 0), (int)InputManager.GetInputKeyCode(InputId.Enter, 0)
 			}, _KeyboardInputs, _SaveSettings);
 			// Gamepad
 			ES2.Save(new int[7]{
-				(int)InputManager.GetInputKeyCode(2, 1), (int)InputManager.GetInputKeyCode(3, 1), (int)InputManager.GetInputKeyCode(4, 1), (int)InputManager.GetInputKeyCode(5, 1),	(int)InputManager.GetInputKeyCode(6, 1), (int)InputManager.GetInputKeyCode(7, 1), (int)InputManager.GetInputKeyCode(8, 1)
+				(int)InputManager.GetInputKeyCode(InputId.Jump, 1), (int)InputManager.GetInputKeyCode(InputId.Evade, 1), (int)InputManager.GetInputKeyCode(InputId.Boost, 1), (int)InputManager.GetInputKeyCode(InputId.NextSong, 1),	(int)InputManager.GetInputKeyCode(InputId.PrevSong, 1), (int)InputManager.GetInputKeyCode(InputId.Pause, 1), (int)InputManager.GetInputKeyCode(InputId.Enter, 1)
 			}, _GamepadInputs, _SaveSettings);
 		}
 

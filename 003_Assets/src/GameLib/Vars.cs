@@ -58,7 +58,7 @@ namespace Holoville.GameLib
 		/// <summary>Loads options and the saved user data</summary>
 		public static void LoadOptions()
 		{
-			options = Resources.Load("-GoscurryOptionsData", typeof(GameOptions)) as GameOptions;
+			options = Resources.Load(GameOptions.ResourceFilePath, typeof(GameOptions)) as GameOptions;
 
 			SaveManager.LoadUserOptions();
 			SaveManager.LoadAdditionalOptions();

@@ -230,7 +230,7 @@ namespace Holoville.GameLib.GameplaySystems
 					CheckCombos(GameplaySystem.playerShip.currentBlock.data);
 					break;
 				case PlayerShipEventArgs.EType.SpeedChange:
-					float p = (GameplaySystem.playerShip.speed - 5) / MaxSpeedMultiplier;
+					float p = (GameplaySystem.playerShip.speed - PlayerShip.MinSpeed) / MaxSpeedMultiplier;
 					if (p > 1) p = 1;
 					speedMultiplier = 1 + 9 * p;
 					DispatchComboEvent(new BonusEventArgs(BonusEventArgs.EType.SpeedMultiplierChanged, ComboType.None));

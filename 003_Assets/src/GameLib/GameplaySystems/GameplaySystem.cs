@@ -80,7 +80,7 @@ namespace Holoville.GameLib.GameplaySystems
 		// Loads the gameplay settings, resets the gameplay states, sets up the GUI panels and the player ship, and adds the event listeners
 		public void Init()
 		{
-			settings = Resources.Load( "-GoscurryGameplayData", typeof(GameplayData)) as GameplayData;
+			settings = Resources.Load( GameplayData.ResourceFilePath, typeof(GameplayData)) as GameplayData;
 			if( Vars.options.playedHardOrProOnce == false ) {
 				Vars.options.playedHardOrProOnce = Vars.options.gameDifficulty != GameDifficulty.Training;
 			}
