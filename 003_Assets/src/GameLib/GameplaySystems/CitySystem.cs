@@ -492,8 +492,8 @@ namespace Holoville.GameLib.GameplaySystems
             switch (e.type) {
                     case PlayerShipEventArgs.EType.BlockChange:
                         if (e.target.currentBlock != null) {
-                            int cityId = e.target.currentBlock.data.id;
-                            if (cityId - _lastCityChangeStep < GameplaySystem.settings.citiesDistance) return;
+                            int blockId = e.target.currentBlock.data.id;
+                            if (blockId - _lastCityChangeStep < GameplaySystem.settings.citiesDistance) return;
                             _lastCityChangeStep += GameplaySystem.settings.citiesDistance;
                             ChangeCity();
                         }

@@ -64,8 +64,8 @@ namespace Holoville.GameLib.GameplaySystems
 
         void RefreshBlocks()
         {
-            int totIsBlocks = world.farthestBlockId - GameplaySystem.playerShip.currentBlock.data.id;
-            int neededBlocks = _MinFrontalBlocks - totIsBlocks; // Remaining blocks to fill _MinFrontalBlocks length
+            int totFrontalBlocks = world.farthestBlockId - GameplaySystem.playerShip.currentBlock.data.id;
+            int neededBlocks = _MinFrontalBlocks - totFrontalBlocks; // Remaining blocks to fill _MinFrontalBlocks length
             if (neededBlocks > 0) {
                 while (worldData.farthestBlockDataId - world.farthestBlockId < Mathf.Max(neededBlocks, _MinFrontalBlockDatas))
                     worldData.CreateBlockDatasChain();

@@ -20,18 +20,18 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 		public static event StatsEventDelegate StatsEvent;
 		public const int MinProScoreToUnlockParanoid = 200000;
 
-		public static readonly ObscuredInt PointsXDistanceUnit = ( ObscuredInt ) 100;
-		public static readonly ObscuredInt PointsXGapJumped = ( ObscuredInt ) 400;
-		public static readonly ObscuredInt PointsXWallJumped = ( ObscuredInt ) 400;
-		public static readonly ObscuredInt PointsXDividerEvaded = ( ObscuredInt ) 700;
-		public static readonly ObscuredInt PointsXWallSmashed = ( ObscuredInt ) 300;
-		public static readonly ObscuredInt PointsXDividerSmashed = ( ObscuredInt ) 500;
-		public static readonly ObscuredInt PointsXRuleBreakingAvoidance = ( ObscuredInt ) 4000;
-		public static readonly ObscuredInt PointsXEach100Distance = (ObscuredInt) 2000;
-		public static readonly ObscuredInt PointsXEach500Distance = (ObscuredInt)10000;
-		public static readonly ObscuredInt PointsXEach1000Distance = (ObscuredInt)20000;
+		public static readonly ObscuredInt PointsXDistanceUnit = 100;
+		public static readonly ObscuredInt PointsXGapJumped = 400;
+		public static readonly ObscuredInt PointsXWallJumped = 400;
+		public static readonly ObscuredInt PointsXDividerEvaded = 700;
+		public static readonly ObscuredInt PointsXWallSmashed = 300;
+		public static readonly ObscuredInt PointsXDividerSmashed = 500;
+		public static readonly ObscuredInt PointsXRuleBreakingAvoidance = 4000;
+		public static readonly ObscuredInt PointsXEach100Distance = 2000;
+		public static readonly ObscuredInt PointsXEach500Distance = 10000;
+		public static readonly ObscuredInt PointsXEach1000Distance = 20000;
 
-		private static readonly ObscuredInt _DistanceXBlock = ( ObscuredInt ) 1;
+		private static readonly ObscuredInt _DistanceXBlock = 1;
 		private readonly int[] _pointsXComboType = new int[] {
 			0,
 			600 /* TypeA */, 
@@ -126,15 +126,15 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 			// 
 			int newDistanceMultipliersPassed = ( int ) ( stats.GetCurrDistanceFlown() * 0.01f ); // Reachead new multipliers
 			if ( newDistanceMultipliersPassed >= 1 && newDistanceMultipliersPassed > prevDistanceMultipliersPassed ) { // +100 reached
-				IncreaseScoreBy( ( int ) PointsXEach100Distance );
+				IncreaseScoreBy( PointsXEach100Distance );
 				DispatchStatsEvent( new StatsEventArgs( StatsEventArgs.EType.DistanceMultiplier100Reached ) );
 			}
 			if ( ( int ) ( newDistanceMultipliersPassed * 0.2f ) > ( int ) ( prevDistanceMultipliersPassed * 0.2f ) ) {
-				IncreaseScoreBy( ( int ) PointsXEach500Distance );
+				IncreaseScoreBy( PointsXEach500Distance );
 				DispatchStatsEvent( new StatsEventArgs( StatsEventArgs.EType.DistanceMultiplier500Reached ) );
 			}
 			if ( ( int ) ( newDistanceMultipliersPassed * 0.1f ) > ( int ) ( prevDistanceMultipliersPassed * 0.1f ) ) {
-				IncreaseScoreBy( ( int ) PointsXEach1000Distance );
+				IncreaseScoreBy( PointsXEach1000Distance );
 				DispatchStatsEvent( new StatsEventArgs( StatsEventArgs.EType.DistanceMultiplier1000Reached ) );
 			}
 		}
@@ -306,7 +306,7 @@ namespace Holoville.GameLib.StatsAndAchievementsSystems
 				case PlayerShipEventArgs.EType.BlockChange:
 					BlockData prevPlayerBlock = GameplaySystem.playerShip.prevBlockData;
 					if ( prevPlayerBlock == null ) break;
-					if ( GameplaySystem.playerShip.state == PlayerShipState.Normal ) IncreaseCurrentFlownDistance( ( int ) _DistanceXBlock );
+					if ( GameplaySystem.playerShip.state == PlayerShipState.Normal ) IncreaseCurrentFlownDistance( _DistanceXBlock );
 					if ( prevPlayerBlock.blockType == BlockType.Gap ) GapJumped();
 					else switch ( prevPlayerBlock.prop ) {
 						case PropType.Wall:

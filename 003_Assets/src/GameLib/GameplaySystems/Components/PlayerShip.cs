@@ -103,7 +103,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
         /// <summary>True if it's currently boosting</summary>
 		public bool isBoosting { get; private set; }
 
-        public Holoville.GameLib.GameplaySystems.WorldSystems.Block currentBlock { get; private set; }
+        public Block currentBlock { get; private set; }
         public BlockData prevBlockData { get; private set; }
 
         public Transform trans {
@@ -294,7 +294,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Animation
             string aName = _animationNames[clockwise ? AnimationId.ShipTurnRight : AnimationId.ShipTurnLeft];
             _animation.Rewind(aName); // Ensures it always starts at the beginning
-            _animation[aName].speed = speed * SpeedIncreaseStep;
+            _animation[aName].speed = speed * 0.2f;
             _animation[aName].time = Time.deltaTime;
             _animation.CrossFade(aName, duration * 0.25f);
             // Tween
@@ -316,7 +316,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
         {
             // Animation
             _animation.Rewind(_animationNames[AnimationId.ShipJump]);
-            _animation[_animationNames[AnimationId.ShipJump]].speed = speed * SpeedIncreaseStep;
+            _animation[_animationNames[AnimationId.ShipJump]].speed = speed * 0.2f;
             _animation.CrossFade(_animationNames[AnimationId.ShipJump], 0.25f / speed, PlayMode.StopAll);
 
             // Logic
@@ -350,9 +350,9 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Animation
             string aName = _animationNames[_evadeRight ? AnimationId.ShipEvadeRight : AnimationId.ShipEvadeLeft];
             _animation.Rewind(aName);
-            _animation[aName].speed = speed * SpeedIncreaseStep;
+            _animation[aName].speed = speed * 0.2f;
             if (isEvading) _animation.CrossFade(aName, 0.5f / speed, PlayMode.StopAll);
-            else _animation.CrossFade(aName, SpeedIncreaseStep / speed, PlayMode.StopAll);
+            else _animation.CrossFade(aName, 0.2f / speed, PlayMode.StopAll);
 
             // Logic
             isEvading = true;

@@ -27,14 +27,11 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 			}
 
 			var nextBlocks = blockData.nextBlockDatas;
-			{
-				int count = nextBlocks.Count;
-				for (int i = 0; i < count; ++i) {
-					BlockData bData = nextBlocks[i];
-					if (bData.prop == pType) return bData.block == null || bData.block.propTransform == null ? null : bData.block.propTransform;
-					Transform prop = PropWithinNextBlocks(bData, nextBlocksCount - 1, pType);
-					if (prop != null) return prop;
-				}
+			for (int i = 0, count = nextBlocks.Count; i < count; ++i) {
+				BlockData bData = nextBlocks[i];
+				if (bData.prop == pType) return bData.block == null || bData.block.propTransform == null ? null : bData.block.propTransform;
+				Transform prop = PropWithinNextBlocks(bData, nextBlocksCount - 1, pType);
+				if (prop != null) return prop;
 			}
 			return null;
 		}

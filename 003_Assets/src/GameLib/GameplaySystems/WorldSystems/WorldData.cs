@@ -35,7 +35,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 		private static bool _firstPropPlaced;
 		private SpeedFreakType _lastSpeedfreakType;
 
-		readonly int _minSpeedFreakBlocks = BlocksChainSize;
+		readonly int _minSpeedFreakBlocks = 30;
 		readonly int _maxSpeedFreakBlocks = 80;
 		readonly List<BlockData> _endBlockDatas = new List<BlockData>();
 	
@@ -62,12 +62,12 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 			// Modify startup conditions according to game mode
 			switch (Vars.options.gameDifficulty) {
 			case GameDifficulty.Freak:
-				_minSpeedFreakBlocks = MinDistanceBeforeFirstSpeedFreak;
+				_minSpeedFreakBlocks = 100;
 				_maxSpeedFreakBlocks = 200;
 				globalDifficulty = 0.2f;
 				break;
 			case GameDifficulty.Paranoid:
-				globalDifficulty = MaxPropProbability;
+				globalDifficulty = 0.3f;
 				break;
 			}
 		}
@@ -125,29 +125,29 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
 				bool prevWasBranch = false;
 
 				// Special blocks
-				if (GameplaySystem.isTutorialMode && appBd.id < 65) {
+				if (GameplaySystem.isTutorialMode && appBd.id < TutorialSystem.TotTutorialBlocks) {
 					prevWasBranch = false;
 					switch (appBd.id) {
-					case 10: // Line with props
+					case TutorialSystem.WallBlockId: // Line with props
 						appBd.prop = PropType.Wall;
 						break;
-					case 15: // Line with gap
+					case TutorialSystem.GapBlockId: // Line with gap
 						appBd.blockType = BlockType.Gap;
 						break;
-					case 20: // Line with divider
+					case TutorialSystem.DividerBlockId: // Line with divider
 						appBd.prop = PropType.Divider;
 						break;
-					case 25: // Corner
+					case TutorialSystem.RightCornerBlockId: // Corner
 						appBd.blockType = BlockType.RoadCorner;
 						appBd.direction = Direction.Right;
 						break;
-					case 30: // Speed-freak start
+					case TutorialSystem.BoostStartBlockId: // Speed-freak start
 						appBd.specialFeature = BlockSpecialFeatureType.TutorialBoostStart;
 						break;
-					case 45: // Speed-freak end
+					case TutorialSystem.BoostEndBlockId: // Speed-freak end
 						appBd.specialFeature = BlockSpecialFeatureType.TutorialBoostEnd;
 						break;
-					case 55: // End
+					case TutorialSystem.EndTutorialBlockId: // End
 						appBd.specialFeature = BlockSpecialFeatureType.TutorialEnd;
 						break;
 					default:
