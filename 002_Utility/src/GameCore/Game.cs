@@ -107,8 +107,7 @@ namespace Holoville.GameCore
         /// <param name="doLock">TRUE to lock the cursor, FALSE to unlock it.</param>
         public static void LockCursor(bool doLock)
         {
-            bool b = doLock;
-            Screen.lockCursor = _mouseShouldBeLocked = b;
+            Screen.lockCursor = _mouseShouldBeLocked = doLock;
             // BUGFIX > if I do Screen.lockCursor = (!Screen.lockCursor) it generates the error "ArgumentNullException: Argument cannot be null.",
             // but if I do Screen.lockCursor = bool it seems to work. Keep in mind that I do them in the same cycle, so it probably has something to do with getting the value before changing it.
         }
@@ -179,8 +178,8 @@ namespace Holoville.GameCore
             applicationState = Enums.ApplicationState.Ready;
             if (_levelLoadScreen.gameObject.activeSelf) {
                 _levelLoadScreen.HideContent();
-                IHOtk2dSprite _background = _levelLoadScreen.background;
-                HOTween.HOTween.To(_background, 0.3f, new TweenParms().Prop("color", _levelLoadScreen.background.color.CloneAndChangeAlpha(0)).Ease(EaseType.EaseInQuad).OnComplete(delegate {
+                IHOtk2dSprite background = _levelLoadScreen.background;
+                HOTween.HOTween.To(background, 0.3f, new TweenParms().Prop("color", _levelLoadScreen.background.color.CloneAndChangeAlpha(0)).Ease(EaseType.EaseInQuad).OnComplete(delegate {
                     _levelLoadScreen.Hide();
                 }));
             }

@@ -23,7 +23,7 @@ namespace Holoville.GameCore.Components
 
 		public bool hasVisibleHints{ get; private set; }
 
-		public new Transform trans
+		public Transform trans
 		{
 			get {
 				if (_fooTrans == null) _fooTrans = transform;

@@ -13,12 +13,7 @@ namespace Holoville.GameCore.Extensions
 		/// </summary>
 		public static T InstantiateSystem<T>(this IBrain brain) where T : ISystem,new()
 		{
-			T system;
-			if (default(T) != null) {
-				system = default(T);
-			} else {
-				system = new T();
-			}
+			T system = new T();
 			system.Init();
 			return system;
 		}

@@ -20,7 +20,7 @@ namespace Holoville.GameCore.Utils
 		{
 			if (string.IsNullOrEmpty(str)) return KeyCode.None;
 
-			int lastCharInt = (int)str[str.Length - 1];
+			int lastCharInt = str[str.Length - 1];
 			Array possibleValues = Enum.GetValues(typeof(KeyCode));
 			foreach (KeyCode val in possibleValues) {
 				if (lastCharInt == (int)val) return val;
@@ -37,7 +37,7 @@ namespace Holoville.GameCore.Utils
 		/// <returns>The new KeyCode</returns>
 		public static KeyCode StringToKeyCode(char c)
 		{
-			int cInt = (int)c;
+			int cInt = c;
 			Array possibleValues = Enum.GetValues(typeof(KeyCode));
 			foreach (KeyCode val in possibleValues) {
 				if (cInt == (int)val) return val;
