@@ -90,7 +90,7 @@ namespace Holoville.HOPoolOperatorV2
                 int totalPools = _pools.Count;
                 for (int i = 0; i < totalPools; i++) {
                     Pool pool = _pools[i];
-                    pool.id = (_id + "." + pool.id);
+                    pool.id = _id + "." + pool.id;
                     pool.Startup();
                 }
                 // Clear PoolData list and UPool list to avoid unnecessary serialization
@@ -151,8 +151,7 @@ namespace Holoville.HOPoolOperatorV2
         /// </summary>
         public void DestroyAll()
         {
-            int t = _pools.Count - 1;
-            for (int i = t; i > -1; --i) _pools[i].Destroy();
+            for (int i = _pools.Count - 1; i > -1; --i) _pools[i].Destroy();
         }
 
         #endregion
