@@ -58,7 +58,7 @@ namespace Holoville.ConnectionLib
 		{
 			if ( scrResult.responseType == ResponseType.Success ) {
 				isConnected = true;
-				onlineGameData = new OnlineGameData( (string)scrResult.json["version"] );
+				onlineGameData = new OnlineGameData( scrResult.json["version"] );
 			} else {
 				isConnected = false;
 				onlineGameData = new OnlineGameData( "0.0.000" );

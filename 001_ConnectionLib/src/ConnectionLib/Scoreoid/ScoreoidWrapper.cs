@@ -252,13 +252,13 @@ namespace Holoville.ConnectionLib.Scoreoid
 			wwwOperations.Remove( w );
 		    if ( w.error != null || getFinalScores && w.text.Length < 8 ) scrResultToFill.responseType = ResponseType.ConnectionError; // An encrypted reply is never that short
 			else {
-				bool ok = getFinalScores && w.text.Substring( 0, 8 ) != "{\"error\"";
-				string txt = ok ? Decrypt( w.text ) : w.text;
+				bool isEncrypted = getFinalScores && w.text.Substring( 0, 8 ) != "{\"error\"";
+				string txt = isEncrypted ? Decrypt( w.text ) : w.text;
 				scrResultToFill.json = JSON.Parse( txt );
 			    if ( scrResultToFill.json["error"] != null ) {
 			        scrResultToFill.responseType = ResponseType.ScoreoidError;
-			        string txtLw = scrResultToFill.json["error"].Value;
-			        switch ( txtLw.ToLower() ) {
+			        string errorTxt = scrResultToFill.json["error"].Value;
+			        switch ( errorTxt.ToLower() ) {
 			            case "player not found":
 			                scrResultToFill.scoreoidErrorType = ScoreoidErrorType.PlayerNotFound;
 			                break;
@@ -269,7 +269,7 @@ namespace Holoville.ConnectionLib.Scoreoid
 			                scrResultToFill.scoreoidErrorType = ScoreoidErrorType.InvalidPlayerPassword;
 			                break;
 			        }
-			        Debug.LogWarning( "Scoreoid : " + txtLw );
+			        Debug.LogWarning( "Scoreoid : " + errorTxt );
 			    }
 			}
 
