@@ -2,7 +2,7 @@ namespace Holoville.GameLib.Enums
 {
     public static class GameLayerMask
     {
-        public static int roads = 1 << 16;
-        public static int props = 1 << 17;
+        public static int roads = 1 << LayerId.Road;
+        public static int props = 1 << LayerId.Prop;
     }
 }

@@ -165,7 +165,7 @@ namespace Holoville.GameLib.GameplaySystems.WorldSystems
                         appBd,
                         Vars.options.gameDifficulty == GameDifficulty.Freak ? 3 : MinStraightEasyPathAfterSpeedFreak));
 					if (!blockMustBeStraightEasy) {
-						int yLen = (int) (GameplaySystem.playerShip.currMaxSpeed * 6.5f);
+						int yLen = (int) (GameplaySystem.playerShip.currMaxSpeed * CitySystem.CityChangeDuration);
 						bool onYStraight = appBd.id <= CitySystem.lastCityDistance + yLen && CitySystem.canChangeCity && appBd.id > GameplaySystem.settings.citiesDistance
 						                   && appBd.id % GameplaySystem.settings.citiesDistance <= yLen;
 						bool isSpeedfreak = blockMustBeSpeedFreak
