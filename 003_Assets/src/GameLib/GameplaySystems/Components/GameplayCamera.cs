@@ -403,7 +403,7 @@ namespace Holoville.GameLib.GameplaySystems.Components
             // Vignetting effect
             if (Vars.options.graphicsQuality != GraphicsQuality.High || vignettingFilter == null) return;   // Can be used only in high quality, with a vignetting filter
             ((MonoBehaviour)vignettingFilter).enabled = true;
-            vignettingFilter.aberration = _DefFOV;
+            vignettingFilter.aberration = 60;
             Sequence seq = new Sequence(new SequenceParms().IntId(TweenId.GameplayCamera));
             seq.Append(HOTween.To(vignettingFilter, 0.75f, new TweenParms()
                 .IntId(TweenId.GameplayCamera)
